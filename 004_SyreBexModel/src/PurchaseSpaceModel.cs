@@ -1,0 +1,30 @@
+using SyreBex.Common.Mvvm;
+using SyreBex.Utils.Const;
+using SyreBex.Utils.DAL;
+using System.Windows;
+
+namespace SyreBex.Model
+{
+    /// <summary>
+    /// Inherits the web and loading state of BaseLoginModel, including its need for loaded
+    /// application resources at construction.
+    /// </summary>
+    public class PurchaseSpaceModel : BaseLoginModel
+    {
+        private string _title;
+        public string Title
+        {
+            get
+            {
+                return _title;
+            }
+            set
+            {
+                SetProperty(ref _title, value);
+            }
+        }
+
+ 
+
+    }
+}

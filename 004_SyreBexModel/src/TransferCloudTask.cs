@@ -1,0 +1,11 @@
+using SyreBex.Enum.Setting;
+
+namespace SyreBex.Model
+{
+    /// <summary>
+    /// 云盘中转任务数据模型
+    /// </summary>
+    public class TransferCloudTask : CloudTask
+    {
+    }
+}

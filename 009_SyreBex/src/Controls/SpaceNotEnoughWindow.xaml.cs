@@ -1,0 +1,35 @@
+using SyreBex.ViewModel;
+using System.Windows;
+
+namespace SyreBex.Controls
+{
+    /// <summary>
+    /// SpaceNotEnoughWindow.xaml 的交互逻辑
+    /// </summary>
+    public partial class SpaceNotEnoughWindow : CommonWindow
+    {
+        private SpaceNotEnoughViewModel _spaceNotEnoughViewModel;
+
+        public SpaceNotEnoughWindow()
+        {
+            InitializeComponent();
+
+            _spaceNotEnoughViewModel = new SpaceNotEnoughViewModel();
+            DataContext = _spaceNotEnoughViewModel;
+        }
+
+        /// <summary>
+        /// Both buttons, the bottom one and the one beside the title, only close the window and set
+        /// no result.
+        /// </summary>
+        private void Button_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+
+        private void Button_Click_1(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+    }
+}

@@ -1,0 +1,137 @@
+using SyreBex.Common.EventParameter;
+using SyreBex.Controls;
+using SyreBex.Global;
+using SyreBex.ViewModel;
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+
+namespace SyreBex
+{
+    /// <summary>
+    /// Interaction logic for NotificationAutoStartTasksWindow.xaml
+    /// </summary>
+    public partial class NotificationAutoStartTasksWindow : CommonWindow
+    {
+        public readonly NotificationAutoStartTasksViewModel _viewModel;
+
+        /// <summary>
+        /// Static, so it is shared by every instance of this window: once one toast has closed, the
+        /// button path and the timer path of later toasts both find it already set.
+        /// </summary>
+        private static bool uiButtonClick = false;
+        /// <summary>
+        /// Guards uiButtonClick so that only the first of the button and the timer runs the
+        /// callback and the slide-out.
+        /// </summary>
+        private static readonly object locker=new object();
+        private ShowBoxEventArgs _showBoxEventArgs;
+
+        public NotificationAutoStartTasksWindow(int count=0)
+        {
+            _viewModel = new NotificationAutoStartTasksViewModel();
+            _viewModel.CloseWindowAction += _viewModel_CloseWindowAction;
+            DataContext = _viewModel;
+            InitializeComponent();
+            var toast = Application.Current.FindResource("ToastUnFinishedTasksDetails") as string;
+            // The resource string must contain a {0} placeholder for the count of unfinished
+            // tasks.
+            notificationToast.ToastDetailsText = string.Format(toast, count);
+        }
+
+        public void ShowNotificationWindow(ShowBoxEventArgs boxEventArgs)
+        {
+            Show();
+            _showBoxEventArgs = boxEventArgs;
+        }
+
+        private void _viewModel_CloseWindowAction()
+        {
+            lock (locker)
+            {
+                if (uiButtonClick == false)
+                {
+                    uiButtonClick = true;
+
+                    // The callback runs while the lock is held, before the slide-out starts;
+                    // ShowNotificationWindow must have set _showBoxEventArgs by this point.
+                    _showBoxEventArgs.CallbackAction(_viewModel.Result);
+
+                    double right = SystemParameters.WorkArea.Right;
+                    DoubleAnimation animation = new DoubleAnimation()
+                    {
+                        Duration = new Duration(TimeSpan.FromMilliseconds(500)),
+                        From = right - this.ActualWidth,
+                        To = right,
+                    };
+                    animation.Completed += (s, args) =>
+                    {
+                        Close();
+                    };
+                    this.BeginAnimation(LeftProperty, animation);
+                }
+            }
+        }
+
+        private void NotificationAutoStartTasksLoaded(object sender, RoutedEventArgs e)
+        {
+            var self = sender as NotificationAutoStartTasksWindow;
+
+            if (self != null)
+            {
+                // UpdateLayout makes ActualWidth and ActualHeight valid here, so the window can be
+                // placed in the bottom-right corner.
+                self.UpdateLayout();
+                double right = SystemParameters.WorkArea.Right;
+                double bottom = SystemParameters.WorkArea.Bottom;
+                self.Top = bottom - self.ActualHeight;
+                var animation = new DoubleAnimation()
+                {
+                    Duration = new Duration(TimeSpan.FromMilliseconds(500)),
+                    From = right,
+                    To = right - self.ActualWidth
+                };
+                self.BeginAnimation(LeftProperty, animation);
+
+                Task.Factory.StartNew(() =>
+                {
+                    // The delay is given in seconds; with a value of 5 the toast starts sliding
+                    // out after about 5 s, unless a button was clicked first.
+                    int integer = ShareData.PcclientProperties.DelayDisappearSec;
+                    Thread.Sleep(TimeSpan.FromSeconds(integer));
+                    lock (locker)
+                    {
+                        if (!uiButtonClick)
+                        {
+                            uiButtonClick = true;
+                            Action action = () =>
+                            {
+                                animation = new DoubleAnimation()
+                                {
+                                    Duration = new Duration(TimeSpan.FromMilliseconds(500)),
+                                    From = right - self.ActualWidth,
+                                    To = right
+                                };
+                                animation.Completed += (s, a) =>
+                                {
+                                    self.Close();
+                                };
+                                self.BeginAnimation(LeftProperty, animation);
+                                _showBoxEventArgs.CallbackAction(false);
+                            };
+                            // Dispatcher.Invoke blocks while holding the lock, so the UI thread
+                            // must not need this lock to run the action, or the two would
+                            // deadlock.
+                            Dispatcher.Invoke(action);
+                        }
+                    }
+                });
+
+            }
+          
+        }
+    }
+}
