@@ -27,5 +27,13 @@ namespace SyreBex.Common.Enum
         /// token无效
         /// </summary>
         TokenInvalid,
+        /// <summary>
+        /// 全量数据下载（AllDownLoad 的简写）
+        /// </summary>
+        AllDown = AllDownLoad,
+        /// <summary>
+        /// 定时触发（TimedTrigger 的简写）
+        /// </summary>
+        Timing = TimedTrigger,
     }
 }

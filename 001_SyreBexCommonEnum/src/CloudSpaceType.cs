@@ -56,6 +56,10 @@ namespace SyreBex.Common.Enum
         /// members after Calendar, or every value below the insertion point shifts.
         /// </summary>
         Wlan,
-        Calendar
+        Calendar,
+        /// <summary>
+        /// 家庭共享空间（13）
+        /// </summary>
+        Family
     }
 }

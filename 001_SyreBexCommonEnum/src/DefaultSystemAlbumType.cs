@@ -59,6 +59,10 @@ namespace SyreBex.Common.Enum
         /// <summary>
         /// WLAN直连
         /// </summary>
-        WLANDiirect = 13
+        WLANDiirect = 13,
+        /// <summary>
+        /// 杂志锁屏
+        /// </summary>
+        MagazineUnlock = 14
     }
 }

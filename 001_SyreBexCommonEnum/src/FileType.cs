@@ -64,6 +64,14 @@ namespace SyreBex.Common.Enum
         /// </summary>
         ThreeDModelPhoto = 11,
 
-        Gif
+        Gif,
+
+        /// <summary>
+        /// GalleryFile reads these three as a run: OriginalFile 13 sits right after Gif 12, and
+        /// OriginalFile + 1 is Image 14, so a Gif keeps Image as its saved type. VideoFile is 15.
+        /// </summary>
+        OriginalFile,
+        Image,
+        VideoFile
     }
 }

@@ -21,6 +21,10 @@ namespace SyreBex.Common.Enum
         /// <summary>
         /// 3 背景空白补足样式
         /// </summary>
-        Blank
+        Blank,
+        /// <summary>
+        /// 4 资源详情（GalleryFile 的默认值）
+        /// </summary>
+        GardenDetail
     }
 }

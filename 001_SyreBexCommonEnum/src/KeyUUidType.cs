@@ -6,6 +6,16 @@ namespace SyreBex.Common.Enum
     public enum KeyUUidType
     {
         CloudPhoto,
-        Drive
+        Drive,
+
+        /// <summary>
+        /// 图库密钥，即 CloudPhoto
+        /// </summary>
+        CloudphotoKey = CloudPhoto,
+
+        /// <summary>
+        /// 云盘（保险箱）密钥，即 Drive：drive downloads and /drive/ fek updates use it
+        /// </summary>
+        SafeboxKey = Drive
     }
 }

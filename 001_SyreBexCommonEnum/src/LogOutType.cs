@@ -6,6 +6,10 @@ namespace SyreBex.Common.Enum
     public enum LogOutType
     {
         SWITCH_ACCOUNT,
-        LOGOUT_ACCOUNT
+        LOGOUT_ACCOUNT,
+        /// <summary>
+        /// 云空间客户端注销（2）
+        /// </summary>
+        Cloud
     }
 }

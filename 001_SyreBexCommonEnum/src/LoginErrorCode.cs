@@ -84,6 +84,16 @@ namespace SyreBex.Common.Enum
         /// <summary>
         /// pc管家未登录
         /// </summary>
-        PCManagerNotLogin = 914
+        PCManagerNotLogin = 914,
+
+        /// <summary>
+        /// 成功（Success 的简写）
+        /// </summary>
+        Suc = Success,
+
+        /// <summary>
+        /// pc客户端错误页（PcErrorPage 的简写）
+        /// </summary>
+        PcError = PcErrorPage
     }
 }

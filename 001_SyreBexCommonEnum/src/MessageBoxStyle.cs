@@ -6,6 +6,14 @@ namespace SyreBex.Common.Enum
     public enum MessageBoxStyle
     {
         Normal = 0,
-        DockStyle
+        DockStyle,
+
+        /// <summary>
+        /// Default is Normal (0) under another name. YesDefault (2) makes the confirm button the
+        /// default one; orangeButton (3) shows the confirm button in orange.
+        /// </summary>
+        Default = Normal,
+        YesDefault = 2,
+        orangeButton
     }
 }

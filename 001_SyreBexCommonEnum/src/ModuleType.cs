@@ -21,6 +21,36 @@ namespace SyreBex.Common.Enum
         Setting,
         Upgrade,
         Sqlite,
-        SyncDisk
+        SyncDisk,
+
+        /// <summary>
+        /// 日志模块：the modules that log calls name. They follow SyncDisk implicitly, from All
+        /// 13 to UpdateService 36. MediaAlbum's name also names the album plug-in assembly
+        /// ("Cloud.MediaAlbum.dll").
+        /// </summary>
+        All,
+        App,
+        Base,
+        General,
+        Service,
+        ClientInit,
+        UserInterface,
+        ModuleMainWdinow,
+        PcApplication,
+        PcclientsBusiness,
+        Portal,
+        MyCloud,
+        CloudStorage,
+        CloudSuit_Client,
+        CloudPhoto,
+        MediaAlbum,
+        Picture,
+        LocalFolder,
+        Upload,
+        UploadModule,
+        SDiskCS,
+        PC_CLOD,
+        Feedback,
+        UpdateService
     }
 }

@@ -13,6 +13,11 @@ namespace SyreBex.Common.Enum
 		/// <summary>
 		/// 按错误码触发
 		/// </summary>
-		ByErrorCode
+		ByErrorCode,
+
+		/// <summary>
+		/// 按操作（接口失败）触发
+		/// </summary>
+		Operation
 	}
 }

@@ -69,6 +69,11 @@ namespace SyreBex.Common.Enum
         /// <summary>
         /// 当前账户不支持
         /// </summary>
-        OAUTH_NOT_SUPPORT_ACCOUNT = 11
+        OAUTH_NOT_SUPPORT_ACCOUNT = 11,
+
+        /// <summary>
+        /// 成功，即 OAUTH_OK
+        /// </summary>
+        SUCESS = OAUTH_OK
     }
 }

@@ -791,6 +791,215 @@ namespace SyreBex.Common.Enum
         [OperateEvent("自动开启未完成的传输任务", currentModule = "Gallery", BaseType = BaseCmd.Other)]
         Setting_AutoStartUnfinishTransferTask,
         #endregion
+
+        #region 其他事件（追加）
+
+        /// <summary>
+        /// 主窗口加载
+        /// </summary>
+        [OperateEvent("主窗口加载", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        GALLERY,
+        /// <summary>
+        /// 活动弹窗将要推荐
+        /// </summary>
+        [OperateEvent("活动弹窗将要推荐", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        ACTPROWIN_WILL_RECOMMENDE,
+        /// <summary>
+        /// 活动弹窗已推荐
+        /// </summary>
+        [OperateEvent("活动弹窗已推荐", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        ACTPROWIN_DID_RECOMMENDE,
+        /// <summary>
+        /// 有未完成传输任务时退出登录
+        /// </summary>
+        [OperateEvent("有未完成传输任务时退出登录", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        LOGOUT,
+        /// <summary>
+        /// 收起上传管理
+        /// </summary>
+        [OperateEvent("收起上传管理", currentModule = "UploadManagement", BaseType = BaseCmd.UploadManagement)]
+        COLLAPSE_UPLOADMANAGEMENT,
+        /// <summary>
+        /// 关闭主窗口
+        /// </summary>
+        [OperateEvent("关闭主窗口", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        CloseMainWindow,
+        /// <summary>
+        /// 关闭云盘文件夹并退出
+        /// </summary>
+        [OperateEvent("关闭云盘文件夹并退出", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        CloseSyncDisk,
+        /// <summary>
+        /// 后台运行客户端
+        /// </summary>
+        [OperateEvent("后台运行客户端", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        RunClientOnBackground,
+        /// <summary>
+        /// 不再提醒
+        /// </summary>
+        [OperateEvent("不再提醒", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        NoAlarm,
+        /// <summary>
+        /// 还原主窗口
+        /// </summary>
+        [OperateEvent("还原主窗口", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        RestartMainWindow,
+        /// <summary>
+        /// 点击任务栏图标显示主窗口
+        /// </summary>
+        [OperateEvent("点击任务栏图标显示主窗口", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        ClickTaskBarIconToMaximize,
+        /// <summary>
+        /// 确认退出登录
+        /// </summary>
+        [OperateEvent("确认退出登录", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        ClickConfirmToLogout,
+        /// <summary>
+        /// 退出登录提示
+        /// </summary>
+        [OperateEvent("退出登录提示", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        OperateLogoutNoifyingEvent,
+        /// <summary>
+        /// 退出登录提示确认
+        /// </summary>
+        [OperateEvent("退出登录提示确认", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        OperateLogoutConfirmEvent,
+        /// <summary>
+        /// 新手引导
+        /// </summary>
+        [OperateEvent("新手引导", currentModule = "Home", BaseType = BaseCmd.Lead)]
+        Navigation,
+        /// <summary>
+        /// 打开传输列表
+        /// </summary>
+        [OperateEvent("打开传输列表", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        TrafficMove,
+        /// <summary>
+        /// 打开设置
+        /// </summary>
+        [OperateEvent("打开设置", currentModule = "Home", BaseType = BaseCmd.Setting)]
+        ToSetting,
+        /// <summary>
+        /// 活动弹窗网页点击
+        /// </summary>
+        [OperateEvent("活动弹窗网页点击", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        PopupWebClick,
+        /// <summary>
+        /// 导出联系人结果
+        /// </summary>
+        [OperateEvent("导出联系人结果", currentModule = "Contact", BaseType = BaseCmd.Contact)]
+        ExportContactResult,
+        /// <summary>
+        /// 窗口还原
+        /// </summary>
+        [OperateEvent("窗口还原", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        WinRestore,
+        /// <summary>
+        /// 窗口最大化
+        /// </summary>
+        [OperateEvent("窗口最大化", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        WinMaximize,
+        /// <summary>
+        /// 切换到相册
+        /// </summary>
+        [OperateEvent("切换到相册", currentModule = "Gallery", BaseType = BaseCmd.Gallery)]
+        SwitchToAlbulm,
+        /// <summary>
+        /// 已完成列表全选
+        /// </summary>
+        [OperateEvent("已完成列表全选", currentModule = "DownloadingList", BaseType = BaseCmd.DownloadManagement)]
+        CheckAll_MessageProcess,
+        /// <summary>
+        /// 清空已完成记录
+        /// </summary>
+        [OperateEvent("清空已完成记录", currentModule = "DownloadingList", BaseType = BaseCmd.DownloadManagement)]
+        Operate_RemoveAll,
+        /// <summary>
+        /// 取消下载
+        /// </summary>
+        [OperateEvent("取消下载", currentModule = "DownloadingList", BaseType = BaseCmd.DownloadManagement)]
+        DownloadCancel,
+        /// <summary>
+        /// 单个下载完成
+        /// </summary>
+        [OperateEvent("单个下载完成", currentModule = "DownloadingList", BaseType = BaseCmd.DownloadManagement)]
+        PCStatistics_EverytimeDownloadComplete,
+        /// <summary>
+        /// 单个上传完成
+        /// </summary>
+        [OperateEvent("单个上传完成", currentModule = "UploadManagement", BaseType = BaseCmd.UploadManagement)]
+        PCStatistics_EverytimeUploadComplete,
+        /// <summary>
+        /// 上传完成
+        /// </summary>
+        [OperateEvent("上传完成", currentModule = "UploadManagement", BaseType = BaseCmd.UploadManagement)]
+        PCStatistics_UploadComplete,
+        /// <summary>
+        /// 重建数据库
+        /// </summary>
+        [OperateEvent("重建数据库", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        RestartDatabase,
+        /// <summary>
+        /// 托盘打开设置
+        /// </summary>
+        [OperateEvent("托盘打开设置", currentModule = "Home", BaseType = BaseCmd.Setting)]
+        ClientSetting,
+        /// <summary>
+        /// 托盘打开关于
+        /// </summary>
+        [OperateEvent("托盘打开关于", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        AboutProduct,
+        /// <summary>
+        /// 托盘问题反馈
+        /// </summary>
+        [OperateEvent("托盘问题反馈", currentModule = "Home", BaseType = BaseCmd.FeedBack)]
+        ProblemFeedback,
+        /// <summary>
+        /// 托盘检查更新
+        /// </summary>
+        [OperateEvent("托盘检查更新", currentModule = "Home", BaseType = BaseCmd.UpgradeInstall)]
+        CheckForClientUpdates,
+        /// <summary>
+        /// 点击关于
+        /// </summary>
+        [OperateEvent("点击关于", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        CLICK_ABOUT,
+        /// <summary>
+        /// 点击问题反馈
+        /// </summary>
+        [OperateEvent("点击问题反馈", currentModule = "Home", BaseType = BaseCmd.FeedBack)]
+        CLICK_FEEDBACK,
+        /// <summary>
+        /// 点击检查更新
+        /// </summary>
+        [OperateEvent("点击检查更新", currentModule = "Home", BaseType = BaseCmd.UpgradeInstall)]
+        CHECK_FOR_UPDATE,
+        /// <summary>
+        /// 登录异常
+        /// </summary>
+        [OperateEvent("登录异常", currentModule = "Login", BaseType = BaseCmd.PCOperate)]
+        LoginOperation_CatchedError,
+        /// <summary>
+        /// 云盘文件夹设置页关闭
+        /// </summary>
+        [OperateEvent("云盘文件夹设置页关闭", currentModule = "Setting", BaseType = BaseCmd.Collection)]
+        SYNCDISK_SETPARAMETERS_QUITCLICK,
+        /// <summary>
+        /// 云盘文件夹设置页立即同步
+        /// </summary>
+        [OperateEvent("云盘文件夹设置页立即同步", currentModule = "Setting", BaseType = BaseCmd.Collection)]
+        SYNCDISK_SETPARAMETERS_IMMSYNCCLICK,
+        /// <summary>
+        /// 云盘文件夹引导页关闭
+        /// </summary>
+        [OperateEvent("云盘文件夹引导页关闭", currentModule = "Home", BaseType = BaseCmd.Lead)]
+        SYNC_HUAWEICLOUDSTEP_QUITCLICK,
+        /// <summary>
+        /// 云盘文件夹引导页立即同步
+        /// </summary>
+        [OperateEvent("云盘文件夹引导页立即同步", currentModule = "Home", BaseType = BaseCmd.Lead)]
+        SYNC_HUAWEICLOUDSTEP_IMMSYNCCLICK,
+        #endregion
     }
 
 
@@ -951,7 +1160,76 @@ namespace SyreBex.Common.Enum
         /// 关闭云盘文件夹弹框
         /// </summary>
         [OperateEvent("关闭云盘文件夹弹框", BaseType = BaseCmd.Setting)]
-        Setting_DisableCollection_Message
+        Setting_DisableCollection_Message,
+        #endregion
+
+        #region 其他事件（追加）
+
+        /// <summary>
+        /// 退出客户端
+        /// </summary>
+        [OperateEvent("退出客户端", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        ExitClient,
+        /// <summary>
+        /// 最小化主窗口
+        /// </summary>
+        [OperateEvent("最小化主窗口", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        Minimise,
+        /// <summary>
+        /// 注销帐号
+        /// </summary>
+        [OperateEvent("注销帐号", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        LogoutCloudLog,
+        /// <summary>
+        /// 关闭客户端
+        /// </summary>
+        [OperateEvent("关闭客户端", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        CloseCloudLog,
+        /// <summary>
+        /// 删除本地缓存
+        /// </summary>
+        [OperateEvent("删除本地缓存", currentModule = "Home", BaseType = BaseCmd.Setting)]
+        DeleteLocalCacheLog,
+        /// <summary>
+        /// 头像菜单退出程序
+        /// </summary>
+        [OperateEvent("头像菜单退出程序", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        ClickButton,
+        /// <summary>
+        /// 头像菜单退出登录
+        /// </summary>
+        [OperateEvent("头像菜单退出登录", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        ClickLogout,
+        /// <summary>
+        /// 托盘登录或退出登录
+        /// </summary>
+        [OperateEvent("托盘登录或退出登录", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        ClientLoginoutAct,
+        /// <summary>
+        /// 托盘退出
+        /// </summary>
+        [OperateEvent("托盘退出", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        ClientExitAct,
+        /// <summary>
+        /// 关闭登录窗口
+        /// </summary>
+        [OperateEvent("关闭登录窗口", currentModule = "Login", BaseType = BaseCmd.PCOperate)]
+        CloseBySelf,
+        /// <summary>
+        /// 协议页退出软件
+        /// </summary>
+        [OperateEvent("协议页退出软件", currentModule = "Login", BaseType = BaseCmd.PCOperate)]
+        ExitSoftwareFromProtocolPage,
+        /// <summary>
+        /// 退出软件
+        /// </summary>
+        [OperateEvent("退出软件", currentModule = "Login", BaseType = BaseCmd.PCOperate)]
+        ExitSoftware,
+        /// <summary>
+        /// 重建数据库
+        /// </summary>
+        [OperateEvent("重建数据库", currentModule = "Home", BaseType = BaseCmd.PCOperate)]
+        RestartDatabase,
         #endregion
     }
 

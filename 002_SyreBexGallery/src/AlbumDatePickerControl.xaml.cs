@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using SyreBex.Gallery.ViewModel;
 using SyreBex.Gallery.Model;
-using Cloud.Model;
+using SyreBex.Model;
 using SyreBex.Controls;
 namespace SyreBex.Gallery
 {

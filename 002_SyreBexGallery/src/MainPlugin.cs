@@ -16,8 +16,10 @@ using SyreBex.Service.Sync;
 using SyreBex.Utils;
 using SyreBex.Utils.Helpers;
 
-namespace SyreBex.Gallery
+namespace SyreBex.MediaAlbum
 {
+    using Gallery = SyreBex.Gallery.Gallery;
+
     public class MainPlugin : PluginBase
     {
         private SyncMode _syncMode = SyncMode.SyncData;
@@ -65,7 +67,7 @@ namespace SyreBex.Gallery
 
         public override ModuleType GetModuleType()
         {
-            return ModuleType.CloudPhoto;
+            return ModuleType.MediaAlbum;
         }
 
         public override void Loaded()

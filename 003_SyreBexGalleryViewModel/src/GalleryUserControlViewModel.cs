@@ -2,7 +2,6 @@ using SyreBex.Common.Enum;
 using SyreBex.Common.Mvvm;
 using SyreBex.Global;
 using SyreBex.Interface;
-using SyreBex.Media.MediaPlayer;
 using SyreBex.Model.ServiceModel;
 using SyreBex.Model.SqlTable;
 using SyreBex.Model.SqlTable.Gallery;

@@ -1,6 +1,4 @@
 using SyreBex.Common.Mvvm;
-using SyreBex.Utils.Const;
-using SyreBex.Utils.DAL;
 using System.Windows;
 
 namespace SyreBex.Model

@@ -1,6 +1,5 @@
 using SyreBex.Common.Enum;
 using SyreBex.Common.Mvvm;
-using SyreBex.Properties;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;

@@ -1,4 +1,3 @@
-using SyreBex.Utils.DAL;
 using SyreBex.Model;
 using SyreBex.Common.Mvvm;
 

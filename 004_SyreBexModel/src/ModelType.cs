@@ -1,4 +1,3 @@
-using SyreBex.Common.Utils;
 
 namespace SyreBex.Model
 {

@@ -1,7 +1,5 @@
 using SyreBex.Common.Mvvm;
 using SyreBex.Model.OM;
-using SyreBex.Properties;
-using SyreBex.Utils.Model;
 using Microsoft.Win32;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,5 +1,3 @@
-using SyreBex.Utils.Const;
-using SyreBex.Utils.DAL;
 using System;
 
 namespace SyreBex.Model

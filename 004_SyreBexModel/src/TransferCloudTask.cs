@@ -1,4 +1,3 @@
-using SyreBex.Enum.Setting;
 
 namespace SyreBex.Model
 {

@@ -1,4 +1,3 @@
-using SyreBex.Utils.DAL;
 
 namespace SyreBex.Model
 {

@@ -1,7 +1,5 @@
 using SyreBex.Common.Mvvm;
 using System;
-using System.Windows;
-using System.Windows.Media;
 
 namespace SyreBex.Model
 {
@@ -11,10 +9,10 @@ namespace SyreBex.Model
     public class UserInfoModel : BindableBase
     {
         /// <summary>
-        /// Before sign-in the name shows the localized login text; requires Application.Current and
-        /// the resource key when constructed.
+        /// Before sign-in the name shows the localized login text, which the start sets from the
+        /// resource key "MainWindowMenu_Login" (the model itself stays free of WPF).
         /// </summary>
-        private string _userName = Application.Current.FindResource("MainWindowMenu_Login") as string;
+        private string _userName = string.Empty;
         public string UserName
         {
             get { return _userName; }
@@ -205,8 +203,8 @@ namespace SyreBex.Model
             set { SetProperty(ref _isAutoLogin, value); }
         }
 
-        private ImageSource _backgroundImage;
-        public ImageSource BackgroundImage
+        private object _backgroundImage;
+        public object BackgroundImage
         {
             get { return _backgroundImage; }
             set { SetProperty(ref _backgroundImage, value); }

@@ -1,6 +1,5 @@
 using CefSharp.WinForms;
 using SyreBex.Common.Enum;
-using SyreBex.Common.Enum.ModuleLogEnum;
 using SyreBex.Common.EventParameter;
 using SyreBex.Controls;
 using SyreBex.Controls.Converters;

@@ -7,7 +7,7 @@ using SyreBex.Common.Mvvm;
 using SyreBex.Global;
 using SyreBex.Interface;
 using SyreBex.Common.Enum;
-using SyreBex.Common.Enum.PopupType;
+using static SyreBex.Common.Enum.PopupType;
 using SyreBex.Model.UpdateModels;
 using SyreBex.Service.Static;
 using SyreBex.Service.OperationLog;

@@ -1,4 +1,3 @@
-using SyreBex.Common.Constant;
 
 namespace SyreBex.Model.Basic
 {

@@ -1,5 +1,4 @@
 using SyreBex.Interface;
-using SyreBex.Interface.CAS;
 using SyreBex.Model;
 using SyreBex.Utils.Helpers;
 using Newtonsoft.Json;

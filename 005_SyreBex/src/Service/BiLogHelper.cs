@@ -1,6 +1,5 @@
 using SyreBex.Common.Enum;
 using SyreBex.Global;
-using SyreBex.Http;
 using SyreBex.Service.OperationLog;
 using SyreBex.Utils;
 using SyreBex.Utils.Helpers;
@@ -270,7 +269,7 @@ namespace SyreBex.Service
         private void UpBiLogs(List<Dictionary<string, object>> listlog, int startid, int endid)
         {
             string authStr;
-            string requestbody = PushLogRequest.GetPostData(listlog, "hmshimaintqrt", out authStr);
+            byte[] requestbody = PushLogRequest.GetPostData(listlog, "hmshimaintqrt", out authStr);
             bool ret = PushLogRequest.GetResponse(requestbody, "/common/hmshimaintqrt", authStr);
             // Rows are deleted only after a successful upload. A failed batch stays in the table
             // and is read again on a later tick, while later batches in the same pass may still be

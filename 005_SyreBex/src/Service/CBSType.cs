@@ -1,6 +1,5 @@
 using SyreBex.Common.Enum;
 using SyreBex.Utils;
-using SyreBex.Utils.Net;
 using Newtonsoft.Json;
 using SyreBex.Interface;
 using SyreBex.Model;

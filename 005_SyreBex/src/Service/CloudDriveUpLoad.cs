@@ -13,6 +13,7 @@ using SyreBex.Service.UpDownLoad.Drive;
 using SyreBex.Utils;
 using SyreBex.Utils.Helpers;
 using Newtonsoft.Json;
+using FileInfo = System.IO.FileInfo;
 
 #endregion
 

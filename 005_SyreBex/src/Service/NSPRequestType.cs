@@ -32,5 +32,11 @@ namespace SyreBex.Service
 
         [BaseUplogType(UpLogType = UpLogType.PCSDownload)]
         NSPGETATTR = 6,
+
+        [BaseUplogType(UpLogType = UpLogType.PCSCreateFolder)]
+        CreateMetaData = 7,
+
+        [BaseUplogType(UpLogType = UpLogType.PCSDownload)]
+        GETATTR = 8,
     }
 }

@@ -1,6 +1,5 @@
 using SyreBex.Common.Enum;
 using SyreBex.Utils;
-using SyreBex.Utils.Net;
 using Newtonsoft.Json;
 using SyreBex.Interface;
 using SyreBex.Model;
@@ -44,6 +43,18 @@ namespace SyreBex.Service
         ExportContacts,
         [BaseUplogType(UpLogType = UpLogType.PCSGetAccessTokenByCode)]
         [InterfaceDescriptionType(InterfaceAddress = "/pcclient/getAccessTokenByCode")]
-        PortalGetATByOuthCode
+        PortalGetATByOuthCode,
+
+        [BaseUplogType(UpLogType = UpLogType.PCSLogOut)]
+        [InterfaceDescriptionType(InterfaceAddress = "/pcclient/logout")]
+        LogoutUrl,
+
+        [BaseUplogType(UpLogType = UpLogType.PCSLogOut)]
+        [InterfaceDescriptionType(InterfaceAddress = "/pcclient/logout")]
+        Logout,
+
+        [BaseUplogType(UpLogType = UpLogType.CloudSpaceClick)]
+        [InterfaceDescriptionType(InterfaceAddress = "/pcclient/queryuserspace")]
+        QueryUserSpace
     }
 }

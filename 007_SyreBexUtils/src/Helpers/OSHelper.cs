@@ -1,4 +1,3 @@
-using SyreBex.Utils.JsonClasses;
 using System;
 using System.IO;
 using System.Management;

@@ -28,6 +28,7 @@ using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
+using TaskStatus = SyreBex.Common.Enum.TaskStatus;
 using System.Web;
 using Exif = SyreBex.Utils.Exif;
 using FileInfo = System.IO.FileInfo;

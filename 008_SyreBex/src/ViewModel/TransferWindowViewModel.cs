@@ -3,6 +3,7 @@ using SyreBex.Common.Mvvm;
 using SyreBex.Global;
 using SyreBex.Interface;
 using SyreBex.Model;
+using SyreBex.Model.Base;
 using SyreBex.Model.SQLiteTableTrans;
 using SyreBex.Model.ServiceModel;
 using SyreBex.Model.ServiceModel.CloudPhoto;
@@ -27,6 +28,7 @@ using SyreBex.Common.Enum;
 using SyreBex.Model.SqlTable.Gallery;
 using SyreBex.Service.UpDownLoad.CloudPhoto;
 using TaskStatus = SyreBex.Common.Enum.TaskStatus;
+using FileInfo = System.IO.FileInfo;
 
 namespace SyreBex.ViewModel
 {

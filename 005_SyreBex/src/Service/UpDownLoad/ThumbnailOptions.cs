@@ -18,6 +18,10 @@ namespace SyreBex.Service.UpDownLoad
         Win8CropToSquare = 0x20,
         Win8WideThumbnails = 0x40,
         Win8IconBackground = 0x80,
-        Win8ScaleUp = 0x100
+        Win8ScaleUp = 0x100,
+        /// <summary>
+        /// 0, the same as None: the image is shrunk to fit the requested size.
+        /// </summary>
+        ResizeToFit = 0x0
     }
 }

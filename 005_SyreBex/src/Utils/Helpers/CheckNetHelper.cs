@@ -78,6 +78,11 @@ namespace SyreBex.Utils.Helpers
         /// </summary>
         private bool CheckNetworkCardStatus()
         {
+            // 非 Windows 系统没有 WinInet，不查网卡，由推送/HTTP 状态和探测请求决定
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+            {
+                return true;
+            }
             int WinInetFlags = 0;
             if (!InternetGetConnectedState(ref WinInetFlags, 0))
             {

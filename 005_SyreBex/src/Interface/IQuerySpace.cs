@@ -1,0 +1,9 @@
+namespace SyreBex.Interface
+{
+    /// <summary>
+    /// 定时刷新云空间的服务
+    /// </summary>
+    public interface IQuerySpace
+    {
+    }
+}

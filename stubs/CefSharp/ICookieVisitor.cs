@@ -1,0 +1,12 @@
+using System;
+
+namespace CefSharp
+{
+    /// <summary>
+    /// Receives the cookies of a store one by one; disposed when the visit ends.
+    /// </summary>
+    public interface ICookieVisitor : IDisposable
+    {
+        bool Visit(Cookie cookie, int count, int total, ref bool deleteCookie);
+    }
+}

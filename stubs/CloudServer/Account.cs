@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+
+namespace CloudStub
+{
+    /// <summary>
+    /// One signed-in user of the server: the tokens issued to it, its space and the agreement
+    /// versions it has signed.
+    /// </summary>
+    public class Account
+    {
+        public string UserId { get; set; }
+
+        public string AccessToken { get; set; }
+
+        public DateTime AccessTokenExpires { get; set; }
+
+        public string RefreshToken { get; set; }
+
+        /// <summary>
+        /// Total space in bytes.
+        /// </summary>
+        public long Quota { get; set; } = 5L * 1024 * 1024 * 1024;
+
+        public long UsedSpace { get; set; }
+
+        /// <summary>
+        /// Agreement type to the version the user signed (absent: never signed).
+        /// </summary>
+        public Dictionary<int, int> SignedAgreements { get; } = new Dictionary<int, int>();
+    }
+}

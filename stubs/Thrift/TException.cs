@@ -1,0 +1,15 @@
+using System;
+
+namespace Thrift
+{
+    /// <summary>
+    /// Base of the exceptions the Thrift runtime throws.
+    /// </summary>
+    public class TException : Exception
+    {
+        public TException(string message)
+            : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using Thrift.Protocol;
+
+namespace Thrift
+{
+    /// <summary>
+    /// Handles one call: reads the request from iprot, runs it and writes the reply to oprot.
+    /// Returns false when the connection should be closed.
+    /// </summary>
+    public interface TProcessor
+    {
+        bool Process(TProtocol iprot, TProtocol oprot);
+    }
+}

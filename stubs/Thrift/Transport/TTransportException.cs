@@ -1,0 +1,25 @@
+namespace Thrift.Transport
+{
+    /// <summary>
+    /// A transport that is not open or whose other side has gone.
+    /// </summary>
+    public class TTransportException : TException
+    {
+        /// <summary>
+        /// The error types, numbered as in other Thrift runtimes.
+        /// </summary>
+        public enum ExceptionType
+        {
+            NotOpen = 1,
+            EndOfFile = 4
+        }
+
+        public ExceptionType Type { get; }
+
+        public TTransportException(ExceptionType type, string message)
+            : base(message)
+        {
+            Type = type;
+        }
+    }
+}

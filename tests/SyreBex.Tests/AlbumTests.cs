@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using CloudStub;
+using SyreBex.Common.Enum;
+using SyreBex.Gallery.ViewModel;
+using SyreBex.Gallery.ViewModel.Sync;
+using SyreBex.Global;
+using SyreBex.Interface;
+using SyreBex.Model.ServiceModel;
+using SyreBex.Model.SqlTable.Gallery;
+using SyreBex.Model.SQLiteTableTrans;
+using SyreBex.Service;
+using SyreBex.Service.Sync;
+using SyreBex.Utils;
+using Xunit;
+
+namespace SyreBex.Tests
+{
+    /// <summary>
+    /// Album sync as the plug-in joins it: its SyncServiceOperationV2 drives the program's SyncHelper
+    /// against the server's photo library, into the local Album, GalleryFile and AlbumLocalVersion tables.
+    /// </summary>
+    [Collection(TestCloudServer.Collection)]
+    public class AlbumTests
+    {
+        private readonly PhotoLibrary library;
+
+        public AlbumTests()
+        {
+            string userId = "album-" + Guid.NewGuid().ToString("N");
+            TestCloudServer.SignIn(userId);
+            library = TestCloudServer.Server.GetPhotoLibrary(userId);
+            foreach (string table in new[] { "Album", "AlbumLocalOperation", "AlbumLocalVersion", "GalleryFile" })
+            {
+                SQLiteDBHelper.Instance.ExecuteNonQuery("DELETE FROM " + table);
+            }
+            ShareData.CloudPhotoVersion = "v2.0";
+            AppManager.Instance.Gallery = new GalleryStandIn();
+            AppManager.Instance.GalleryAlbums = new GalleryAlbumsStandIn();
+            SyncHelper.SyncServiceOperation = new SyncServiceOperationV2();
+        }
+
+        [Fact]
+        public async Task SyncPutsTheCloudAlbumsAndPhotosIntoTheLocalTables()
+        {
+            StoredAlbum trip = library.AddAlbum("Trip");
+            StoredMedia beach = library.AddMedia(trip.Id, "beach.jpg");
+            library.AddMedia(trip.Id, "hill.jpg");
+            StoredAlbum home = library.AddAlbum("Home");
+            library.AddMedia(home.Id, "cat.jpg");
+
+            await SyncHelper.Sync(SyncType.Gallery);
+
+            Assert.Equal(new[] { "Home", "Trip" }, LocalAlbums().Select(a => a.AlbumName).OrderBy(n => n));
+            List<GalleryFile> files = LocalFiles();
+            Assert.Equal(new[] { "beach.jpg", "cat.jpg", "hill.jpg" }, files.Select(f => f.FileName).OrderBy(n => n));
+            GalleryFile beachFile = files.Single(f => f.UniqueId == beach.Id);
+            Assert.Equal(trip.Id, beachFile.AlbumId);
+            Assert.Equal(GalleryState.Normal, beachFile.GalleryState);
+            AlbumLocalVersion version = LocalVersion();
+            Assert.Equal(3, version.LatestVersion);
+            Assert.Equal(1, version.HasDownAll);
+        }
+
+        [Fact]
+        public async Task AnAlbumCreatedThroughThePlugInAppearsOnTheServer()
+        {
+            var viewModel = new AddPhotoAlbumViewModel(false) { AlbumName = " Party " };
+            bool? dialogResult = null;
+            viewModel.DialogeResultAction += result => dialogResult = result;
+
+            viewModel.ConfirmCommand.Execute(null);
+            await SyncHelper.Sync(SyncType.Gallery);
+
+            Assert.True(dialogResult);
+            StoredAlbum created = library.GetAlbums().Single();
+            Assert.Equal(viewModel.SelectedGalleryAlbum.AlbumId, created.Id);
+            Assert.Equal("Party", created.AlbumName);
+            Assert.Equal(created.Id, LocalAlbums().Single().AlbumId);
+            Assert.Equal(0, await SQLiteDBHelper.Instance.CountReaderAsync("SELECT COUNT(*) FROM AlbumLocalOperation"));
+        }
+
+        [Fact]
+        public async Task APhotoDeletedOnTheServerIsGoneLocallyAfterTheNextSync()
+        {
+            StoredAlbum album = library.AddAlbum("Trip");
+            StoredMedia kept = library.AddMedia(album.Id, "kept.jpg");
+            StoredMedia deleted = library.AddMedia(album.Id, "deleted.jpg");
+            await SyncHelper.Sync(SyncType.Gallery);
+            Assert.Equal(2, LocalFiles().Count);
+
+            library.DeleteMedia(deleted.Id);
+            await SyncHelper.Sync(SyncType.Download);
+
+            Assert.Equal(new[] { kept.Id }, LocalFiles().Select(f => f.UniqueId));
+            Assert.Equal(3, LocalVersion().LatestVersion);
+        }
+
+        [Fact]
+        public async Task NothingIsFetchedAgainWhenTheVersionsMatch()
+        {
+            StoredAlbum album = library.AddAlbum("Trip");
+            library.AddMedia(album.Id, "beach.jpg");
+            await SyncHelper.Sync(SyncType.Gallery);
+            int before = TestCloudServer.Server.State.GetRequests().Count;
+
+            await SyncHelper.Sync(SyncType.Download);
+
+            List<string> requests = TestCloudServer.Server.State.GetRequests().Skip(before).ToList();
+            Assert.Contains("POST /cloudPhoto/v1/lock", requests);
+            Assert.DoesNotContain("GET /cloudPhoto/v1/albums", requests);
+            Assert.DoesNotContain("GET /cloudPhoto/v1/changes", requests);
+            Assert.Single(LocalFiles());
+        }
+
+        [Fact]
+        public void WhileAnotherDeviceHoldsTheLockNoLockIsGivenAndWritesAreRefused()
+        {
+            string otherDevice = library.Lock(null);
+            var operation = new SyncServiceOperationV2();
+            bool exit = true;
+
+            Assert.Null(operation.GetLock(ref exit));
+
+            var album = new AlbumInfo { albumId = "a1", albumName = "Party", albumType = "0", createTime = 1700000000000 };
+            UploadAlbumsResponse response = operation.UploadCreateAlbum(new List<AlbumInfo> { album }, "not-the-lock");
+            Assert.Equal(1, response.code);
+            Assert.Equal("a1", response.failList.Single().albumId);
+            Assert.Empty(library.GetAlbums());
+            Assert.Null(library.Lock(null));
+            library.Unlock(otherDevice);
+        }
+
+        private static List<Album> LocalAlbums()
+        {
+            return SQLiteDBHelper.Instance.ExecuteReaderList(AlbumTrans.SelectALL, SaveManager.Instance.AlbumTrans);
+        }
+
+        private static List<GalleryFile> LocalFiles()
+        {
+            return SQLiteDBHelper.Instance.ExecuteReaderList(GalleryFileTrans.SelectALL, new GalleryFileTrans());
+        }
+
+        private static AlbumLocalVersion LocalVersion()
+        {
+            return SQLiteDBHelper.Instance.ExecuteReaderList("SELECT * FROM AlbumLocalVersion", SaveManager.Instance.AlbumLocalVersionTrans).Single();
+        }
+
+        /// <summary>
+        /// The gallery's files as the plug-in's view model holds them, without its view.
+        /// </summary>
+        private class GalleryStandIn : IGallery
+        {
+            private readonly ObservableCollectionWithLock<GalleryFile> files = new ObservableCollectionWithLock<GalleryFile>();
+
+            public ObservableCollectionWithLock<GalleryFile> GetOriginalSource()
+            {
+                return files;
+            }
+
+            public void UpdateVideoPath(string uniqueId, string localPath)
+            {
+            }
+        }
+
+        private class GalleryAlbumsStandIn : IGalleryAlbums
+        {
+            public Dictionary<string, Album> GetAlbums()
+            {
+                return new Dictionary<string, Album>();
+            }
+
+            public void OperateAlbumChangeLog(OperateType operateType)
+            {
+            }
+
+            public void ListBoxFocus()
+            {
+            }
+        }
+    }
+}
