@@ -7,7 +7,6 @@ using System.Windows;
 using SyreBex.Controls;
 using SyreBex.Controls.Properties;
 using SyreBex.Utils.Helpers;
-using ResourceHelper = SyreBex.Utils.Helpers.ResourceHelper;
 using SyreBex.Common.Enum;
 using SyreBex.Service.OperationLog;
 using SyreBex.Service;

@@ -16,7 +16,6 @@ using System.Diagnostics;
 using System.Windows.Threading;
 using SyreBex.Service.SyncCommunicate;
 using SyreBex.WebBrowser;
-using SyreBex.Service.Others;
 using SyreBex.Utils;
 using SyreBex.Update;
 

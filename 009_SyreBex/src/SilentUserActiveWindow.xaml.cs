@@ -1,9 +1,7 @@
 using SyreBex.Controls;
 using SyreBex.Global;
 using SyreBex.Interface;
-using SyreBex.Properties;
 using SyreBex.Service;
-using SyreBex.Service.LogManagement;
 using SyreBex.Service.OperationLog;
 using SyreBex.Service.Static;
 using SyreBex.Utils.Helpers;

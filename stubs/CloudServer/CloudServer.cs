@@ -113,7 +113,7 @@ namespace CloudStub
                             CollectLogs(context, path.Substring("/common/".Length), body);
                             break;
                         default:
-                            if (!HandleCloudPhoto(context, path, body) && !HandleUpdate(context, path, body) && !HandleFeedback(context, path, body))
+                            if (!HandleUserStatus(context, path, body) && !HandleCloudPhoto(context, path, body) && !HandleUpdate(context, path, body) && !HandleFeedback(context, path, body) && !HandleDrive(context, path, body) && !HandleLogin(context, path, body))
                             {
                                 Reply(context, 404, new { error = "no such endpoint: " + path });
                             }
@@ -169,7 +169,7 @@ namespace CloudStub
                 Reply(context, 401, new { error = "invalid access token" });
                 return;
             }
-            Reply(context, 200, new { allStorage = account.Quota, usedSpace = account.UsedSpace });
+            Reply(context, 200, new { allStorage = account.Quota, usedSpace = UsedSpaceOf(account) });
         }
 
         /// <summary>
@@ -190,6 +190,9 @@ namespace CloudStub
                     break;
                 case "queryOrderPage":
                     Reply(context, 200, new { resultCode = 0, Orders = new object[0] });
+                    break;
+                case "queryUserSpace":
+                    QueryServiceSpace(context, account);
                     break;
                 default:
                     Reply(context, 200, new { resultCode = 1, resultDesc = "unknown cmd" });

@@ -1,3 +1,5 @@
+using SyreBex.Common.Enum;
+
 namespace SyreBex.Interface
 {
     /// <summary>
@@ -35,5 +37,25 @@ namespace SyreBex.Interface
         void OpenDataMigratingWindow();
 
         void CloseDataMigratingWindow();
+
+        /// <summary>
+        /// 按通知配置显示顶部横幅
+        /// </summary>
+        void ShowTopBanner();
+
+        /// <summary>
+        /// 按通知配置弹出通知，弹出时返回 true
+        /// </summary>
+        bool ShowNotice();
+
+        /// <summary>
+        /// 隐藏由该触发类型显示的横幅和通知
+        /// </summary>
+        void HideAllNotice(NoticeTriggerType triggerType);
+
+        /// <summary>
+        /// 显示通知详情
+        /// </summary>
+        void ShowNoticeDetail();
     }
 }

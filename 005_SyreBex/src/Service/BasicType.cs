@@ -21,6 +21,14 @@ namespace SyreBex.Service
 
         [BaseUplogType(UpLogType = UpLogType.PCSSync)]
         [InterfaceDescriptionType(InterfaceAddress = "/HiCloudUserFoundationService/PC/changeUserStatus")]
-        ChangeUserStatus
+        ChangeUserStatus,
+
+        [BaseUplogType(UpLogType = UpLogType.PCSSync)]
+        [InterfaceDescriptionType(InterfaceAddress = "/HiCloudUserFoundationService/PC/userDeviceRegister")]
+        UserDeviceRegister,
+
+        [BaseUplogType(UpLogType = UpLogType.PCSSync)]
+        [InterfaceDescriptionType(InterfaceAddress = "/HiCloudUserFoundationService/PC/sysConfInit")]
+        SysConfInit
     }
 }

@@ -15,9 +15,20 @@ namespace SyreBex.ViewModel
     /// </summary>
     public abstract class BaseCloudTaskListViewModel<T, V> : BaseListViewModel<T, V> where T : CloudTaskViewModel<V> where V : CloudTask, new()
     {
+        private Visibility _loadingVisibility;
+
         protected BaseCloudTaskListViewModel()
         {
             TaskManager<V>.Instance.TaskCompelete += Instance_TaskCompelete;
+        }
+
+        /// <summary>
+        /// 登录后从任务表载入任务期间显示载入中
+        /// </summary>
+        public Visibility LoadingVisibility
+        {
+            get { return _loadingVisibility; }
+            set { SetProperty(ref _loadingVisibility, value); }
         }
 
         public event Action<ITaskAction<V>, bool> TaskToCompleteList;

@@ -4,7 +4,6 @@ using SyreBex.Model;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
-using System.Windows;
 
 namespace SyreBex.ViewModel
 {
@@ -24,10 +23,6 @@ namespace SyreBex.ViewModel
         private int _totalCount;
         private long _totalSize;
 
-        /// <summary>
-        /// Visibility 以整数保存，视图模型在没有 WPF 的环境（测试）中也能创建
-        /// </summary>
-        private int _loadingVisibility;
         private bool clearing;
 
         protected BaseListViewModel()
@@ -54,12 +49,6 @@ namespace SyreBex.ViewModel
         {
             get { return _totalSize; }
             set { SetProperty(ref _totalSize, value); }
-        }
-
-        public Visibility LoadingVisibility
-        {
-            get { return (Visibility)_loadingVisibility; }
-            set { SetProperty(ref _loadingVisibility, (int)value); }
         }
 
         public PromptModel PromptModel { get; } = new PromptModel();

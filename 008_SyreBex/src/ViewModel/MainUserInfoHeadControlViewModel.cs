@@ -1,5 +1,3 @@
-using Cloud.Model;
-using Cloud.Service;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

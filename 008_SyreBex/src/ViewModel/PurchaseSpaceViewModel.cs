@@ -3,12 +3,12 @@ using SyreBex.Common.EventParameter;
 using SyreBex.Common.Mvvm;
 using SyreBex.Global;
 using SyreBex.Model;
+using SyreBex.Portal;
 using SyreBex.Service;
 using SyreBex.Service.Static;
 using SyreBex.Utils.Helpers;
 using System;
 using System.Net;
-using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
 
@@ -19,8 +19,6 @@ namespace SyreBex.ViewModel
         #region property
 
         private int ReLoginCount = 0;
-
-        private const string BUSSINESS_PATH = "SyreBex.Portal.Business";
 
         public PurchaseSpaceModel Model { get; private set; }
 
@@ -227,25 +225,7 @@ namespace SyreBex.ViewModel
 
         private void PortalCallPC(PortalCallPCEventArgs e)
         {
-            if (e != null)
-            {
-                //反射应用程序集中的类
-                Type CallType = Assembly.GetExecutingAssembly().GetType(BUSSINESS_PATH + "." + e.Proxy);
-                if (CallType != null)
-                {
-                    //获取方法
-                    MethodInfo CallMethodInfo = CallType.GetMethod(e.MethodName);
-                    //创建实例
-                    object Instance = Activator.CreateInstance(CallType);
-                    if (CallMethodInfo != null)
-                    {
-                        if (e.ArrParams.Length > 0)
-                        {
-                            CallMethodInfo.Invoke(Instance, e.ArrParams);
-                        }
-                    }
-                }
-            }
+            PortalCaller.Call(e);
         }
         #endregion
     }

@@ -1,0 +1,27 @@
+using SyreBex.Controls;
+using SyreBex.Global;
+using System.Windows;
+
+namespace SyreBex
+{
+    /// <summary>
+    /// PCAdvertisement.xaml 的交互逻辑：容量活动弹窗的简单替身，只有一个打开购买空间页的按钮（活动内容不显示）
+    /// </summary>
+    public partial class PCAdvertisement : CommonWindow
+    {
+        public PCAdvertisement()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Opens the purchase page on the campaign offer from the popup channel (channel=2), which
+        /// also records when the campaign popup was answered.
+        /// </summary>
+        private void Button_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+            AppManager.Instance.App?.ShowPurchaseSpaceWindow("capacity=2048&productType=1&channel=2");
+        }
+    }
+}

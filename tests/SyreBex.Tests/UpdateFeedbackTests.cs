@@ -1,0 +1,178 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using CloudStub;
+using ICSharpCode.SharpZipLib.Zip;
+using Newtonsoft.Json;
+using SyreBex.Common.Helpers;
+using SyreBex.Global;
+using SyreBex.Model;
+using SyreBex.Model.UpdateModels;
+using SyreBex.Service;
+using SyreBex.Service.FeedBackLogRequest;
+using Xunit;
+
+namespace SyreBex.Tests
+{
+    [Collection(TestCloudServer.Collection)]
+    public class UpdateFeedbackTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "feedback-" + Guid.NewGuid().ToString("N"));
+
+        private static CloudServer Server
+        {
+            get { return TestCloudServer.Server; }
+        }
+
+        private static Version Running
+        {
+            get { return Version.Parse(ShareData.UserPropertiesShow.Version); }
+        }
+
+        public void Dispose()
+        {
+            Server.Release = null;
+            Server.MaxLogSize = 50L * 1024 * 1024;
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void UpdateCheckReportsANewerVersionOnlyWhenTheServerHoldsOne()
+        {
+            string newer = new Version(Running.Major + 1, 0, 0, 0).ToString();
+            Server.Release = new ClientRelease { Version = newer, FileName = "Setup.exe", Installer = new byte[] { 1 } };
+
+            UpdateParameterModel found = UpdateSoftwareManager.Instance.RequestCheckUpgrade(CheckUpdaeStatuTimeTypes.Manualcheck);
+            Assert.Equal(UpdateStateTypes.HasNewer, found.UpdateStateType);
+            Assert.Equal(newer, found.Version);
+            Assert.EndsWith("/Setup.exe", found.DownloadUrl);
+            // The tray menu's check speaks the CheckForUpdates_* states.
+            Assert.Equal(UpdateStateTypes.CheckForUpdates_Found_Latest, UpdateSoftwareManager.Instance.RequestCheckUpgrade(CheckUpdaeStatuTimeTypes.UserChecked).UpdateStateType);
+
+            Server.Release.Version = Running.ToString();
+            UpdateParameterModel same = UpdateSoftwareManager.Instance.RequestCheckUpgrade(CheckUpdaeStatuTimeTypes.Manualcheck);
+            Assert.Equal(UpdateStateTypes.NoNewer, same.UpdateStateType);
+            Assert.Null(same.Version);
+        }
+
+        [Fact]
+        public void DownloadedInstallerFailingTheSignatureCheckIsNotRun()
+        {
+            byte[] installer = Encoding.ASCII.GetBytes("MZ unsigned installer");
+            Server.Release = new ClientRelease { Version = new Version(Running.Major + 1, 0).ToString(), FileName = "UnsignedSetup.exe", Installer = installer };
+            UpdateParameterModel model = UpdateSoftwareManager.Instance.RequestCheckUpgrade(CheckUpdaeStatuTimeTypes.Manual);
+
+            long reported = 0;
+            string path = UpdateSoftwareManager.Instance.DownloadInstaller(model, (done, total) => reported = done);
+            Assert.Equal(installer, File.ReadAllBytes(path));
+            Assert.Equal(installer.Length, reported);
+
+            Assert.False(UpdateSoftwareManager.Instance.RunInstaller(path));
+            Assert.False(File.Exists(path));
+        }
+
+        [Fact]
+        public void FeedbackWithLogsArrivesAsAZipHoldingTheLogs()
+        {
+            string logs = Path.Combine(folder, "log");
+            Directory.CreateDirectory(Path.Combine(logs, "old"));
+            File.WriteAllText(Path.Combine(logs, "trace.log"), "trace line");
+            File.WriteAllText(Path.Combine(logs, "old", "error.log"), "error line");
+            string picture = Path.Combine(folder, "screen.png");
+            File.WriteAllBytes(picture, new byte[] { 137, 80, 78, 71 });
+
+            string zip = ZipLogs(logs);
+            GetUploadInfo uploadInfo;
+            string uploadUrl = UploadLog(zip, out uploadInfo);
+            Assert.NotNull(uploadUrl);
+
+            FeedBackAnnexRequest annex = new FeedBackAnnexRequest(InterfaceDescription.FeedBackAnnexUrl) { IsAnnex = true, fileSimpleInfo = new FileSimpleInfo { fileName = "screen.png", filePath = picture } };
+            string attachId = JsonConvert.DeserializeObject<ProblemAnnexFeedbackModel>(annex.GetResponse()).responseData.attachId;
+
+            FeedBackAnnexRequest feedback = new FeedBackAnnexRequest(InterfaceDescription.FeedBackWithAnnexUrl) { Question = "Sync stops", logPath = "logFeedback.zip" };
+            feedback.uploadUrls.Add(new LogZipBean { filename = "logFeedback.zip", url = uploadUrl });
+            feedback.attendId.Add(attachId);
+            Assert.Equal("200", JsonConvert.DeserializeObject<ProblemNewFeedbackModel>(feedback.GetResponse()).responseCode);
+
+            ReceivedFeedback received = Server.GetFeedbacks().Last();
+            Assert.Equal("Sync stops", received.Question);
+            Assert.Equal(new[] { attachId }, received.AttachIds);
+            using (ZipFile file = new ZipFile(new MemoryStream(Server.GetUploadedLog(Assert.Single(received.LogUrls)))))
+            {
+                Assert.Equal("trace line", ReadEntry(file, "log/trace.log"));
+                Assert.Equal("error line", ReadEntry(file, "log/old/error.log"));
+            }
+        }
+
+        [Fact]
+        public void RefusedLogUploadIsNotReportedAsUploaded()
+        {
+            string logs = Path.Combine(folder, "log");
+            Directory.CreateDirectory(logs);
+            File.WriteAllText(Path.Combine(logs, "trace.log"), new string('x', 4096));
+            Server.MaxLogSize = 16;
+
+            GetUploadInfo uploadInfo;
+            Assert.Null(UploadLog(ZipLogs(logs), out uploadInfo));
+            Assert.Null(Server.GetUploadedLog(uploadInfo.uploadInfoList[0].uploadUrl));
+        }
+
+        [Fact]
+        public void FeedbackWithoutADescriptionIsRefused()
+        {
+            FeedBackAnnexRequest feedback = new FeedBackAnnexRequest(InterfaceDescription.FeedBackWithAnnexUrl) { Question = "", QusetionContactInformation = "someone@example.com" };
+            int before = Server.GetFeedbacks().Count;
+
+            ProblemNewFeedbackModel answer = JsonConvert.DeserializeObject<ProblemNewFeedbackModel>(feedback.GetResponse());
+
+            Assert.NotEqual("200", answer.responseCode);
+            Assert.Equal(before, Server.GetFeedbacks().Count);
+        }
+
+        /// <summary>
+        /// Stages the logs as the feedback window does (copied into a staging folder, zipped as a whole).
+        /// </summary>
+        private string ZipLogs(string logs)
+        {
+            string staging = Path.Combine(folder, "logFeedback");
+            ZipHelper.CopyDir(logs, Path.Combine(staging, "log"));
+            string zip = Path.Combine(folder, "logFeedback.zip");
+            ZipHelper.CreateZip(staging, zip);
+            return zip;
+        }
+
+        /// <summary>
+        /// The feedback window's log upload chain: upload domain and token, upload address, the upload,
+        /// then the success report. Returns the upload address once the server confirms it, else null.
+        /// The window reaches the upload domain over https; the stub serves it over http.
+        /// </summary>
+        private static string UploadLog(string zip, out GetUploadInfo uploadInfo)
+        {
+            FileSimpleInfo fsi = new FileSimpleInfo { fileName = "logFeedback.zip", filePath = zip };
+            GetUploadserverDomain domain = JsonConvert.DeserializeObject<GetUploadserverDomain>(new FeedBackLogRequest(InterfaceDescription.FeedBackLogUrl + InterfaceDescription.FeedBackLogGetServerDomain + "?appID=1", "", FeedBackLogRequestType.FeedBackLogRequestEnum.getServerDomain, null, fsi).GetResponse());
+            string domainUrl = "http://" + domain.serverDomain;
+            uploadInfo = JsonConvert.DeserializeObject<GetUploadInfo>(new FeedBackLogRequest(domainUrl + InterfaceDescription.FeedBackLogGetUploadInfo + "?appID=1", domain.accessToken, FeedBackLogRequestType.FeedBackLogRequestEnum.getUploadInfo, null, fsi).GetResponse());
+            string uploadUrl = uploadInfo.uploadInfoList[0].uploadUrl;
+            if (new FeedBackUploadLogRequest(uploadUrl, uploadInfo, fsi, "obs.storage.example").GetResponse() != "OK")
+            {
+                return null;
+            }
+            UploadLogSuccess success = JsonConvert.DeserializeObject<UploadLogSuccess>(new FeedBackLogRequest(domainUrl + InterfaceDescription.FeedBackLogUploadSuccessInfo + "?appID=1", domain.accessToken, FeedBackLogRequestType.FeedBackLogRequestEnum.uploadSuccess, uploadInfo, fsi).GetResponse());
+            return success.reason == "success" ? uploadUrl : null;
+        }
+
+        private static string ReadEntry(ZipFile file, string name)
+        {
+            ZipEntry entry = file.GetEntry(name);
+            Assert.NotNull(entry);
+            using (StreamReader reader = new StreamReader(file.GetInputStream(entry)))
+            {
+                return reader.ReadToEnd();
+            }
+        }
+    }
+}
