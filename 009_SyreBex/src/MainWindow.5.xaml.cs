@@ -6,8 +6,6 @@ using SyreBex.Controls.Converters;
 using SyreBex.Service;
 using SyreBex.Utils;
 using SyreBex.Utils.Helpers;
-using SyreBex.Service.Others;
-using SyreBex.Model.ServiceModel.Others;
 using SyreBex.ViewModel;
 using SyreBex.Interface;
 using SyreBex.Service.SyncCommunicate;

@@ -10,32 +10,22 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
 
-using SyreBex.Cef;
 using SyreBex.Common.Enum;
 using SyreBex.Common.Mvvm;
 using SyreBex.Controls;
 using SyreBex.Global;
-using SyreBex.Gallery;
 using SyreBex.Interface;
 using SyreBex.Model;
 using SyreBex.Model.ServiceModel;
 using SyreBex.Service;
-using SyreBex.Service.Event;
-using SyreBex.Service.Herald;
 using SyreBex.Service.OperationLog;
 using SyreBex.Service.Static;
-using SyreBex.Utils.Commands;
-using SyreBex.Utils.Converters;
-using SyreBex.Utils.CWINet;
-using SyreBex.Utils.Utils;
 using SyreBex.ViewModel;
 using System.Windows.Shell;
 
 using SyreBex.Utils;
 using SyreBex.Model.OM;
 using SyreBex.Utils.Helpers;
-using SyreBex.Utils.AssertLanguageUtils;
-using SyreBex.Utils.Database;
 using SyreBex.WebBrowser;
 
 namespace SyreBex

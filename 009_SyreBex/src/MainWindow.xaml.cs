@@ -17,35 +17,18 @@ using SyreBex.Utils.Helpers;
 using SyreBex.Service;
 using SyreBex.Service.Static;
 using SyreBex.Service.SyncCommunicate;
-using SyreBex.Service.BasicAction;
-using SyreBex.Service.ToastProvider;
 using SyreBex.Service.UpDownLoad;
-using SyreBex.Service.SyncProtocol;
-using SyreBex.Service.Xml.Notice;
-using SyreBex.Utils.SimpleLog;
-using SyreBex.Service.DataBaseService.DataProvider;
 using System.Windows.Input;
 using SyreBex.Common.Enum;
 using SyreBex.Common.Mvvm;
-using SyreBex.Interface.File;
-using SyreBex.Interface.File.AlbumSffix;
-using SyreBex.Interface.File.Cloud;
 using SyreBex.Common;
 using SyreBex.Common.EventParameter;
 using SyreBex.Utils.SyncDriver;
-using SyreBex.Service.OfflineNotice.OfflineService;
-using SyreBex.Service.OfflineNotice.OfflineTools;
 using SyreBex.Service.OperationLog;
 using SyreBex.Common.VirtualizingCollection;
 using SyreBex.Update;
-using SyreBex.Utils.FileUtils;
-using SyreBex.Service.IDManager.ControllManager;
-using SyreBex.Utils.IDEncryption;
-using SyreBex.Service.OfflineNotice;
-using SyreBex.Service.OperationLog.ProtocolResultModel;
 
 using Microsoft.Win32;
-using SyreBex.Service.OperationLog.OperationType.OperateLogType;
 
 namespace SyreBex
 {

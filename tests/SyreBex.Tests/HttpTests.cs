@@ -80,7 +80,12 @@ namespace SyreBex.Tests
 
             BiLogManager.Instance.OperateLog(UpLogType.UpdataLog, new Dictionary<string, object> { { "step", "check" } });
 
-            LogBatch batch = await WaitFor(() => Server.State.GetLogBatches().LastOrDefault(b => b.Events.Any(e => (string)e["UserId"] == "bi-user")));
+            // The timer may already run at its long period, started by an earlier test: check as its tick does.
+            LogBatch batch = await WaitFor(() =>
+            {
+                BiLogHelper.Instance.CheckBiLogs();
+                return Server.State.GetLogBatches().LastOrDefault(b => b.Events.Any(e => (string)e["UserId"] == "bi-user"));
+            });
             Assert.Equal("hmshimaintqrt", batch.ServiceId);
             JObject log = (JObject)Assert.Single(batch.Events, e => (string)e["UserId"] == "bi-user");
             Assert.Equal("UpdataLog", (string)log["Action"]);

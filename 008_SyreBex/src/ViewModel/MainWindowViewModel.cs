@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using SyreBex.Common.Enum;
+using SyreBex.Common.Mvvm;
+using SyreBex.Global;
+using SyreBex.Model;
+
+namespace SyreBex.ViewModel
+{
+    /// <summary>
+    /// 主窗口: module switching, masks and the requests the main window carries out for it.
+    /// </summary>
+    public class MainWindowViewModel : BindableBase
+    {
+        private Visibility _mainModuleUIVisibility = Visibility.Visible;
+        private Visibility _maskVisibility = Visibility.Collapsed;
+        private Visibility _maskOpenWaitingWindowVisibility = Visibility.Collapsed;
+        private Visibility _pcadVisibility = Visibility.Collapsed;
+
+        public MainWindowViewModel()
+        {
+            MainWindowIndexControlViewModel = new MainWindowIndexControlViewModel();
+            Model = new MainWindowModel();
+            PortalViewModel = new PortalViewModel();
+            RefreshRequest = new InteractionRequest<Notification>();
+        }
+
+        public event Action<bool> ConfirmLogOut;
+        public event Action<bool, bool> LogOut;
+        public event Action LogOutHasTransferTaskAction;
+        public event Action ActiveOpenSyncDiskWindowAction;
+        public event Action ActiveSyncDiskToastAction;
+        public event Action ShowTransferWindowAction;
+        public event Action PauseTasksNotificationEnabledAction;
+        public event Action ShowSetupWindowAction;
+        public event Action<Action<string>> ShowExportFolderBrowserDialogAction;
+        public event Action<PopupType.PopupEnum, string> ExportLoadingAction;
+        public event Action<PageType> ChangeModulesAction;
+        public event Action<PageType> WebModulesLoadedAction;
+        public event Action StopTaskShowMessageWindowAction;
+
+        public MainWindowIndexControlViewModel MainWindowIndexControlViewModel { get; private set; }
+
+        /// <summary>
+        /// 传输列表（与传输窗口共用）
+        /// </summary>
+        public TransferWindowViewModel TransferWindowViewModel { get; set; }
+
+        public MainWindowModel Model { get; private set; }
+
+        public PortalViewModel PortalViewModel { get; private set; }
+
+        /// <summary>
+        /// 让门户页执行脚本方法（Method/Parameter）
+        /// </summary>
+        public InteractionRequest<Notification> RefreshRequest { get; private set; }
+
+        /// <summary>
+        /// 门户页面的 cookie
+        /// </summary>
+        public Dictionary<string, string> DicCookies { get; set; }
+
+        /// <summary>
+        /// 门户页需要重新加载
+        /// </summary>
+        public bool IsRefresh { get; set; }
+
+        public Visibility MainModuleUIVisibility
+        {
+            get { return _mainModuleUIVisibility; }
+            set { SetProperty(ref _mainModuleUIVisibility, value); }
+        }
+
+        public Visibility MaskVisibility
+        {
+            get { return _maskVisibility; }
+            set { SetProperty(ref _maskVisibility, value); }
+        }
+
+        public Visibility MaskOpenWaitingWindowVisibility
+        {
+            get { return _maskOpenWaitingWindowVisibility; }
+            set { SetProperty(ref _maskOpenWaitingWindowVisibility, value); }
+        }
+
+        public Visibility PCADVisibility
+        {
+            get { return _pcadVisibility; }
+            set { SetProperty(ref _pcadVisibility, value); }
+        }
+
+        /// <summary>
+        /// 托盘/菜单的登出：有传输任务时先询问，否则直接登出
+        /// </summary>
+        public void On_LogInOrOut(bool isLogOut)
+        {
+            var transfer = TransferWindowViewModel;
+            if (isLogOut && transfer != null && (transfer.UploadingCount > 0 || transfer.DownloadingCount > 0))
+            {
+                LogOutHasTransferTaskAction?.Invoke();
+                return;
+            }
+            ConfirmLogOut?.Invoke(isLogOut);
+        }
+
+        /// <summary>
+        /// 切换用户：保留登录信息登出
+        /// </summary>
+        public void ChangeUser()
+        {
+            LogOut?.Invoke(true, false);
+        }
+
+        /// <summary>
+        /// 最近操作设备：门户页读取
+        /// </summary>
+        public void GetLastOperationDevices()
+        {
+            RefreshRequest.Raise(new Notification { Method = "GetLastOperationDevices", Parameter = new object[0] });
+        }
+
+        /// <summary>
+        /// 首次进入页面时通知门户页打开设备开关
+        /// </summary>
+        public void SetDeviceSwitch(PageType pageType)
+        {
+            RefreshRequest.Raise(new Notification { Method = "SetDeviceSwitch", Parameter = new object[] { pageType.ToString() } });
+        }
+    }
+}
