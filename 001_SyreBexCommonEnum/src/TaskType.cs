@@ -12,7 +12,10 @@ namespace SyreBex.Common.Enum
         CloudFileDownload,
         SaveFileToCloudDisk,
         DriveCloudDiskDownload,
-        SyncDownLoad,
+        /// <summary>
+        /// 云盘下载：传输窗口以 DriveCloudDiskDownload 建任务，下载时按 SyncDownLoad 走云盘路径，二者同值
+        /// </summary>
+        SyncDownLoad = DriveCloudDiskDownload,
         DeleteStartAll
     }
 }

@@ -147,7 +147,7 @@ namespace SyreBex.Tests
             ShareData.UserPropertiesShow.DownLoadFolder = folder;
             var task = new DownloadTask
             {
-                TaskType = TaskType.SyncDownLoad,
+                TaskType = TaskType.DriveCloudDiskDownload,
                 TransferId = Guid.NewGuid().ToString(),
                 FileName = "Galvorio Drive" + Path.DirectorySeparatorChar + "photo.raw",
                 StartTime = DateTime.Now,
