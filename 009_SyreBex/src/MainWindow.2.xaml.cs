@@ -343,7 +343,7 @@ namespace SyreBex
                         SetMainWindowTitleLeftBackground(PageType.MediaAlbum);
 
                         var component = gdModule.Content as Control;
-                        if (component is Gallery.Gallery)
+                        if (component?.GetType().FullName == "SyreBex.Gallery.Gallery")
                         {
                             // The album state is refreshed only on the first entry after a
                             // language change. LoadNativeModule clears the flag on the other path.

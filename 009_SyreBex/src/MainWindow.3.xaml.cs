@@ -17,6 +17,7 @@ using SyreBex.ViewModel;
 using SyreBex.WebBrowser;
 using Microsoft.Win32;
 using Path = System.IO.Path;
+using SyreBex.Model.Base;
 using System;
 using System.Collections.Generic;
 using System.IO;

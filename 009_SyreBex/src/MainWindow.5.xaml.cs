@@ -25,6 +25,7 @@ using SyreBex.Service.Static;
 using WshShortcut = IWshRuntimeLibrary.WshShortcut;
 using SyreBex.Model.Business;
 using SyreBex.Model.ServiceModel;
+using FileInfo = System.IO.FileInfo;
 using SyreBex.Service.OperationLog;
 namespace SyreBex
 {

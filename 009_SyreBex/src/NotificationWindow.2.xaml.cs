@@ -1,6 +1,9 @@
 using SyreBex.Global;
+using SyreBex.Interface;
+using SyreBex.Update;
 using SyreBex.ViewModel;
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Window = System.Windows.Window;
@@ -9,9 +12,10 @@ namespace SyreBex
 {
     /// <summary>
     /// The tray window of the application: it owns the tray icon, whose menu runs the
-    /// NotifyIconViewModel commands, and opens the windows the tray and the main window ask for.
+    /// NotifyIconViewModel commands, and opens the windows the tray and the main window ask for
+    /// (the menu actions of AppManager).
     /// </summary>
-    public partial class NotificationWindow
+    public partial class NotificationWindow : IMenuAction
     {
         private readonly NotifyIconViewModel _viewModel;
 
@@ -72,6 +76,17 @@ namespace SyreBex
             }
             notifyIcon.Text = ShareData.LoginSuccess ? FindResource("MainWindow_Title") as string : ShareData.NotLoginTrayTip;
             notifyIcon.Visible = true;
+        }
+
+        /// <summary>
+        /// 隐藏托盘图标（程序退出前）
+        /// </summary>
+        public void HideNotifyIcon()
+        {
+            if (notifyIcon != null)
+            {
+                notifyIcon.Visible = false;
+            }
         }
 
         /// <summary>
@@ -139,6 +154,26 @@ namespace SyreBex
                 purchaseSpaceWindow.Show();
             }
             purchaseSpaceWindow.Activate();
+        }
+
+        /// <summary>
+        /// 激活已打开的更新下载窗口，没有时返回 false
+        /// </summary>
+        public bool ActiveUpdateDownloadWindow()
+        {
+            Window window = System.Windows.Application.Current.Windows.OfType<UpdateDownloadWindow>().FirstOrDefault();
+            window?.Activate();
+            return window != null;
+        }
+
+        /// <summary>
+        /// 打开关于窗口；已打开时激活它
+        /// </summary>
+        public void ShowAboutWindow()
+        {
+            Window window = System.Windows.Application.Current.Windows.OfType<AboutWindow>().FirstOrDefault() ?? new AboutWindow();
+            window.Show();
+            window.Activate();
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Windows;
 using SyreBex.Common.Enum;
 using SyreBex.Common.Mvvm;
 using SyreBex.Controls;
+using SyreBex.Global;
 using SyreBex.ViewModel;
 
 namespace SyreBex
@@ -20,6 +21,7 @@ namespace SyreBex
         {
             InitializeComponent();
             _viewModel = new TransferWindowViewModel();
+            AppManager.Instance.TransferManager = _viewModel;
             DataContext = _viewModel;
             Closing += TransferWindow_Closing;
         }

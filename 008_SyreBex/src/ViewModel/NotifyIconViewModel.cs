@@ -1,7 +1,6 @@
 using SyreBex.Common.Enum;
 using SyreBex.Common.Mvvm;
 using SyreBex.Global;
-using SyreBex.Interface.API;
 using SyreBex.Model;
 using SyreBex.Model.UpdateModels;
 using System;

@@ -1,0 +1,75 @@
+using System.Data.SQLite;
+using System.Windows;
+using System.Windows.Forms;
+using SyreBex.Controls;
+using SyreBex.Global;
+using SyreBex.Utils;
+
+namespace SyreBex
+{
+    /// <summary>
+    /// 设置窗口：语言、下载目录与自动登录，改动立即保存到 UserProperties 表
+    /// </summary>
+    public partial class SetUpWindow : CommonWindow
+    {
+        public SetUpWindow()
+        {
+            InitializeComponent();
+            language.SelectedValue = ShareData.UserPropertiesShow.Language;
+            downloadFolder.Text = ShareData.UserPropertiesShow.DownLoadFolder;
+            autoLogin.IsChecked = ShareData.UserPropertiesShow.IsAutoLogin;
+        }
+
+        /// <summary>
+        /// 传输列表中还有未完成的任务
+        /// </summary>
+        public bool HasTasks
+        {
+            get
+            {
+                var viewModel = App._transferWindow?._viewModel;
+                return viewModel != null && viewModel.DownloadingCount + viewModel.UploadingUncompleteCount > 0;
+            }
+        }
+
+        private void Language_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            string value = language.SelectedValue as string;
+            if (!IsLoaded || value == null || value == ShareData.UserPropertiesShow.Language)
+            {
+                return;
+            }
+            ShareData.UserPropertiesShow.Language = value;
+            ShareData.IsChangeLanguage = true;
+            SaveUserProperty("Language", value);
+            App.LoadLanguage(value);
+        }
+
+        private void ChangeDownloadFolder_Click(object sender, RoutedEventArgs e)
+        {
+            using (var dialog = new FolderBrowserDialog { SelectedPath = ShareData.UserPropertiesShow.DownLoadFolder })
+            {
+                if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                {
+                    ShareData.UserPropertiesShow.DownLoadFolder = dialog.SelectedPath;
+                    SaveUserProperty("DownLoadFolder", dialog.SelectedPath);
+                    downloadFolder.Text = dialog.SelectedPath;
+                }
+            }
+        }
+
+        private void AutoLogin_Click(object sender, RoutedEventArgs e)
+        {
+            bool isAutoLogin = autoLogin.IsChecked == true;
+            ShareData.UserPropertiesShow.IsAutoLogin = isAutoLogin;
+            ShareData.UserInfo.IsAutoLogin = isAutoLogin;
+            SaveUserProperty("IsAutoLogin", isAutoLogin ? "1" : "0");
+        }
+
+        private static void SaveUserProperty(string key, string value)
+        {
+            SQLiteDBHelper.Instance.ExecuteNonQueryAsync("UPDATE UserProperties SET Value = @Value WHERE Key = @Key;",
+                new[] { new SQLiteParameter("@Value", value), new SQLiteParameter("@Key", key) });
+        }
+    }
+}
