@@ -70,6 +70,7 @@ namespace SyreBex
             ShareData.LoadUserProperties();
             LoadLanguage(ShareData.UserPropertiesShow.Language);
             ShareData.UserInfo.UserName = FindResource("MainWindowMenu_Login") as string;
+            ShareData.UserInfo.CountryCode = FindResource("CountryCode") as string;
             ShareData.UserInfo.IsAutoLogin = ShareData.UserPropertiesShow.IsAutoLogin;
             ShareData.NotLoginTrayTip = FindResource("NotifyIconNotLogin") as string;
             DispatcherHelper.InitDispatcher(Dispatcher);

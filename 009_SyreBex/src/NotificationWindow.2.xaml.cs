@@ -47,6 +47,10 @@ namespace SyreBex
             _viewModel.ShowTransferWindow = App.ActiveTransferWindow;
             _viewModel.ShowSetUpWindow = ShowSetUpWindow;
             _viewModel.ShowPurchaseWindowAction = ShowPurchaseSpaceWindow;
+            _viewModel.ShowUpdateReminderEventHandler += model => Dispatcher.BeginInvoke(new Action(() => AppManager.Instance.Upgrade?.ShowUpdateReminderWindow(model)));
+            _viewModel.UpdateNoNetConnectAction += message => Dispatcher.BeginInvoke(new Action(() => ShowMessage(FindResource("MainWindow_Title") as string, message, ToolTipIcon.None, 3000)));
+            _viewModel.ShowUpToDateNoticeAction += () => Dispatcher.BeginInvoke(new Action(() =>
+                ShowMessage(FindResource("MainWindow_Title") as string, FindResource("Update_Notice_Newest") as string, ToolTipIcon.None, 3000)));
         }
 
         /// <summary>

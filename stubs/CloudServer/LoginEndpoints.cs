@@ -45,6 +45,7 @@ namespace CloudStub
                 case "/HiCloudUserFoundationService/PC/sysConfInit":
                 case "/HiCloudUserFoundationService/PC/userDeviceRegister":
                 case "/HiCloudUserFoundationService/PC/userDeviceUnRegister":
+                case "/HiCloudUserFoundationService/PC/pcUnRegisterResource":
                 case "/pcclient/logout":
                     account = BearerAccount(context);
                     if (account == null)
@@ -82,6 +83,7 @@ namespace CloudStub
                     Reply(context, 200, new { result = 0 });
                     break;
                 case "/HiCloudUserFoundationService/PC/userDeviceUnRegister":
+                case "/HiCloudUserFoundationService/PC/pcUnRegisterResource":
                     lock (devicesLock)
                     {
                         devices.Remove(account.UserId);
@@ -89,8 +91,8 @@ namespace CloudStub
                     Reply(context, 200, new { result = 0 });
                     break;
                 default:
-                    // logout: the access token stops working
-                    State.ExpireAccessToken(account.UserId);
+                    // logout: the session ends
+                    State.EndSession(account.UserId);
                     Reply(context, 200, new { resultCode = 0 });
                     break;
             }

@@ -102,6 +102,18 @@ namespace CloudStub
         }
 
         /// <summary>
+        /// Logout: neither the access token nor the refresh token works any more.
+        /// </summary>
+        public void EndSession(string userId)
+        {
+            lock (sync)
+            {
+                accounts[userId].AccessTokenExpires = DateTime.Now.AddSeconds(-1);
+                accounts[userId].RefreshToken = null;
+            }
+        }
+
+        /// <summary>
         /// Records the agreements a user accepted at their latest version; unknown types are refused.
         /// </summary>
         public bool Sign(Account account, IEnumerable<int> agreementTypes)

@@ -3,6 +3,8 @@ using System.Text;
 using CloudStub;
 using SyreBex.Common.Enum;
 using SyreBex.Global;
+using SyreBex.Model.Base;
+using SyreBex.Service;
 using SyreBex.Service.Static;
 using SyreBex.Utils;
 using SyreBex.Utils.Helpers;
@@ -47,6 +49,24 @@ namespace SyreBex.Tests
 
             Assert.Equal(LoginErrorCode.GetAT, LoginOperation.Instance.LoginBeginOperation(string.Empty));
             Assert.Null(ShareData.UserInfo.AT);
+        }
+
+        [Fact]
+        public void LogoutEndsTheSessionOnTheServerAndForgetsTheSavedToken()
+        {
+            Assert.Equal(LoginErrorCode.Suc, LoginOperation.Instance.LoginBeginOperation("logout-user"));
+            Assert.Equal(LoginErrorCode.Suc, LoginOperation.Instance.LoginEndOperation());
+            LoginOperation.Instance.LoginEnd();
+            string at = ShareData.UserInfo.AT;
+            Assert.NotNull(Server.State.FindByAccessToken(at));
+
+            // MainConfirmLogout tells the server, the restart step forgets the saved token.
+            Assert.NotNull(PCInterfaceFactory.Instance.HttpRequest<BaseResult>(PortalInferfaceType.LogoutUrl, null));
+            RTChangeAT.DeleteRT();
+
+            Assert.Null(Server.State.FindByAccessToken(at));
+            Assert.Null(ShareData.UserInfo.RT);
+            Assert.Null(RTChangeAT.DecryptGetAT(false));
         }
     }
 }

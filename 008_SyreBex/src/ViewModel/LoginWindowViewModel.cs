@@ -6,6 +6,7 @@ using SyreBex.Interface;
 using SyreBex.Model;
 using SyreBex.Service;
 using SyreBex.Utils.Helpers;
+using Newtonsoft.Json.Linq;
 using Application = System.Windows.Application;
 
 namespace SyreBex.ViewModel
@@ -20,7 +21,15 @@ namespace SyreBex.ViewModel
             Model = new LoginWindowModel();
             CloseRequest.Raised += (sender, notification) =>
             {
-                Application.Current.Windows.OfType<ILoginClose>().FirstOrDefault()?.LoginClose();
+                ILoginClose login = Application.Current.Windows.OfType<ILoginClose>().FirstOrDefault();
+                // 有更新的协议(101-107)时先签署：同意后继续登录，不同意时协议窗口重启客户端
+                JObject sign = AgreementInterface.Instance().CheckSignStatus(ShareData.UserInfo.AT, ShareData.UserInfo.CountryCode);
+                int code;
+                if (login != null && int.TryParse((string)sign["code"], out code) && code > 100 && code < 108)
+                {
+                    login.OpenAgreement(Application.Current.FindResource("Agreement_Title").ToString(), (string)sign["services"]);
+                }
+                login?.LoginClose();
             };
         }
 
