@@ -1,11 +1,13 @@
 // The drive endpoints: upload start, storage address, slice upload and download, slice and file
-// completion, file info and download address, id generation and the migration version. Uploaded
+// completion, file info and download address, the listing of a folder, id generation and the
+// migration version (the user-key exchange comes first, see KeyEndpoints.cs). Uploaded
 // slices are kept as the client encrypted them and served back as they are.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 
 namespace CloudStub
@@ -19,6 +21,10 @@ namespace CloudStub
 
         private bool HandleDrive(HttpListenerContext context, string path, byte[] body)
         {
+            if (HandleKeys(context, path, body))
+            {
+                return true;
+            }
             if (!path.StartsWith(DrivePath) && !path.StartsWith(StoragePath))
             {
                 return false;
@@ -61,6 +67,9 @@ namespace CloudStub
                     break;
                 case "GET files/*":
                     FileDetails(context, account, parts[1]);
+                    break;
+                case "GET files":
+                    ListFolder(context, account);
                     break;
                 default:
                     Reply(context, 404, new { error = "no such endpoint: " + path });
@@ -293,6 +302,25 @@ namespace CloudStub
                 }
             }
             Reply(context, 200, details);
+        }
+
+        /// <summary>
+        /// The files of the folder named in queryParam ("recycled=false and 'id' in parentFolder"), in
+        /// one page (no nextCursor).
+        /// </summary>
+        private void ListFolder(HttpListenerContext context, Account account)
+        {
+            Match folder = Regex.Match(context.Request.QueryString["queryParam"] ?? string.Empty, "'([^']*)' in parentFolder");
+            if (!folder.Success)
+            {
+                DriveError(context, 400, "PARAM_INVALID");
+                return;
+            }
+            Reply(context, 200, new
+            {
+                files = Drive.GetFiles(account.UserId).Where(f => f.ParentFolder == folder.Groups[1].Value).Select(f => new { id = f.Id, fileName = f.FileName, mimeType = f.MimeType }),
+                nextCursor = (string)null
+            });
         }
 
         private static void DriveError(HttpListenerContext context, int status, string reason)

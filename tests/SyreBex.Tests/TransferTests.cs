@@ -134,6 +134,25 @@ namespace SyreBex.Tests
             Assert.Equal(4, JsonConvert.DeserializeObject<DriveBreakpointInfo>(uploadInfo).alreadyUploadSliceNum);
         }
 
+        [WindowsFact]
+        public void TheKeysExchangedAtSignInEncryptAnUploadThatArrivesWhole()
+        {
+            Account account = SignIn("key-user");
+            SyncUserKeyService.InitSyncUserKey();
+            Assert.Equal(Server.KeysOf(account.UserId).Keys.Where(k => k.DataType == 1).Select(k => k.Key),
+                new[] { ShareData.UserInfo.G_SyncUserKey, ShareData.UserInfo.G_SyncUserKey_Sefek });
+            string path = NewFile("keyed.bin");
+
+            TaskException exception;
+            int isFastUpload = 0;
+            string serverPath, uploadInfo, fileId;
+            bool uploaded = new CloudDriveUpload().UpLoad(path, "folder-k", FileSize, "keyed.bin", null, Guid.NewGuid().ToString(), null,
+                out exception, ref isFastUpload, out serverPath, out uploadInfo, out fileId);
+
+            Assert.True(uploaded, exception.ToString());
+            Assert.Equal(File.ReadAllBytes(path), StoredContent(Server.Drive.GetFile(account.UserId, fileId), path));
+        }
+
         [Fact]
         public void ADriveFileDownloadedThroughDownloadViewModelLandsByteForByteInTheDownloadFolder()
         {
@@ -241,6 +260,21 @@ namespace SyreBex.Tests
 
             Assert.Empty(list.Tasks);
             Assert.Equal(0, SQLiteDBHelper.Instance.CountReaderAsync("SELECT count(*) FROM TransferCompleteCloudTask WHERE TaskStatus = 3").Result);
+        }
+
+        /// <summary>
+        /// A test that runs only where EncryptHelper.GetEDCHSharedKey can run: its CNG ECDH is not
+        /// implemented by Mono.
+        /// </summary>
+        private sealed class WindowsFactAttribute : FactAttribute
+        {
+            public WindowsFactAttribute()
+            {
+                if (Type.GetType("Mono.Runtime") != null)
+                {
+                    Skip = "the key exchange needs CNG ECDH, which Mono does not implement";
+                }
+            }
         }
 
         /// <summary>

@@ -24,7 +24,16 @@ namespace SyreBex.ViewModel
             Model = new MainWindowModel();
             PortalViewModel = new PortalViewModel();
             RefreshRequest = new InteractionRequest<Notification>();
+            ShowTransferWindowCommand = new RelayCommand(() => ShowTransferWindowAction?.Invoke());
+            ShowSetupWindowCommand = new RelayCommand(() => ShowSetupWindowAction?.Invoke());
         }
+
+        /// <summary>
+        /// 标题栏的传输列表、设置按钮
+        /// </summary>
+        public RelayCommand ShowTransferWindowCommand { get; private set; }
+
+        public RelayCommand ShowSetupWindowCommand { get; private set; }
 
         public event Action<bool> ConfirmLogOut;
         public event Action<bool, bool> LogOut;
