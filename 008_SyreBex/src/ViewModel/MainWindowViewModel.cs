@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using SyreBex.Common.Enum;
+using SyreBex.Common.EventParameter;
 using SyreBex.Common.Mvvm;
 using SyreBex.Global;
 using SyreBex.Model;
+using SyreBex.Portal;
 
 namespace SyreBex.ViewModel
 {
@@ -26,7 +28,27 @@ namespace SyreBex.ViewModel
             RefreshRequest = new InteractionRequest<Notification>();
             ShowTransferWindowCommand = new RelayCommand(() => ShowTransferWindowAction?.Invoke());
             ShowSetupWindowCommand = new RelayCommand(() => ShowSetupWindowAction?.Invoke());
+            PortalCallPCCommand = new RelayCommand<PortalCallPCEventArgs>(PortalCaller.Call);
+            NavigatedCommand = new RelayCommand<NavigateEventArgs>(e =>
+            {
+                Model.WaitVisibility = Visibility.Collapsed;
+                Model.BrowserVisibility = Visibility.Visible;
+            });
+            NavigateErrorCommand = new RelayCommand<NavigateErrorEventArgs>(e =>
+            {
+                Model.WaitVisibility = Visibility.Collapsed;
+                Model.ShowInterMessage = Visibility.Visible;
+            });
         }
+
+        /// <summary>
+        /// 门户页：调用 PC 的业务类，载入完成显示页面，载入失败显示网络异常
+        /// </summary>
+        public RelayCommand<PortalCallPCEventArgs> PortalCallPCCommand { get; private set; }
+
+        public RelayCommand<NavigateEventArgs> NavigatedCommand { get; private set; }
+
+        public RelayCommand<NavigateErrorEventArgs> NavigateErrorCommand { get; private set; }
 
         /// <summary>
         /// 标题栏的传输列表、设置按钮
