@@ -191,6 +191,7 @@ namespace SyreBex
             {
                 return;
             }
+            _transferWindow._viewModel.InitNavigationSelectStatus();
             _transferWindow.Visibility = Visibility.Visible;
             if (_transferWindow.WindowState == WindowState.Minimized)
             {

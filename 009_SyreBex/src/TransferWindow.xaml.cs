@@ -64,5 +64,48 @@ namespace SyreBex
             _viewModel.PCDragUpload();
             _viewModel.UploadTasks(_viewModel.PortalSelectAlbumId, files.ToArray(), TaskType.CloudDiskUpload);
         }
+
+        private void StartAllUploads_Click(object sender, RoutedEventArgs e)
+        {
+            _viewModel.UploadTaskListViewModel.StartAll(true);
+        }
+
+        private void PauseAllUploads_Click(object sender, RoutedEventArgs e)
+        {
+            _viewModel.UploadTaskListViewModel.PauseAll(true);
+        }
+
+        private void StartAllDownloads_Click(object sender, RoutedEventArgs e)
+        {
+            _viewModel.DownloadTaskListViewModel.StartAll(true);
+        }
+
+        private void PauseAllDownloads_Click(object sender, RoutedEventArgs e)
+        {
+            _viewModel.DownloadTaskListViewModel.PauseAll(true);
+        }
+
+        private void ClearCompleted_Click(object sender, RoutedEventArgs e)
+        {
+            _viewModel.TransferTaskCompleteListViewModel.DeletePrompt(true);
+        }
+
+        private void Start_Click(object sender, RoutedEventArgs e)
+        {
+            (((FrameworkElement)sender).DataContext as UploadViewModel)?.StartToThreadPool();
+            (((FrameworkElement)sender).DataContext as DownloadViewModel)?.StartToThreadPool();
+        }
+
+        private void Pause_Click(object sender, RoutedEventArgs e)
+        {
+            (((FrameworkElement)sender).DataContext as UploadViewModel)?.Pause(false);
+            (((FrameworkElement)sender).DataContext as DownloadViewModel)?.Pause(false);
+        }
+
+        private void Delete_Click(object sender, RoutedEventArgs e)
+        {
+            (((FrameworkElement)sender).DataContext as UploadViewModel)?.Delete();
+            (((FrameworkElement)sender).DataContext as DownloadViewModel)?.Delete();
+        }
     }
 }
