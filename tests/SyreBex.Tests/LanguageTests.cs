@@ -11,17 +11,19 @@ namespace SyreBex.Tests
         private static readonly XNamespace Xaml = "http://schemas.microsoft.com/winfx/2006/xaml";
 
         /// <summary>
-        /// A key that FindResource does not find throws, so the screen asking for it cannot open:
-        /// every key a source file of the program looks up by a literal is in each language.
+        /// A key that FindResource does not find throws, so the screen asking for it cannot open, and
+        /// a DynamicResource key missing leaves its text empty: every key a source file or view of the
+        /// program names by a literal is in each language.
         /// </summary>
         [Fact]
         public void EveryLiteralResourceKeyIsInEachLanguageDictionary()
         {
             string root = RepositoryRoot();
             var keys = Directory.GetDirectories(root, "0??_*")
-                .SelectMany(part => Directory.GetFiles(part, "*.cs", SearchOption.AllDirectories))
-                .SelectMany(file => Regex.Matches(File.ReadAllText(file), @"FindResource\(\s*""([^""]+)""\s*\)")
-                    .Cast<Match>().Select(m => m.Groups[1].Value))
+                .SelectMany(part => Directory.GetFiles(part, "*.*", SearchOption.AllDirectories).Where(f => f.EndsWith(".cs") || f.EndsWith(".xaml")))
+                .Where(file => !file.Contains(Path.DirectorySeparatorChar + "obj" + Path.DirectorySeparatorChar))
+                .SelectMany(file => Regex.Matches(File.ReadAllText(file), @"FindResource\(\s*""([^""]+)""\s*\)|DynamicResource\s+([\w.]+)")
+                    .Cast<Match>().Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value))
                 .Distinct().ToList();
             var dictionaries = Directory.GetFiles(Path.Combine(root, "009_SyreBex", "src", "Language"), "*.xaml");
 
