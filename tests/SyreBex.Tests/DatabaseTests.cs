@@ -11,6 +11,8 @@ using Xunit;
 
 namespace SyreBex.Tests
 {
+    // One database connection for the whole program: its users run one at a time.
+    [Collection(TestCloudServer.Collection)]
     public class DatabaseTests
     {
         static DatabaseTests()

@@ -9,6 +9,8 @@ using Xunit;
 
 namespace SyreBex.Tests
 {
+    // One database connection for the whole program: its users run one at a time.
+    [Collection(TestCloudServer.Collection)]
     public class SharedStateTests
     {
         static SharedStateTests()
@@ -23,6 +25,7 @@ namespace SyreBex.Tests
         public void SettingsWrittenAsTheWindowsWriteThemAreReadBackAfterAReload()
         {
             // First start: the keys not stored yet get their rows, with the defaults.
+            SQLiteDBHelper.Instance.ExecuteNonQuery("DELETE FROM UserProperties;");
             ShareData.LoadUserProperties();
             Assert.Equal(1, ShareData.UserPropertiesShow.IsFirstEnterAlbum);
             Assert.True(ShareData.UserPropertiesShow.ShowGalvorioDriveTray);
