@@ -11,7 +11,7 @@ using Xunit;
 
 namespace SyreBex.Tests
 {
-    // One database connection for the whole program: its users run one at a time.
+    // The program has one database (path and connection): the tests using it run one at a time.
     [Collection(TestCloudServer.Collection)]
     public class DatabaseTests
     {
