@@ -1,9 +1,7 @@
-using System.Data.SQLite;
 using System.Windows;
 using System.Windows.Forms;
 using SyreBex.Controls;
 using SyreBex.Global;
-using SyreBex.Utils;
 
 namespace SyreBex
 {
@@ -34,15 +32,9 @@ namespace SyreBex
         {
             ShareData.UserPropertiesShow.DownLoadFolder = downloadFolder.Text;
             ShareData.UserPropertiesShow.IsDefaultDownLoadFolder = notAskAgain.IsChecked == true ? 1 : 0;
-            SaveUserProperty("DownLoadFolder", downloadFolder.Text);
-            SaveUserProperty("IsDefaultDownLoadFolder", ShareData.UserPropertiesShow.IsDefaultDownLoadFolder.ToString());
+            ShareData.SaveUserProperty("DownLoadFolder", downloadFolder.Text);
+            ShareData.SaveUserProperty("IsDefaultDownLoadFolder", ShareData.UserPropertiesShow.IsDefaultDownLoadFolder.ToString());
             DialogResult = true;
-        }
-
-        private static void SaveUserProperty(string key, string value)
-        {
-            SQLiteDBHelper.Instance.ExecuteNonQueryAsync("UPDATE UserProperties SET Value = @Value WHERE Key = @Key;",
-                new[] { new SQLiteParameter("@Value", value), new SQLiteParameter("@Key", key) });
         }
     }
 }

@@ -5,7 +5,6 @@ using SyreBex.Utils;
 using SyreBex.Utils.Helpers;
 using SyreBex.ViewModel;
 using System;
-using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
 using System.Windows;
@@ -117,10 +116,10 @@ namespace SyreBex
             ShareData.UserPropertiesShow.SyncCloudFolder = folder;
             ShareData.UserPropertiesShow.IsSyncSwitchOpen = true;
             ShareData.UserPropertiesShow.IsSyncSwitchFirstOpen = 0;
-            SaveUserProperty("SyncCloudFolder", folder);
-            SaveUserProperty("IsSyncSwitchOpen", "1");
-            SaveUserProperty("IsSyncSwitchOnceOpen", "1");
-            SaveUserProperty("IsSyncSwitchFirstOpen", "0");
+            ShareData.SaveUserProperty("SyncCloudFolder", folder);
+            ShareData.SaveUserProperty("IsSyncSwitchOpen", "1");
+            ShareData.SaveUserProperty("IsSyncSwitchOnceOpen", "1");
+            ShareData.SaveUserProperty("IsSyncSwitchFirstOpen", "0");
             if (Application.Current.MainWindow != this)
             {
                 try
@@ -149,17 +148,11 @@ namespace SyreBex
                 return;
             }
             ShareData.UserPropertiesShow.isFirstLogin = 1;
-            SaveUserProperty("isFirstLogin", "1");
+            ShareData.SaveUserProperty("isFirstLogin", "1");
             var mainWindow = new MainWindow();
             Application.Current.MainWindow = mainWindow;
             Close();
             mainWindow.Show();
-        }
-
-        private static void SaveUserProperty(string key, string value)
-        {
-            SQLiteDBHelper.Instance.ExecuteNonQueryAsync("UPDATE UserProperties SET Value = @Value WHERE Key = @Key;",
-                new[] { new SQLiteParameter("@Value", value), new SQLiteParameter("@Key", key) });
         }
     }
 }

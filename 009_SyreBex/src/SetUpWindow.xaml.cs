@@ -1,9 +1,7 @@
-using System.Data.SQLite;
 using System.Windows;
 using System.Windows.Forms;
 using SyreBex.Controls;
 using SyreBex.Global;
-using SyreBex.Utils;
 
 namespace SyreBex
 {
@@ -41,7 +39,7 @@ namespace SyreBex
             }
             ShareData.UserPropertiesShow.Language = value;
             ShareData.IsChangeLanguage = true;
-            SaveUserProperty("Language", value);
+            ShareData.SaveUserProperty("Language", value);
             App.LoadLanguage(value);
         }
 
@@ -52,7 +50,7 @@ namespace SyreBex
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     ShareData.UserPropertiesShow.DownLoadFolder = dialog.SelectedPath;
-                    SaveUserProperty("DownLoadFolder", dialog.SelectedPath);
+                    ShareData.SaveUserProperty("DownLoadFolder", dialog.SelectedPath);
                     downloadFolder.Text = dialog.SelectedPath;
                 }
             }
@@ -63,13 +61,7 @@ namespace SyreBex
             bool isAutoLogin = autoLogin.IsChecked == true;
             ShareData.UserPropertiesShow.IsAutoLogin = isAutoLogin;
             ShareData.UserInfo.IsAutoLogin = isAutoLogin;
-            SaveUserProperty("IsAutoLogin", isAutoLogin ? "1" : "0");
-        }
-
-        private static void SaveUserProperty(string key, string value)
-        {
-            SQLiteDBHelper.Instance.ExecuteNonQueryAsync("UPDATE UserProperties SET Value = @Value WHERE Key = @Key;",
-                new[] { new SQLiteParameter("@Value", value), new SQLiteParameter("@Key", key) });
+            ShareData.SaveUserProperty("IsAutoLogin", isAutoLogin ? "1" : "0");
         }
     }
 }

@@ -280,6 +280,15 @@ namespace SyreBex.Global
         }
 
         /// <summary>
+        /// Stores one value of the UserProperties table (its row exists once LoadUserProperties has run).
+        /// </summary>
+        public static void SaveUserProperty(string key, string value)
+        {
+            SQLiteDBHelper.Instance.ExecuteNonQueryAsync("UPDATE UserProperties SET Value = @Value WHERE Key = @Key;",
+                new[] { new SQLiteParameter("@Value", value), new SQLiteParameter("@Key", key) });
+        }
+
+        /// <summary>
         /// A bool is stored as "1"/"0" and a time as "yyyy/MM/dd HH:mm:ss", as the callers read them.
         /// </summary>
         private static string FormatValue(object value)

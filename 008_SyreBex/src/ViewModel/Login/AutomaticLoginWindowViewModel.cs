@@ -1,9 +1,7 @@
 using System;
-using System.Data.SQLite;
 using SyreBex.Common.Mvvm;
 using SyreBex.Global;
 using SyreBex.Service.Static;
-using SyreBex.Utils;
 
 namespace SyreBex.ViewModel.Login
 {
@@ -34,8 +32,7 @@ namespace SyreBex.ViewModel.Login
         {
             ShareData.UserInfo.IsAutoLogin = true;
             ShareData.UserPropertiesShow.IsAutoLogin = true;
-            SQLiteDBHelper.Instance.ExecuteNonQueryAsync("Update UserProperties Set Value=@Value where Key=@Key;",
-                new[] { new SQLiteParameter("@Value", "1"), new SQLiteParameter("@Key", "IsAutoLogin") });
+            ShareData.SaveUserProperty("IsAutoLogin", "1");
             LoginOperation.Instance.LoginEnd();
             CloseAction?.Invoke();
         }
