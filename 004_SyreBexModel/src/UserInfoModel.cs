@@ -9,10 +9,11 @@ namespace SyreBex.Model
     public class UserInfoModel : BindableBase
     {
         /// <summary>
-        /// Before sign-in the name shows the localized login text, which the start sets from the
+        /// Before sign-in the name shows the localized login text, which the start looks up by the
         /// resource key "MainWindowMenu_Login" (the model itself stays free of WPF).
         /// </summary>
-        private string _userName = string.Empty;
+        public static Func<string> LoginText = () => string.Empty;
+        private string _userName = LoginText();
         public string UserName
         {
             get { return _userName; }

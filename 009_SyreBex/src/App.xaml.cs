@@ -6,6 +6,7 @@ using SyreBex.Common.Enum;
 using SyreBex.Common.EventParameter;
 using SyreBex.Controls;
 using SyreBex.Global;
+using SyreBex.Model;
 using SyreBex.Service;
 using SyreBex.Utils;
 using SyreBex.Utils.Helpers;
@@ -69,7 +70,7 @@ namespace SyreBex
             ConfigEntityManager.GetInstance().LoadConfigFile();
             ShareData.LoadUserProperties();
             LoadLanguage(ShareData.UserPropertiesShow.Language);
-            ShareData.UserInfo.UserName = FindResource("MainWindowMenu_Login") as string;
+            UserInfoModel.LoginText = () => FindResource("MainWindowMenu_Login") as string;
             ShareData.UserInfo.CountryCode = FindResource("CountryCode") as string;
             ShareData.UserInfo.IsAutoLogin = ShareData.UserPropertiesShow.IsAutoLogin;
             ShareData.NotLoginTrayTip = FindResource("NotifyIconNotLogin") as string;
