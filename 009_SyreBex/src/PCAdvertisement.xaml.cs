@@ -14,14 +14,10 @@ namespace SyreBex
             InitializeComponent();
         }
 
-        /// <summary>
-        /// Opens the purchase page on the campaign offer from the popup channel (channel=2), which
-        /// also records when the campaign popup was answered.
-        /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             Close();
-            AppManager.Instance.App?.ShowPurchaseSpaceWindow("capacity=2048&productType=1&channel=2");
+            AppManager.Instance.App?.ShowPurchaseSpaceWindow("");
         }
     }
 }

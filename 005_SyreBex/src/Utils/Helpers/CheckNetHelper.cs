@@ -73,8 +73,8 @@ namespace SyreBex.Utils.Helpers
         }
 
         /// <summary>
-        /// Online only when WinInet reports a modem or LAN connection. A failed call or any other
-        /// flag combination counts as offline.
+        /// On Windows, online only when WinInet reports a modem or LAN connection; a failed call or any
+        /// other flag combination counts as offline. Other systems have no WinInet and count as online.
         /// </summary>
         private bool CheckNetworkCardStatus()
         {
