@@ -1,3 +1,4 @@
+// Part of the stand-in for the CefSharp browser engine (see CefSharp.csproj).
 using System;
 
 namespace CefSharp

@@ -53,7 +53,7 @@ namespace CloudStub
             switch (request.HttpMethod + " " + path.Substring(CloudPhotoPath.Length))
             {
                 case "GET about":
-                    Reply(context, 200, new { dataVersion = library.DataVersion });
+                    Reply(context, 200, new { dataVersion = PhotoLibrary.DataVersion });
                     break;
                 case "GET changes/getStartCursor":
                     Reply(context, 200, library.GetVersions());
@@ -76,7 +76,7 @@ namespace CloudStub
                         Reply(context, 409, new { error = "locked by another device" });
                         break;
                     }
-                    Reply(context, 200, new { xhwlock = token, lockInterval = library.LockSeconds });
+                    Reply(context, 200, new { xhwlock = token, lockInterval = PhotoLibrary.LockSeconds });
                     break;
                 case "DELETE lock":
                     library.Unlock(lockToken);

@@ -6,11 +6,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
+using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -147,7 +147,7 @@ namespace CloudStub
                 return;
             }
             Account account = State.SignIn(code);
-            Reply(context, 200, new { token = account.AccessToken, expiresIn = (int)State.AccessTokenLifetime.TotalSeconds, refreshToken = account.RefreshToken, userId = account.UserId });
+            Reply(context, 200, new { token = account.AccessToken, expiresIn = (int)ServerState.AccessTokenLifetime.TotalSeconds, refreshToken = account.RefreshToken, userId = account.UserId });
         }
 
         private void RefreshToken(HttpListenerContext context, byte[] body)
@@ -158,7 +158,7 @@ namespace CloudStub
                 Reply(context, 401, new { error = "invalid refresh token" });
                 return;
             }
-            Reply(context, 200, new { token = account.AccessToken, expiresIn = (int)State.AccessTokenLifetime.TotalSeconds });
+            Reply(context, 200, new { token = account.AccessToken, expiresIn = (int)ServerState.AccessTokenLifetime.TotalSeconds });
         }
 
         private void QueryUserSpace(HttpListenerContext context)
@@ -286,7 +286,10 @@ namespace CloudStub
             JObject upload;
             try
             {
-                upload = JObject.Parse(Encoding.UTF8.GetString(Inflate(body)));
+                using (var reader = new StreamReader(new InflaterInputStream(new MemoryStream(body)), Encoding.UTF8))
+                {
+                    upload = JObject.Parse(reader.ReadToEnd());
+                }
             }
             catch (Exception ex)
             {
@@ -301,38 +304,6 @@ namespace CloudStub
                 Events = upload["event"]
             });
             Reply(context, 200, new { resultcode = "0" });
-        }
-
-        /// <summary>
-        /// Decompresses zlib data (RFC 1950): a 2-byte header, a deflate stream and an Adler-32 of the content.
-        /// </summary>
-        private static byte[] Inflate(byte[] data)
-        {
-            if (data.Length < 6 || (data[0] & 0x0F) != 8 || ((data[0] << 8) | data[1]) % 31 != 0)
-            {
-                throw new InvalidDataException("no zlib header");
-            }
-            byte[] content;
-            using (var input = new MemoryStream(data, 2, data.Length - 6))
-            using (var inflater = new DeflateStream(input, CompressionMode.Decompress))
-            using (var output = new MemoryStream())
-            {
-                inflater.CopyTo(output);
-                content = output.ToArray();
-            }
-            uint a = 1, b = 0;
-            foreach (byte x in content)
-            {
-                a = (a + x) % 65521;
-                b = (b + a) % 65521;
-            }
-            int end = data.Length - 4;
-            uint expected = (uint)(data[end] << 24 | data[end + 1] << 16 | data[end + 2] << 8 | data[end + 3]);
-            if (((b << 16) | a) != expected)
-            {
-                throw new InvalidDataException("Adler-32 mismatch");
-            }
-            return content;
         }
 
         private Account BearerAccount(HttpListenerContext context)

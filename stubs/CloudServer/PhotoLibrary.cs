@@ -29,17 +29,17 @@ namespace CloudStub
         /// <summary>
         /// The cloud photo version the user's data is in (/cloudPhoto/v1/about).
         /// </summary>
-        public string DataVersion { get; set; } = "v2.0";
+        public const string DataVersion = "v2.0";
 
         /// <summary>
         /// How long a sync lock lasts without renewal.
         /// </summary>
-        public int LockSeconds { get; set; } = 60;
+        public const int LockSeconds = 60;
 
         /// <summary>
         /// Changes per page of the change feed.
         /// </summary>
-        public int ChangePageSize { get; set; } = 100;
+        private const int ChangePageSize = 100;
 
         public StoredAlbum AddAlbum(string albumName)
         {

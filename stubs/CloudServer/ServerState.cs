@@ -18,7 +18,7 @@ namespace CloudStub
         /// <summary>
         /// How long an issued access token stays valid.
         /// </summary>
-        public TimeSpan AccessTokenLifetime { get; set; } = TimeSpan.FromHours(1);
+        public static readonly TimeSpan AccessTokenLifetime = TimeSpan.FromHours(1);
 
         /// <summary>
         /// Agreement type to its latest version; a user whose signed version is older must sign again.

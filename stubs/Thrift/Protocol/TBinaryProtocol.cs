@@ -1,3 +1,4 @@
+// Part of the replacement for the Thrift runtime (see Thrift.csproj).
 using System;
 using System.Text;
 using Thrift.Transport;

@@ -1,3 +1,4 @@
+// Part of the replacement for the Thrift runtime (see Thrift.csproj).
 using System.Net.Sockets;
 
 namespace Thrift.Transport
