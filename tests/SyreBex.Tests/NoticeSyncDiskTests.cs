@@ -88,26 +88,14 @@ namespace SyreBex.Tests
         }
 
         [Fact]
-        public void AFolderWithRoomAndAShortPathIsAcceptedAsSyncFolder()
-        {
-            Assert.Null(SyncFolderWarningViewModel.CheckSyncFolder(Path.Combine(Path.GetTempPath(), "sync")));
-        }
-
-        [Fact]
-        public void ASyncFolderPathOfMoreThan100CharactersIsRefused()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), new string('s', 101));
-
-            Assert.Equal("pathTooLong_warning", SyncFolderWarningViewModel.CheckSyncFolder(folder));
-        }
-
-        [Fact]
-        public void TheCacheFolderIsRefusedAsSyncFolder()
+        public void ASyncFolderWithRoomIsRefusedOnlyForAPathOver100CharactersOrTheCacheFolder()
         {
             string saved = ShareData.UserPropertiesShow.CacheFolder;
             ShareData.UserPropertiesShow.CacheFolder = Path.Combine(Path.GetTempPath(), "cache");
             try
             {
+                Assert.Null(SyncFolderWarningViewModel.CheckSyncFolder(Path.Combine(Path.GetTempPath(), "sync")));
+                Assert.Equal("pathTooLong_warning", SyncFolderWarningViewModel.CheckSyncFolder(Path.Combine(Path.GetTempPath(), new string('s', 101))));
                 Assert.Equal("SyncFolderWarning_InnerText", SyncFolderWarningViewModel.CheckSyncFolder(ShareData.UserPropertiesShow.CacheFolder));
             }
             finally

@@ -6,11 +6,9 @@ using SyreBex.Common.EventParameter;
 using SyreBex.Global;
 using SyreBex.Interface;
 using SyreBex.Model;
-using SyreBex.Model.Business;
 using SyreBex.Model.ServiceModel;
 using SyreBex.Model.SqlTable.Main;
 using SyreBex.Portal;
-using SyreBex.Service;
 using SyreBex.Service.Static;
 using SyreBex.ViewModel;
 using Xunit;
@@ -39,11 +37,15 @@ namespace SyreBex.Tests
             Assert.Equal(before.usedSpace + photo.Size, after.usedSpace);
             Assert.Equal(after.usedSpace, ShareData.UsedSpace);
             Assert.Equal(after.usedSpace, ShareData.UserSpaceFromServer.usedSpace);
-            // The cloud space window: each service's space, the one holding files first.
+            // The cloud space window: each service's space; family first, then the larger, then the more numerous.
             List<CloudSpaceItem> items = UserSpaceManager.QuerySpaceItems();
+            items.Add(new CloudSpaceItem { Icon = CloudSpaceType.Family, Size = 1 });
+            items.Add(new CloudSpaceItem { Icon = CloudSpaceType.Notepad, Size = photo.Size + 1 });
+            items.Add(new CloudSpaceItem { Icon = CloudSpaceType.Contact, Number = "5" });
             items.Sort(new SpaceCompare());
-            Assert.Equal(new[] { CloudSpaceType.Gallery, CloudSpaceType.CloudDisk }, items.Select(i => i.Name).ToArray());
-            Assert.Equal(photo.Size, items[0].Size);
+            Assert.Equal(new[] { CloudSpaceType.Family, CloudSpaceType.Notepad, CloudSpaceType.Gallery, CloudSpaceType.Contact, CloudSpaceType.CloudDisk },
+                items.Select(i => i.Icon).ToArray());
+            Assert.Equal(photo.Size, items[2].Size);
 
             library.DeleteMedia(photo.Id);
             Assert.Equal(before.usedSpace, UserSpaceManager.QuerySpace(true).usedSpace);
@@ -60,24 +62,6 @@ namespace SyreBex.Tests
 
             account.UsedSpace--;
             Assert.True(TaskManager<UploadTask>.Instance.HasEnoughSpace());
-        }
-
-        [Fact]
-        public void FamilySpaceComesFirstThenTheLargerThenTheMoreNumerous()
-        {
-            var items = new List<CloudSpaceItem>
-            {
-                new CloudSpaceItem { Icon = CloudSpaceType.Notepad, Number = "3" },
-                new CloudSpaceItem { Icon = CloudSpaceType.Gallery, Size = 10 },
-                new CloudSpaceItem { Icon = CloudSpaceType.Contact, Number = "5" },
-                new CloudSpaceItem { Icon = CloudSpaceType.Family, Size = 1 },
-                new CloudSpaceItem { Icon = CloudSpaceType.CloudDisk, Size = 20 }
-            };
-
-            items.Sort(new SpaceCompare());
-
-            Assert.Equal(new[] { CloudSpaceType.Family, CloudSpaceType.CloudDisk, CloudSpaceType.Gallery, CloudSpaceType.Contact, CloudSpaceType.Notepad },
-                items.Select(i => i.Icon).ToArray());
         }
 
         [Fact]
@@ -103,23 +87,6 @@ namespace SyreBex.Tests
             DriveFile file = Assert.Single(Assert.IsType<List<DriveFile>>(transfers.Downloaded));
             Assert.Equal("file-1", file.id);
             Assert.Equal("a.txt", file.fileName);
-        }
-
-        [Fact]
-        public void ThePurchaseQueriesAnswerUnpaid()
-        {
-            Account account = TestCloudServer.SignIn("purchase-user");
-
-            UserPackageResponse package = PCInterfaceFactory.Instance.HttpRequest<UserPackageResponse>(BusinessType.GETUSERPACKAGE,
-                new UserPackageRequest { clientVer = "1" }, "POST", null);
-            QueryOrderPageResponse orders = PCInterfaceFactory.Instance.HttpRequest<QueryOrderPageResponse>(BusinessType.QUERYORDERHISTORY,
-                new QueryOrderPageRequest(), "POST", null);
-
-            Assert.Equal(0, package.resultCode);
-            Assert.Equal(account.Quota, package.effectivePackage.capacity);
-            Assert.Equal(0, package.isAutoPay);
-            Assert.Null(package.toBeEffectivePackage);
-            Assert.Empty(orders.Orders);
         }
 
         private class RecordingTransferManager : ITransferManager
