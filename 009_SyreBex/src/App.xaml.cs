@@ -152,15 +152,22 @@ namespace SyreBex
         }
 
         /// <summary>
-        /// 显示并激活主窗口；isShow 为 true 时隐藏的窗口也显示出来
+        /// 显示并激活主窗口；isShow 为 true 时隐藏的窗口也显示出来；自动登录失败后打开登录窗口
         /// </summary>
         public static void ActiveWindow(bool isShow = false)
         {
             Window window = Current.MainWindow;
+            if (window == notificationWindow && autoLogin == null)
+            {
+                // 自动登录失败后托盘窗口为主窗口：同启动时一样打开登录窗口
+                window = Current.MainWindow = new NewLoginWindow();
+            }
             if (window == null || window == notificationWindow)
             {
                 return;
             }
+            // 关闭到托盘时主窗口移出了任务栏
+            window.ShowInTaskbar = true;
             if (isShow || window.Visibility != Visibility.Visible)
             {
                 window.Show();

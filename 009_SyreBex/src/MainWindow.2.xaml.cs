@@ -480,5 +480,10 @@ namespace SyreBex
                 _viewModel.ChangeUser();
             }
         }
+
+        private void ChangeUser_Click(object sender, RoutedEventArgs e)
+        {
+            ChangeUser(string.Empty);
+        }
     }
 }

@@ -365,6 +365,11 @@ namespace SyreBex
 
         private void Portal_FrameLoadEndAction()
         {
+            // The index page and the album plugin do not display the portal (they load about:blank).
+            if (ShareData.CurrentPageType != PageType.Index && ShareData.CurrentPageType != PageType.MediaAlbum)
+            {
+                ShowPortal();
+            }
 
             // A load caused by a refresh only consumes the flag. It does not redo the module state
             // or add the overlay.

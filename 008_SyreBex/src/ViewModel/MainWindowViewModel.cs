@@ -19,6 +19,7 @@ namespace SyreBex.ViewModel
         private Visibility _maskVisibility = Visibility.Collapsed;
         private Visibility _maskOpenWaitingWindowVisibility = Visibility.Collapsed;
         private Visibility _pcadVisibility = Visibility.Collapsed;
+        private TransferWindowViewModel _transferWindowViewModel;
 
         public MainWindowViewModel()
         {
@@ -76,7 +77,11 @@ namespace SyreBex.ViewModel
         /// <summary>
         /// 传输列表（与传输窗口共用）
         /// </summary>
-        public TransferWindowViewModel TransferWindowViewModel { get; set; }
+        public TransferWindowViewModel TransferWindowViewModel
+        {
+            get { return _transferWindowViewModel; }
+            set { SetProperty(ref _transferWindowViewModel, value); }
+        }
 
         public MainWindowModel Model { get; private set; }
 

@@ -11,6 +11,12 @@ namespace SyreBex.Controls
     /// </summary>
     public class MainWindowIndexItemControl : UserControl
     {
+        public static readonly DependencyProperty PageTypeProperty = DependencyProperty.Register(
+            nameof(PageType), typeof(PageType), typeof(MainWindowIndexItemControl));
+
+        public static readonly DependencyProperty TextProperty = DependencyProperty.Register(
+            nameof(Text), typeof(string), typeof(MainWindowIndexItemControl));
+
         public MainWindowIndexItemControl()
         {
             var button = new Button();
@@ -34,8 +40,16 @@ namespace SyreBex.Controls
             get { return DataContext as MainWindowIndexControlViewModel; }
         }
 
-        public PageType PageType { get; set; }
+        public PageType PageType
+        {
+            get { return (PageType)GetValue(PageTypeProperty); }
+            set { SetValue(PageTypeProperty, value); }
+        }
 
-        public string Text { get; set; }
+        public string Text
+        {
+            get { return (string)GetValue(TextProperty); }
+            set { SetValue(TextProperty, value); }
+        }
     }
 }
