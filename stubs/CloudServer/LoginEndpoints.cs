@@ -60,10 +60,10 @@ namespace CloudStub
             switch (path)
             {
                 case "/HiCloudUserFoundationService/PC/getUserRegister":
-                    Reply(context, 200, new { result = 0, resultMap = new Dictionary<string, string> { { "userStatus", "N" } } });
+                    Reply(context, 200, new { result = 0, resultMap = new Dictionary<string, string> { { "userStatus", UserStatusOf(account.UserId) } } });
                     break;
                 case "/HiCloudUserFoundationService/PC/sysConfInit":
-                    Reply(context, 200, new { Result = 0, UserStatus = "N" });
+                    Reply(context, 200, new { Result = 0, UserStatus = UserStatusOf(account.UserId) });
                     break;
                 case "/HiCloudUserFoundationService/PC/userDeviceRegister":
                     string deviceId = (string)ReadJson(body)["historyDeviceId"];

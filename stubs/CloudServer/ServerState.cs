@@ -102,13 +102,12 @@ namespace CloudStub
         }
 
         /// <summary>
-        /// Logout: neither the access token nor the refresh token works any more.
+        /// Logout: the refresh token is revoked; the access token runs to its expiry.
         /// </summary>
         public void EndSession(string userId)
         {
             lock (sync)
             {
-                accounts[userId].AccessTokenExpires = DateTime.Now.AddSeconds(-1);
                 accounts[userId].RefreshToken = null;
             }
         }

@@ -117,17 +117,20 @@ namespace SyreBex.Tests
         }
 
         [Fact]
-        public void ASilentUserIsActivatedOnTheServer()
+        public void ASilentUserSignsInAndIsActivated()
         {
-            TestCloudServer.SignIn("silent-user");
             Server.SetUserStatus("silent-user", "I");
 
-            ChangeUserStatusResponse response = PCInterfaceFactory.Instance.HttpRequest<ChangeUserStatusResponse>(BasicType.ChangeUserStatus, new ChangeUserStatusRequest { operType = 1 });
+            Assert.Equal(LoginErrorCode.Suc, LoginOperation.Instance.LoginBeginOperation("silent-user"));
+            Assert.Equal(LoginErrorCode.Suc, LoginOperation.Instance.LoginEndOperation());
+            Assert.Equal("I", ShareData.UserStatus);
+            // NewLoginWindow.ShowSilentUserWindow opens the activation window for it.
+            SysConfInitManger.SysConfInit();
+            Assert.Equal("I", ShareData.UserStatus);
 
-            // What SilentUserActiveViewModel takes for a successful activation.
-            Assert.Equal(0, response.result);
-            Assert.Equal("I", response.OldUserStatus);
-            Assert.Equal("A", response.NewUserStatus);
+            // SilentUserActiveViewModel's activation.
+            Assert.True(LoginOperation.Instance.ActiveSilentUser());
+            Assert.Equal("A", ShareData.UserStatus);
             Assert.Equal("A", Server.UserStatusOf("silent-user"));
         }
 

@@ -21,14 +21,20 @@ namespace SyreBex.Tests
         }
 
         [Fact]
-        public void SignInFromAnAuthCodeLeavesTheUserInShareDataAndTheDeviceRegistered()
+        public void SignInFromAnAuthCodeLeavesTheUserInShareDataTheDeviceRegisteredAndTheAutoSignInChoiceStored()
         {
+            ShareData.LoadUserProperties();
+            ShareData.SaveUserProperty("IsAutoLogin", "0");
+            // The page's choice, as BaseLoginViewModel.GetAuthCode takes it.
             ShareData.UserInfo.IsAutoLogin = true;
 
             Assert.Equal(LoginErrorCode.Suc, LoginOperation.Instance.LoginBeginOperation("start-user"));
             Assert.Equal(LoginErrorCode.Suc, LoginOperation.Instance.LoginEndOperation());
             LoginOperation.Instance.LoginEnd();
             Assert.Equal(LoginErrorCode.Suc, LoginOperation.Instance.UserDeviceRegister());
+            // The next start reads it (App.OnStartup) and signs in automatically.
+            ShareData.LoadUserProperties();
+            Assert.True(ShareData.UserPropertiesShow.IsAutoLogin);
 
             Account account = Server.State.FindByAccessToken(ShareData.UserInfo.AT);
             Assert.Equal("start-user", account.UserId);
@@ -52,19 +58,25 @@ namespace SyreBex.Tests
         }
 
         [Fact]
-        public void LogoutEndsTheSessionOnTheServerAndForgetsTheSavedToken()
+        public void LogoutUnregistersTheDeviceOnTheServerAndForgetsTheSavedToken()
         {
-            Assert.Equal(LoginErrorCode.Suc, LoginOperation.Instance.LoginBeginOperation("logout-user"));
-            Assert.Equal(LoginErrorCode.Suc, LoginOperation.Instance.LoginEndOperation());
+            TestCloudServer.SignIn("logout-user");
+            ShareData.UserInfo.IsAutoLogin = true;
             LoginOperation.Instance.LoginEnd();
-            string at = ShareData.UserInfo.AT;
-            Assert.NotNull(Server.State.FindByAccessToken(at));
+            Assert.Equal(LoginErrorCode.Suc, LoginOperation.Instance.UserDeviceRegister());
+            string rt = ShareData.UserInfo.RT;
 
-            // MainConfirmLogout tells the server, the restart step forgets the saved token.
+            // MainConfirmLogout tells the server, MainLogOutStopClientAsync unregisters the device
+            // while online and deletes the local cache unless the AT was lost, the restart step
+            // forgets the saved token.
             Assert.NotNull(PCInterfaceFactory.Instance.HttpRequest<BaseResult>(PortalInferfaceType.LogoutUrl, null));
+            Assert.True(CheckNetHelper.Instance.OnlineStatus);
+            PCInterfaceFactory.Instance.HttpRequest<object>(BasicType.PCUnRegisterResource, new object(), "POST");
+            Assert.False(DataTimingCheck.ATLost);
             RTChangeAT.DeleteRT();
 
-            Assert.Null(Server.State.FindByAccessToken(at));
+            Assert.Empty(Server.RegisteredDevices("logout-user"));
+            Assert.Null(RTChangeAT.GetAT(rt));
             Assert.Null(ShareData.UserInfo.RT);
             Assert.Null(RTChangeAT.DecryptGetAT(false));
         }

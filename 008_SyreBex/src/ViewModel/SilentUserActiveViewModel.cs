@@ -1,6 +1,7 @@
 using SyreBex.Common.Mvvm;
 using SyreBex.Model.Basic;
 using SyreBex.Service;
+using SyreBex.Service.Static;
 using SyreBex.Utils.Helpers;
 using System;
 using System.Threading;
@@ -77,13 +78,7 @@ namespace SyreBex.ViewModel
                 ActiveButtonText = Application.Current.FindResource("SilentUserActive_Activing").ToString();
 
                 //user type
-                ChangeUserStatusResponse model = PCInterfaceFactory.Instance.HttpRequest<ChangeUserStatusResponse>(BasicType.ChangeUserStatus, new ChangeUserStatusRequest() { operType = 1 });
-                bool activeResult = false;
-                if (model != null && model.result == 0 && "A".Equals(model.NewUserStatus))
-                {
-                    ShareData.UserStatus = model.NewUserStatus;
-                    activeResult = true;
-                }
+                bool activeResult = LoginOperation.Instance.ActiveSilentUser();
                 DispatcherHelper.RunAsync(() =>
                 {
                     this.RequestResultRequest.Raise(new Notification()

@@ -63,10 +63,12 @@ namespace SyreBex.Service.Static
         }
 
         /// <summary>
-        /// 登录窗口关闭前：自动登录时加密保存 RT，否则删除；生成本次与同步程序通信的 IPC 签名
+        /// 登录窗口关闭前：保存自动登录的选择，自动登录时加密保存 RT，否则删除；生成本次与同步程序通信的 IPC 签名
         /// </summary>
         public void LoginEnd()
         {
+            ShareData.UserPropertiesShow.IsAutoLogin = ShareData.UserInfo.IsAutoLogin;
+            ShareData.SaveUserProperty("IsAutoLogin", ShareData.UserInfo.IsAutoLogin ? "1" : "0");
             if (ShareData.UserInfo.IsAutoLogin && !string.IsNullOrEmpty(ShareData.UserInfo.RT))
             {
                 ConfigEntityManager.GetInstance().UpdateConfigContent(ConfigEntityType.RT, SecurityHelper.Protect(Encoding.UTF8.GetBytes(ShareData.UserInfo.RT)));
@@ -76,6 +78,20 @@ namespace SyreBex.Service.Static
                 ConfigEntityManager.GetInstance().UpdateConfigContent(ConfigEntityType.RT, null);
             }
             ShareData.IPCSignSrc = Guid.NewGuid().ToString("N");
+        }
+
+        /// <summary>
+        /// 激活静默用户：服务器答复新状态 "A" 时记入 ShareData.UserStatus，返回是否激活成功
+        /// </summary>
+        public bool ActiveSilentUser()
+        {
+            ChangeUserStatusResponse model = PCInterfaceFactory.Instance.HttpRequest<ChangeUserStatusResponse>(BasicType.ChangeUserStatus, new ChangeUserStatusRequest() { operType = 1 });
+            if (model != null && model.result == 0 && "A".Equals(model.NewUserStatus))
+            {
+                ShareData.UserStatus = model.NewUserStatus;
+                return true;
+            }
+            return false;
         }
 
         /// <summary>
