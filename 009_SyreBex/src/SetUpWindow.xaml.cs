@@ -1,12 +1,15 @@
 using System.Windows;
 using System.Windows.Forms;
+using SyreBex.Common.Enum;
 using SyreBex.Controls;
 using SyreBex.Global;
+using SyreBex.Service.OperationLog;
+using SyreBex.Utils.Helpers;
 
 namespace SyreBex
 {
     /// <summary>
-    /// 设置窗口：语言、下载目录与自动登录，改动立即保存到 UserProperties 表
+    /// 设置窗口：语言、下载目录、自动登录与退出时删除本地缓存，改动立即保存到 UserProperties 表
     /// </summary>
     public partial class SetUpWindow : CommonWindow
     {
@@ -16,6 +19,7 @@ namespace SyreBex
             language.SelectedValue = ShareData.UserPropertiesShow.Language;
             downloadFolder.Text = ShareData.UserPropertiesShow.DownLoadFolder;
             autoLogin.IsChecked = ShareData.UserPropertiesShow.IsAutoLogin;
+            isDelCacheFile.IsChecked = ShareData.UserPropertiesShow.IsDelCacheFile == 1;
         }
 
         /// <summary>
@@ -62,6 +66,14 @@ namespace SyreBex
             ShareData.UserPropertiesShow.IsAutoLogin = isAutoLogin;
             ShareData.UserInfo.IsAutoLogin = isAutoLogin;
             ShareData.SaveUserProperty("IsAutoLogin", isAutoLogin ? "1" : "0");
+        }
+
+        private void IsDelCacheFile_Click(object sender, RoutedEventArgs e)
+        {
+            int value = isDelCacheFile.IsChecked == true ? 1 : 0;
+            ShareData.UserPropertiesShow.IsDelCacheFile = value;
+            ShareData.SaveUserProperty("IsDelCacheFile", value.ToString());
+            OperationLogManger.Instance.OperateSpecialEventLog(OperateSpecialEventType.Setting_IsDelCacheFile, OperateType.Click, 1, OperationLogManger.GetExtend(Pairing.PairedWith("IsDelCache", value)));
         }
     }
 }
