@@ -473,6 +473,7 @@ namespace SyreBex
         {
             switch (popupType)
             {
+                case PopupType.PopupEnum.ExportVcf_Loading:
                 case PopupType.PopupEnum.LoadingBox:
                     _popup = new LoadingBoxWindow { Owner = this, WindowStartupLocation = WindowStartupLocation.CenterOwner };
                     (_popup as LoadingBoxWindow).Title = FindResource("Export_Going").ToString();

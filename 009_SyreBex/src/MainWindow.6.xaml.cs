@@ -450,7 +450,7 @@ namespace SyreBex
                     // Any earlier popup is closed before a new one is created. After the modal
                     // popup returns or throws, the finally block closes it again.
                     ClosePopup();
-                    if (enumPopupType == Common.Enum.PopupType.PopupEnum.ExportVcf_Loading)
+                    if (enumPopupType == Common.Enum.PopupType.PopupEnum.ExportVcf_Loading || enumPopupType == Common.Enum.PopupType.PopupEnum.TipsWindow)
                     {
                         CreatePopup(enumPopupType, new object[] { folderPath });
                         _popup.ShowDialog();

@@ -28,5 +28,10 @@ namespace CloudStub
         /// Agreement type to the version the user signed (absent: never signed).
         /// </summary>
         public Dictionary<int, int> SignedAgreements { get; } = new Dictionary<int, int>();
+
+        /// <summary>
+        /// The user's contacts: name to phone number.
+        /// </summary>
+        public Dictionary<string, string> Contacts { get; } = new Dictionary<string, string>();
     }
 }

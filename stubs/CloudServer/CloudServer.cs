@@ -105,6 +105,9 @@ namespace CloudStub
                         case "/cloudpay/user":
                             Billing(context, body);
                             break;
+                        case "/contact/exportContacts":
+                            ExportContacts(context);
+                            break;
                         case "/getServerInfo":
                             GetServerInfo(context, body);
                             break;

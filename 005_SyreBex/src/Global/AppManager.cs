@@ -26,14 +26,14 @@ namespace SyreBex.Global
         public IApp App { get; set; }
 
         /// <summary>
-        /// 主窗口的视图模型
+        /// 主窗口的视图模型：门户页业务类共用的状态
         /// </summary>
-        public object Global { get; set; }
+        public IGlobal Global { get; set; }
 
         /// <summary>
-        /// 主窗口的视图模型
+        /// 主窗口的视图模型：联系人导出
         /// </summary>
-        public object ContactsManager { get; set; }
+        public IContactsManager ContactsManager { get; set; }
 
         /// <summary>
         /// 相册图库

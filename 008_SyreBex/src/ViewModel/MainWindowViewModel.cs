@@ -5,6 +5,7 @@ using SyreBex.Common.Enum;
 using SyreBex.Common.EventParameter;
 using SyreBex.Common.Mvvm;
 using SyreBex.Global;
+using SyreBex.Interface;
 using SyreBex.Model;
 using SyreBex.Portal;
 
@@ -13,7 +14,7 @@ namespace SyreBex.ViewModel
     /// <summary>
     /// 主窗口: module switching, masks and the requests the main window carries out for it.
     /// </summary>
-    public class MainWindowViewModel : BindableBase
+    public class MainWindowViewModel : BindableBase, IContactsManager, IGlobal
     {
         private Visibility _mainModuleUIVisibility = Visibility.Visible;
         private Visibility _maskVisibility = Visibility.Collapsed;
@@ -141,6 +142,22 @@ namespace SyreBex.ViewModel
         public void ChangeUser()
         {
             LogOut?.Invoke(true, false);
+        }
+
+        /// <summary>
+        /// 联系人导出：主窗口询问导出文件
+        /// </summary>
+        public void ShowExportFolderBrowserDialog(Action<string> callBack)
+        {
+            ShowExportFolderBrowserDialogAction?.Invoke(callBack);
+        }
+
+        /// <summary>
+        /// 联系人导出：主窗口显示导出中、导出结果的弹框
+        /// </summary>
+        public void ExportLoading(PopupType.PopupEnum popupType, string folderPath)
+        {
+            ExportLoadingAction?.Invoke(popupType, folderPath);
         }
 
         /// <summary>
