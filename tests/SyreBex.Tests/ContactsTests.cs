@@ -45,6 +45,7 @@ namespace SyreBex.Tests
             account.Contacts["Ann Lee"] = "+86 10 1234";
             // Neither token works any more: the server refuses the export.
             TestCloudServer.Server.State.EndSession(account.UserId);
+            TestCloudServer.Server.State.ExpireAccessToken(account.UserId);
 
             RecordingMainWindow window = Export();
 
