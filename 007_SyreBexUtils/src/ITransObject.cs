@@ -18,7 +18,7 @@ namespace SyreBex.Utils
         SQLiteParameter[] TransToParameter(T item);
 
         /// <summary>
-        /// 对象转为更新语句
+        /// 对象转为更新语句，语句中的参数由 TransToParameter 给出
         /// </summary>
         string TransToUpdateSQL(T item);
     }

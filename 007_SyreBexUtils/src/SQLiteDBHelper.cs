@@ -102,11 +102,11 @@ CREATE TABLE IF NOT EXISTS UserLog (Id INTEGER PRIMARY KEY AUTOINCREMENT, Time V
         }
 
         /// <summary>
-        /// 按对象生成的更新语句更新
+        /// 按对象生成的更新语句更新，参数来自 trans
         /// </summary>
         public int UpdateObject<T>(T item, ITransObject<T> trans)
         {
-            return ExecuteNonQuery(trans.TransToUpdateSQL(item));
+            return FastExecuteItemAsync(trans.TransToUpdateSQL(item), item, trans).GetAwaiter().GetResult();
         }
 
         public DataTable ExecuteDataTable(string sql)
@@ -132,17 +132,17 @@ CREATE TABLE IF NOT EXISTS UserLog (Id INTEGER PRIMARY KEY AUTOINCREMENT, Time V
             }, null).GetAwaiter().GetResult();
         }
 
-        public List<T> ExecuteReaderList<T>(string sql, ITransObject<T> trans)
+        public List<T> ExecuteReaderList<T>(string sql, ITransObject<T> trans, SQLiteParameter[] parameters = null)
         {
-            return ExecuteReaderListAsync(sql, trans).GetAwaiter().GetResult();
+            return ExecuteReaderListAsync(sql, trans, parameters).GetAwaiter().GetResult();
         }
 
-        public Task<List<T>> ExecuteReaderListAsync<T>(string sql, ITransObject<T> trans)
+        public Task<List<T>> ExecuteReaderListAsync<T>(string sql, ITransObject<T> trans, SQLiteParameter[] parameters = null)
         {
             return Enqueue(() =>
             {
                 var list = new List<T>();
-                using (var command = CreateCommand(sql, null))
+                using (var command = CreateCommand(sql, parameters))
                 using (var reader = command.ExecuteReader())
                 {
                     while (reader.Read())

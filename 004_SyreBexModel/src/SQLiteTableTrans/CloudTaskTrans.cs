@@ -91,25 +91,16 @@ namespace SyreBex.Model.SQLiteTableTrans
             return parameters.ToArray();
         }
 
+        /// <summary>
+        /// 更新语句，值为 TransToParameter 给出的参数
+        /// </summary>
         public string TransToUpdateSQL(T task)
         {
-            return string.Format("UPDATE {0} SET FileName = {1}, RelativePath = {2}, AlbumId = {3}, FileId = {4}, UniqueId = {5}, " +
-                "TotalLength = {6}, Speed = {7}, OldPosition = {8}, Position = {9}, LocalPath = {10}, OriginalFileLocalPath = {11}, " +
-                "TaskStatus = {12}, TaskType = {13}, StartTime = {14}, EndTime = {15}, RealTime = {16}, IsFastUpload = {17}, " +
-                "IsLocalFileDownload = {18}{19} WHERE TransferId = {20};",
-                TableName, Quote(task.FileName), Quote(task.RelativePath), Quote(task.AlbumId), Quote(task.FileId), Quote(task.UniqueId),
-                task.TotalLength, task.Speed, task.OldPosition, task.Position, Quote(task.LocalPath), Quote(task.OriginalFileLocalPath),
-                (int)task.TaskStatus, (int)task.TaskType, Quote(task.StartTime.ToString(TimeFormat)), Quote(task.EndTime.ToString(TimeFormat)),
-                task.RealTime.ToString(System.Globalization.CultureInfo.InvariantCulture), task.IsFastUpload, task.IsLocalFileDownload ? 1 : 0,
-                HasServerPath ? ", ServerPath = " + Quote(task.ServerPath) : string.Empty, Quote(task.TransferId));
-        }
-
-        /// <summary>
-        /// SQL 文本字面量，单引号加倍；null 为 NULL
-        /// </summary>
-        private static string Quote(string value)
-        {
-            return value == null ? "NULL" : "'" + value.Replace("'", "''") + "'";
+            return "UPDATE " + TableName + " SET FileName = @FileName, RelativePath = @RelativePath, AlbumId = @AlbumId, FileId = @FileId, " +
+                "UniqueId = @UniqueId, TotalLength = @TotalLength, Speed = @Speed, OldPosition = @OldPosition, Position = @Position, " +
+                "LocalPath = @LocalPath, OriginalFileLocalPath = @OriginalFileLocalPath, TaskStatus = @TaskStatus, TaskType = @TaskType, " +
+                "StartTime = @StartTime, EndTime = @EndTime, RealTime = @RealTime, IsFastUpload = @IsFastUpload, " +
+                "IsLocalFileDownload = @IsLocalFileDownload" + (HasServerPath ? ", ServerPath = @ServerPath" : string.Empty) + " WHERE TransferId = @TransferId;";
         }
 
         private static string Text(SQLiteDataReader reader, string column)

@@ -19,13 +19,13 @@ namespace SyreBex.Model.SQLiteTableTrans
                                             );";
 
         public const string UpdateSQL = @"UPDATE UserLog
-                                     SET   Time = '{0}', [Action] = '{1}', UserId = '{2}', DevId = '{3}', Code = '{4}',
-                                           Info = '{5}', Extend = '{6}', TraceId = '{7}', UseTime = {8}, StartTime = '{9}',
-                                           Model = '{10}', Romversion = '{11}', Appversion = '{12}', Reqsize = {13},
-                                           Rspsize = {14}, Logversion = '{15}', TraceEndFlag = {16}, IsMaintenanceLog = {17},
-                                           OprType = '{18}', ResidenceTime = {19}, NextModule = '{20}', Actiontype = {21},
-                                           CurModule = '{22}'
-                                     WHERE Id = {23};";
+                                     SET   Time = @Time, [Action] = @Action, UserId = @UserId, DevId = @DevId, Code = @Code,
+                                           Info = @Info, Extend = @Extend, TraceId = @TraceId, UseTime = @UseTime, StartTime = @StartTime,
+                                           Model = @Model, Romversion = @Romversion, Appversion = @Appversion, Reqsize = @Reqsize,
+                                           Rspsize = @Rspsize, Logversion = @Logversion, TraceEndFlag = @TraceEndFlag, IsMaintenanceLog = @IsMaintenanceLog,
+                                           OprType = @OprType, ResidenceTime = @ResidenceTime, NextModule = @NextModule, Actiontype = @Actiontype,
+                                           CurModule = @CurModule
+                                     WHERE Id = @Id;";
 
         public SQLiteParameter[] GetParamaters()
         {
@@ -52,7 +52,8 @@ namespace SyreBex.Model.SQLiteTableTrans
                 new SQLiteParameter("@ResidenceTime", DbType.Int64),
                 new SQLiteParameter("@NextModule", DbType.String),
                 new SQLiteParameter("@Actiontype", DbType.Int32),
-                new SQLiteParameter("@CurModule", DbType.String)
+                new SQLiteParameter("@CurModule", DbType.String),
+                new SQLiteParameter("@Id", DbType.Int32)
             };
         }
 
@@ -111,28 +112,21 @@ namespace SyreBex.Model.SQLiteTableTrans
             Parameters[20].Value = log.NextModule;
             Parameters[21].Value = log.Actiontype;
             Parameters[22].Value = log.CurModule;
+            Parameters[23].Value = log.Id;
             return Parameters;
         }
 
+        /// <summary>
+        /// 更新语句，值为 TransToParameter 给出的参数
+        /// </summary>
         public string TransToUpdateSQL(UserLog log)
         {
-            return string.Format(UpdateSQL,
-                EscapeSqlText(log.Time), EscapeSqlText(log.Action), EscapeSqlText(log.UserId), EscapeSqlText(log.DevId),
-                EscapeSqlText(log.Code), EscapeSqlText(log.Info), EscapeSqlText(log.Extend), EscapeSqlText(log.TraceId),
-                log.UseTime, EscapeSqlText(log.StartTime), EscapeSqlText(log.Model), EscapeSqlText(log.Romversion),
-                EscapeSqlText(log.Appversion), log.Reqsize, log.Rspsize, EscapeSqlText(log.Logversion), log.TraceEndFlag,
-                log.IsMaintenanceLog, EscapeSqlText(log.OprType), log.ResidenceTime, EscapeSqlText(log.NextModule),
-                log.Actiontype, EscapeSqlText(log.CurModule), log.Id);
+            return UpdateSQL;
         }
 
         private static string GetText(SQLiteDataReader reader, int i)
         {
             return reader.IsDBNull(i) ? string.Empty : reader.GetString(i);
-        }
-
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
     }
 }

@@ -167,7 +167,7 @@ namespace SyreBex.ViewModel
                 SaveManager.Instance.TransferCompleteCloudTaskTrans as ITransObject<T>;
             if (trans != null)
             {
-                SQLiteDBHelper.Instance.ExecuteNonQueryAsync(trans.TransToUpdateSQL(_task));
+                SQLiteDBHelper.Instance.FastExecuteItemAsync(trans.TransToUpdateSQL(_task), _task, trans);
             }
         }
     }

@@ -6,6 +6,7 @@ using SyreBex.Utils;
 using SyreBex.Utils.Helpers;
 using System;
 using System.Collections.Generic;
+using System.Data.SQLite;
 
 namespace SyreBex.Service.Briefing
 {
@@ -80,7 +81,8 @@ namespace SyreBex.Service.Briefing
                 {
                     return BriefingResult.Failed;
                 }
-                SQLiteDBHelper.Instance.ExecuteNonQuery("UPDATE AlbumLocalVersion SET BriefingTime = " + TimeHelper.ConvertDateTimeToLong(DateTime.Now));
+                SQLiteDBHelper.Instance.ExecuteNonQueryAsync("UPDATE AlbumLocalVersion SET BriefingTime = @BriefingTime",
+                    new[] { new SQLiteParameter("@BriefingTime", TimeHelper.ConvertDateTimeToLong(DateTime.Now)) }).Wait();
                 return BriefingResult.Success;
             }
             finally

@@ -262,7 +262,8 @@ namespace SyreBex.Service.Sync
         private static bool UploadFiles(ISyncServiceOperation operation, string token)
         {
             List<GalleryFile> files = SQLiteDBHelper.Instance.ExecuteReaderList(
-                GalleryFileTrans.SelectALL + " WHERE GalleryState = " + (int)GalleryState.Modify, galleryFileTrans);
+                GalleryFileTrans.SelectALL + " WHERE GalleryState = @GalleryState", galleryFileTrans,
+                new[] { new SQLiteParameter("@GalleryState", (int)GalleryState.Modify) });
             bool success = true;
             bool uploaded = false;
             int limit = Math.Max(1, operation.GetFileLimit());
