@@ -8,7 +8,10 @@ namespace SyreBex.Common.Enum
         CloudDiskUpload,
         DriveUpload,
         DownloadPic,
-        AlbumDownLoad,
+        /// <summary>
+        /// 相册下载：传输窗口以 DownloadPic 建任务，下载时按 AlbumDownLoad 走相册路径，二者同值
+        /// </summary>
+        AlbumDownLoad = DownloadPic,
         CloudFileDownload,
         SaveFileToCloudDisk,
         DriveCloudDiskDownload,

@@ -1,8 +1,10 @@
 // The cloud photo (album) endpoints of the server: /cloudPhoto/v1/about, versions, album list, the change
-// feed, the sync lock and the batch of album and media writes, each answering from the signed-in user's
-// PhotoLibrary.
+// feed, the sync lock, a media's record with the address of its content, the batch of album and media
+// writes and media reads, the content itself and the portal's download tasks (/pcclient/queryDownloadTask),
+// each answering from the signed-in user's PhotoLibrary.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using Newtonsoft.Json.Linq;
 
@@ -11,6 +13,7 @@ namespace CloudStub
     public partial class CloudServer
     {
         private const string CloudPhotoPath = "/cloudPhoto/v1/";
+        private const string MediaContentPath = "/photoStorage/";
 
         private readonly Dictionary<string, PhotoLibrary> photoLibraries = new Dictionary<string, PhotoLibrary>();
 
@@ -36,6 +39,11 @@ namespace CloudStub
         /// </summary>
         private bool HandleCloudPhoto(HttpListenerContext context, string path, byte[] body)
         {
+            if (path.StartsWith(MediaContentPath))
+            {
+                MediaContent(context, path.Substring(MediaContentPath.Length).Split('/'));
+                return true;
+            }
             if (!path.StartsWith(CloudPhotoPath))
             {
                 return false;
@@ -86,6 +94,12 @@ namespace CloudStub
                     var results = new List<object>();
                     foreach (JToken item in ReadJson(body)["batchReq"])
                     {
+                        if ((string)item["operation"] == "get")
+                        {
+                            object details = MediaDetails(account.UserId, library, (string)item["resourceFileId"]);
+                            results.Add(details == null ? new { httpCode = "404", httpBody = (object)new { error = "no such media" } } : new { httpCode = "200", httpBody = details });
+                            continue;
+                        }
                         JToken headers = item["httpHeader"];
                         Tuple<int, object> result = library.Write((string)item["httpMethod"], (string)item["url"],
                             (string)headers?["x-hw-lock"]?.First, (string)headers?["x-hw-delete-mode"]?.First, item["httpBody"] as JObject ?? new JObject());
@@ -94,10 +108,78 @@ namespace CloudStub
                     Reply(context, 200, new { batchRes = results });
                     break;
                 default:
-                    Reply(context, 404, new { error = "no such endpoint: " + request.HttpMethod + " " + path });
+                    object media = request.HttpMethod == "GET" && path.StartsWith(CloudPhotoPath + "media/") ? MediaDetails(account.UserId, library, path) : null;
+                    if (media == null)
+                    {
+                        Reply(context, 404, new { error = "no such endpoint or media: " + request.HttpMethod + " " + path });
+                        break;
+                    }
+                    Reply(context, 200, media);
                     break;
             }
             return true;
+        }
+
+        /// <summary>
+        /// The record of the media that the address (/cloudPhoto/v1/media/{id}, with or without a query) names,
+        /// its unencrypted content as the one attachment; null if the library has no such media.
+        /// </summary>
+        private object MediaDetails(string userId, PhotoLibrary library, string address)
+        {
+            string mediaId = address.Split('?')[0].Split('/').Last();
+            StoredMedia item = library.GetMedia().FirstOrDefault(x => x.Id == mediaId);
+            if (item == null)
+            {
+                return null;
+            }
+            var resource = new { length = item.Size, downloadUrl = new { method = "GET", url = BaseAddress + MediaContentPath + userId + "/" + item.Id } };
+            return new { id = item.Id, fileName = item.FileName, albumId = item.AlbumId, size = item.Size, attachments = new[] { new { usage = "content", asset = new { id = item.Id, resource } } } };
+        }
+
+        /// <summary>
+        /// The content of a media (/photoStorage/{userId}/{mediaId}), from the byte a "Range: bytes=n-" asks for.
+        /// </summary>
+        private void MediaContent(HttpListenerContext context, string[] parts)
+        {
+            StoredMedia item = parts.Length == 2 ? GetPhotoLibrary(parts[0]).GetMedia().FirstOrDefault(x => x.Id == parts[1]) : null;
+            if (item == null)
+            {
+                Reply(context, 404, new { error = "no such media" });
+                return;
+            }
+            long start = 0;
+            string range = context.Request.Headers["Range"];
+            if (range != null && range.StartsWith("bytes="))
+            {
+                long.TryParse(range.Substring("bytes=".Length).TrimEnd('-'), out start);
+            }
+            context.Response.StatusCode = start > 0 ? 206 : 200;
+            context.Response.ContentType = "application/octet-stream";
+            context.Response.ContentLength64 = item.Content.Length - start;
+            context.Response.OutputStream.Write(item.Content, (int)start, (int)(item.Content.Length - start));
+            context.Response.Close();
+        }
+
+        /// <summary>
+        /// The media ids of a download task of the portal page (taskType "CloudPhoto"), from the user's photo
+        /// library; code "1" when there is no such task.
+        /// </summary>
+        private void QueryDownloadTask(HttpListenerContext context, byte[] body)
+        {
+            Account account = BearerAccount(context);
+            if (account == null)
+            {
+                Reply(context, 401, new { error = "invalid access token" });
+                return;
+            }
+            JObject request = ReadJson(body);
+            List<string> mediaIds = (string)request["taskType"] == "CloudPhoto" ? GetPhotoLibrary(account.UserId).GetDownloadTask((string)request["taskId"]) : null;
+            if (mediaIds == null)
+            {
+                Reply(context, 200, new { code = "1", info = "no such task" });
+                return;
+            }
+            Reply(context, 200, new { code = "0", info = "success", downloadFileIDList = mediaIds });
         }
     }
 }

@@ -102,6 +102,9 @@ namespace CloudStub
                         case "/pcclient/queryuserspace":
                             QueryUserSpace(context);
                             break;
+                        case "/pcclient/queryDownloadTask":
+                            QueryDownloadTask(context, body);
+                            break;
                         case "/cloudpay/user":
                             Billing(context, body);
                             break;

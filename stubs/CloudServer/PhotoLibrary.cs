@@ -20,6 +20,7 @@ namespace CloudStub
         private readonly object sync = new object();
         private readonly List<StoredAlbum> albums = new List<StoredAlbum>();
         private readonly List<StoredMedia> media = new List<StoredMedia>();
+        private readonly Dictionary<string, List<string>> downloadTasks = new Dictionary<string, List<string>>();
         private long latestVersion;
         private long albumVersion;
         private long albumListVersion;
@@ -54,15 +55,17 @@ namespace CloudStub
         }
 
         /// <summary>
-        /// Adds an image to an album, as an upload from another device would.
+        /// Adds an image to an album, as an upload from another device would; without content, its bytes are
+        /// fileName.Length KB of zeros.
         /// </summary>
-        public StoredMedia AddMedia(string albumId, string fileName)
+        public StoredMedia AddMedia(string albumId, string fileName, byte[] content = null)
         {
             lock (sync)
             {
+                byte[] data = content ?? new byte[fileName.Length * 1024];
                 var item = new StoredMedia
                 {
-                    Id = NewId(), AlbumId = albumId, FileName = fileName, FileType = 14, HashId = NewId(), Size = fileName.Length * 1024L,
+                    Id = NewId(), AlbumId = albumId, FileName = fileName, FileType = 14, HashId = NewId(), Size = data.Length, Content = data,
                     CreatedTime = Now(), EditedTime = Now(), Version = ++latestVersion
                 };
                 media.Add(item);
@@ -107,6 +110,32 @@ namespace CloudStub
             lock (sync)
             {
                 return media.Where(x => !x.Deleted).ToList();
+            }
+        }
+
+        /// <summary>
+        /// A download task, as the portal page makes one for the media the user picked to download on the PC:
+        /// its task id.
+        /// </summary>
+        public string AddDownloadTask(params string[] mediaIds)
+        {
+            lock (sync)
+            {
+                string taskId = NewId();
+                downloadTasks.Add(taskId, mediaIds.ToList());
+                return taskId;
+            }
+        }
+
+        /// <summary>
+        /// The media ids of a download task; null if there is no such task.
+        /// </summary>
+        internal List<string> GetDownloadTask(string taskId)
+        {
+            lock (sync)
+            {
+                List<string> mediaIds;
+                return taskId != null && downloadTasks.TryGetValue(taskId, out mediaIds) ? mediaIds.ToList() : null;
             }
         }
 

@@ -21,6 +21,11 @@ namespace CloudStub
 
         public long Size { get; set; }
 
+        /// <summary>
+        /// The file's bytes, Size of them.
+        /// </summary>
+        public byte[] Content { get; set; }
+
         public string CreatedTime { get; set; }
 
         public string EditedTime { get; set; }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using CloudStub;
@@ -10,11 +12,14 @@ using SyreBex.Global;
 using SyreBex.Interface;
 using SyreBex.Model.ServiceModel;
 using SyreBex.Model.SqlTable.Gallery;
+using SyreBex.Model.SqlTable.Main;
 using SyreBex.Model.SQLiteTableTrans;
 using SyreBex.Service;
 using SyreBex.Service.Sync;
 using SyreBex.Utils;
+using SyreBex.ViewModel;
 using Xunit;
+using TaskStatus = SyreBex.Common.Enum.TaskStatus;
 
 namespace SyreBex.Tests
 {
@@ -131,6 +136,51 @@ namespace SyreBex.Tests
             Assert.Empty(library.GetAlbums());
             Assert.Null(library.Lock(null));
             library.Unlock(otherDevice);
+        }
+
+        [Fact]
+        public async Task TwoPhotosOfAnAlbumDownloadByteForByteAsTheTransferListStartsThem()
+        {
+            StoredAlbum album = library.AddAlbum("Trip");
+            var contents = new Dictionary<string, byte[]>();
+            foreach (string name in new[] { "beach.jpg", "hill.jpg" })
+            {
+                var content = new byte[100 * 1024 + name.Length];
+                new Random(name.GetHashCode()).NextBytes(content);
+                contents.Add(library.AddMedia(album.Id, name, content).Id, content);
+            }
+            await SyncHelper.Sync(SyncType.Gallery);
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            ShareData.UserPropertiesShow.DownLoadFolder = folder;
+            TaskManager<DownloadTask>.Instance.Init(1);
+
+            // Each gallery file as the transfer list's StartDownloadTasks makes it a task: a picture download.
+            List<GalleryDownloadViewModel> downloads = LocalFiles().Select(file => new GalleryDownloadViewModel(new DownloadTask
+            {
+                TaskType = TaskType.DownloadPic,
+                TransferId = Guid.NewGuid().ToString(),
+                FileName = ModuleType.Picture.ToString() + Path.DirectorySeparatorChar + file.FileName,
+                StartTime = DateTime.Now,
+                UniqueId = file.UniqueId,
+                AlbumId = file.AlbumId,
+                TotalLength = file.Size,
+                FileId = file.FileId
+            }, true, file)).ToList();
+            downloads.ForEach(download => download.StartToThreadPool());
+
+            Assert.Equal(2, downloads.Count);
+            var watch = Stopwatch.StartNew();
+            foreach (GalleryDownloadViewModel download in downloads)
+            {
+                while (download.Task.TaskStatus == TaskStatus.Waiting || download.Task.TaskStatus == TaskStatus.Running)
+                {
+                    Assert.True(watch.Elapsed < TimeSpan.FromSeconds(60), "the download did not end");
+                    await Task.Delay(20);
+                }
+                Assert.Equal(TaskStatus.Completed, download.Task.TaskStatus);
+                Assert.Equal(Path.Combine(folder, "Picture", Path.GetFileName(download.Task.FileName)), download.Task.LocalPath);
+                Assert.Equal(contents[download.Task.UniqueId], File.ReadAllBytes(download.Task.LocalPath));
+            }
         }
 
         private static List<Album> LocalAlbums()
