@@ -1,5 +1,6 @@
 using SyreBex.Common.Enum;
 using SyreBex.Common.Mvvm;
+using SyreBex.Gallery.Model;
 using SyreBex.Gallery.ViewModel.Sync;
 using SyreBex.Global;
 using SyreBex.Interface;
@@ -16,6 +17,7 @@ using SyreBex.Utils.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -235,6 +237,41 @@ namespace SyreBex.Gallery.ViewModel
             {
                 AppManager.Instance.Gallery = null;
             }
+        }
+
+        /// <summary>
+        /// 日期选择的格子：图库中有照片的每一年（新的在前）一个年份标题，接着该年 1 到 12 月，有照片的月份可选，其余空白
+        /// </summary>
+        public List<DatePickerItem> GetDatePickerItems()
+        {
+            var culture = new CultureInfo(ShareData.UserPropertiesShow.Language == "zh-CN" ? "zh-CN" : "en-US");
+            List<int> months = originalSource.ToList().Select(x => x.DateText / 100).Distinct().ToList();
+            var items = new List<DatePickerItem>();
+            foreach (int year in months.Select(x => x / 100).Distinct().OrderByDescending(x => x))
+            {
+                items.Add(new DatePickerItem { ItemType = DatePickerItemType.YearTile, Text = year.ToString() });
+                for (int month = 1; month <= 12; month++)
+                {
+                    items.Add(months.Contains(year * 100 + month)
+                        ? new DatePickerItem { ItemType = DatePickerItemType.MonthInfo, Text = new DateTime(year, month, 1).ToString("MMM", culture), Date = (year * 100 + month) * 100 + 1 }
+                        : new DatePickerItem { ItemType = DatePickerItemType.Blank });
+                }
+            }
+            return items;
+        }
+
+        /// <summary>
+        /// 图库跳到所选月份（日期 yyyyMMdd）：时间轴滑块移到该月最新的文件处。图库按时间由新到旧排列，最新的在滑块顶端
+        /// </summary>
+        public void SkipToDate(int date)
+        {
+            List<GalleryFile> files = originalSource.ToList();
+            int index = files.FindIndex(x => x.DateText / 100 == date / 100);
+            if (index < 0)
+            {
+                return;
+            }
+            TimeLineSkipCommand.Execute(files.Count > 1 ? TimeLineMaxValue - index * TimeLineMaxValue / (files.Count - 1) : TimeLineMaxValue);
         }
 
         void IGallery.UpdateVideoPath(string uniqueId, string localPath)
