@@ -18,6 +18,11 @@ namespace CloudStub
         public string RefreshToken { get; set; }
 
         /// <summary>
+        /// The user's file HMAC key, served as G_HMAC_MK1_KEY in the client properties.
+        /// </summary>
+        public string HmacKey { get; } = Guid.NewGuid().ToString("N");
+
+        /// <summary>
         /// Total space in bytes.
         /// </summary>
         public long Quota { get; set; } = 5L * 1024 * 1024 * 1024;

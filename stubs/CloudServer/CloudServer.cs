@@ -97,7 +97,7 @@ namespace CloudStub
                             RefreshToken(context, body);
                             break;
                         case "/pcclient/getproperties":
-                            Reply(context, 200, State.ClientProperties);
+                            GetProperties(context);
                             break;
                         case "/pcclient/queryuserspace":
                             QueryUserSpace(context);
@@ -159,6 +159,20 @@ namespace CloudStub
                 return;
             }
             Reply(context, 200, new { token = account.AccessToken, expiresIn = (int)State.AccessTokenLifetime.TotalSeconds });
+        }
+
+        /// <summary>
+        /// The client properties, with the signed-in user's HMAC key when the request carries a valid token.
+        /// </summary>
+        private void GetProperties(HttpListenerContext context)
+        {
+            var properties = new Dictionary<string, object>(State.ClientProperties);
+            Account account = BearerAccount(context);
+            if (account != null)
+            {
+                properties["G_HMAC_MK1_KEY"] = account.HmacKey;
+            }
+            Reply(context, 200, properties);
         }
 
         private void QueryUserSpace(HttpListenerContext context)
