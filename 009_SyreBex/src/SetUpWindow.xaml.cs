@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Forms;
 using SyreBex.Controls;
 using SyreBex.Global;
+using SyreBex.Model.SqlTable.Main;
 
 namespace SyreBex
 {
@@ -19,14 +20,13 @@ namespace SyreBex
         }
 
         /// <summary>
-        /// 传输列表中还有未完成的任务
+        /// 还有排队或正在执行的传输任务
         /// </summary>
         public bool HasTasks
         {
             get
             {
-                var viewModel = App._transferWindow?._viewModel;
-                return viewModel != null && viewModel.DownloadingCount + viewModel.UploadingUncompleteCount > 0;
+                return TaskManager<UploadTask>.Instance.TaskListCount + TaskManager<DownloadTask>.Instance.TaskListCount > 0;
             }
         }
 

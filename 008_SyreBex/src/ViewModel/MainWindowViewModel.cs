@@ -6,6 +6,7 @@ using SyreBex.Common.EventParameter;
 using SyreBex.Common.Mvvm;
 using SyreBex.Global;
 using SyreBex.Model;
+using SyreBex.Model.SqlTable.Main;
 using SyreBex.Portal;
 
 namespace SyreBex.ViewModel
@@ -126,8 +127,7 @@ namespace SyreBex.ViewModel
         /// </summary>
         public void On_LogInOrOut(bool isLogOut)
         {
-            var transfer = TransferWindowViewModel;
-            if (isLogOut && transfer != null && (transfer.UploadingCount > 0 || transfer.DownloadingCount > 0))
+            if (isLogOut && (TaskManager<UploadTask>.Instance.TaskListCount > 0 || TaskManager<DownloadTask>.Instance.TaskListCount > 0))
             {
                 LogOutHasTransferTaskAction?.Invoke();
                 return;
