@@ -1533,6 +1533,7 @@ namespace SyreBex.ViewModel
                         tex = TaskException.RequestError;
                     }
                     LogHelper.WriteErrorLog("driveDownloadAddressResponse is null,Fileid is " + Task.FileId);
+                    Excepted(tex);
                     return TaskStatus.Error;
                 }
             }
