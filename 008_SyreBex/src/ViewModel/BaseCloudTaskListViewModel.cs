@@ -1,3 +1,4 @@
+using SyreBex.Common.Enum;
 using SyreBex.Global;
 using SyreBex.Interface;
 using SyreBex.Model;
@@ -11,7 +12,7 @@ namespace SyreBex.ViewModel
 {
     /// <summary>
     /// 正在传输的任务列表：显示缓存中的全部任务。任务完成后离开列表并发出 TaskToCompleteList
-    /// （第二个参数表示加入已完成列表）
+    /// （第二个参数表示加入已完成列表；为 false 的完成的上传只删除任务行）
     /// </summary>
     public abstract class BaseCloudTaskListViewModel<T, V> : BaseListViewModel<T, V> where T : CloudTaskViewModel<V> where V : CloudTask, new()
     {
@@ -130,7 +131,8 @@ namespace SyreBex.ViewModel
                 return;
             }
             OnTaskCompleted(task);
-            TaskToCompleteList?.Invoke(action, true);
+            // 登录载入任务时只有完成的网盘上传(CloudDiskUpload)保持完成，完成的云盘上传不留任务行
+            TaskToCompleteList?.Invoke(action, action.GetTask().TaskType != TaskType.DriveUpload);
         }
     }
 }
