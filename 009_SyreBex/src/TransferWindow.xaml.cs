@@ -1,12 +1,19 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Forms;
+using SyreBex.Common;
 using SyreBex.Common.Enum;
 using SyreBex.Common.Mvvm;
 using SyreBex.Controls;
 using SyreBex.Global;
+using SyreBex.Utils.Helpers;
 using SyreBex.ViewModel;
+using Application = System.Windows.Application;
 
 namespace SyreBex
 {
@@ -24,6 +31,21 @@ namespace SyreBex
             AppManager.Instance.TransferManager = _viewModel;
             DataContext = _viewModel;
             Closing += TransferWindow_Closing;
+            _viewModel.UploadCloudDiskTasksAction += (uploadType, serverPath) => Upload(uploadType, null, files => _viewModel.UploadTasks(serverPath, files, TaskType.CloudDiskUpload));
+            _viewModel.UploadCloudDriveTasksAction += (uploadType, parentFolderId) => Upload(uploadType, null, files => _viewModel.UploadDriveTasks(parentFolderId, files, TaskType.DriveUpload));
+            _viewModel.DragDropUploadCloudDiskTasksAction += serverPath => _viewModel.UploadTasks(serverPath, TakeDragSelectFiles(), TaskType.CloudDiskUpload);
+            _viewModel.DragDropUploadDriveTasksAction += parentFolderId => _viewModel.UploadDriveTasks(parentFolderId, TakeDragSelectFiles(), TaskType.DriveUpload);
+            _viewModel.UploadGalleryTasksAction += UploadGallery;
+            _viewModel.SelectGalleryUploadFilesAction += () => UploadGallery(_viewModel.PortalSelectAlbumId);
+            _viewModel.TaskFromPortalAction += TaskFromPortal;
+            _viewModel.ShowPortalTriggerTransferErrorAction += error => Dispatcher.BeginInvoke(new Action(() =>
+                MessageBoxHelper.MessageError(Application.Current.MainWindow, error, FindResource("FullPrompt_Btn") as string)));
+            _viewModel.StartCountAction += () => Dispatcher.BeginInvoke(new Action(_viewModel.InitNavigationSelectStatus));
+            _viewModel.ShowTipsAction += ShowTips;
+            _viewModel.ControlTransferWindowVisibility += () => Dispatcher.BeginInvoke(new Action(App.ActiveTransferWindow));
+            _viewModel.LoginDifUser += () => Dispatcher.BeginInvoke(new Action(() =>
+                MessageBoxHelper.MessageNormal(Application.Current.MainWindow, FindResource("Transfer_DifUser") as string, FindResource("FullPrompt_Btn") as string)));
+            _viewModel.UpDateSpace += UpDateSpace;
         }
 
         private void TransferWindow_Closing(object sender, CancelEventArgs e)
@@ -61,8 +83,104 @@ namespace SyreBex
         /// </summary>
         public void DragFilesIntoPC(List<string> files)
         {
+            // 拖到云盘页面时，页面随后告知上传到哪个目录(DragDropUploadCloudDrive/CloudDiskDragDrop)
+            _viewModel.DragSelectFiles = files;
             _viewModel.PCDragUpload();
             _viewModel.UploadTasks(_viewModel.PortalSelectAlbumId, files.ToArray(), TaskType.CloudDiskUpload);
+        }
+
+        /// <summary>
+        /// 选择要上传的内容交给 upload：uploadType 为 1 时选一个文件夹（上传其中全部文件），否则选
+        /// 文件（filter 为空时不限类型）；取消时不上传
+        /// </summary>
+        private void Upload(int uploadType, string filter, Action<string[]> upload)
+        {
+            Dispatcher.Invoke(() =>
+            {
+                string[] files = null;
+                if (uploadType == 1)
+                {
+                    using (var dialog = new FolderBrowserDialog())
+                    {
+                        if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                        {
+                            files = Directory.GetFiles(dialog.SelectedPath, "*", SearchOption.AllDirectories);
+                        }
+                    }
+                }
+                else
+                {
+                    using (var dialog = new OpenFileDialog { Multiselect = true, Filter = filter })
+                    {
+                        if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                        {
+                            files = dialog.FileNames;
+                        }
+                    }
+                }
+                if (files != null)
+                {
+                    upload(files);
+                }
+            });
+        }
+
+        /// <summary>
+        /// 选择图片和视频上传到相册
+        /// </summary>
+        private Task UploadGallery(string albumId)
+        {
+            var formats = GlobalConstDescription.UPLOADIMAGEFORMAT.Concat(GlobalConstDescription.UPLOADVIDEOFORMAT).Select(x => "*" + x);
+            Upload(0, string.Join(";", formats) + "|" + string.Join(";", formats), files => _viewModel.UploadTasks(albumId, files, TaskType.CloudDiskUpload));
+            return Task.FromResult(0);
+        }
+
+        /// <summary>
+        /// 取走拖入的文件
+        /// </summary>
+        private string[] TakeDragSelectFiles()
+        {
+            var files = _viewModel.DragSelectFiles.ToArray();
+            _viewModel.DragSelectFiles = new List<string>();
+            return files;
+        }
+
+        /// <summary>
+        /// 门户下发的任务（重启参数中的任务）逐个交给 ViewMessageQueue 按任务类型载入，交出后清除
+        /// </summary>
+        private void TaskFromPortal()
+        {
+            var taskIds = ShareData.TaskId;
+            var taskType = ShareData.TaskType;
+            ShareData.TaskId = null;
+            ShareData.TaskType = null;
+            ShareData.AcceptId = null;
+            foreach (var taskId in taskIds)
+            {
+                ShareData.portalTaskIdQueue.Enqueue(string.Format("userid={0}&taskidlist={1}&tasktype={2}", EncryptHelper.SHA256Encrypt(ShareData.UserInfo.UserId), taskId, taskType));
+                _viewModel.ViewMessageQueue();
+            }
+        }
+
+        /// <summary>
+        /// 新加入下载任务时(isShow)托盘提示加入的个数
+        /// </summary>
+        private void ShowTips(bool isShow, TaskType taskType, int count, int dirCount)
+        {
+            if (isShow && count > 0)
+            {
+                Dispatcher.BeginInvoke(new Action(() =>
+                    App.notificationWindow.ShowMessage(FindResource("MainWindow_Title") as string, string.Format(FindResource("Transfer_TasksAdded") as string, count), ToolTipIcon.None, 3000)));
+            }
+        }
+
+        /// <summary>
+        /// 已用空间加上 size，主窗口按它重建容量显示
+        /// </summary>
+        private void UpDateSpace(long size)
+        {
+            ShareData.UsedSpace += size;
+            Dispatcher.BeginInvoke(new Action(() => (AppManager.Instance.Global as MainWindowViewModel)?.MainWindowIndexControlViewModel.ReInitCloudData()));
         }
 
         private void StartAllUploads_Click(object sender, RoutedEventArgs e)

@@ -138,6 +138,34 @@ namespace SyreBex.Tests
             public void RefreshDownLoadSize(long size, bool isTaskEmpty = false)
             {
             }
+
+            public void UploadCloudDrive(int uploadType, string parentFolderId)
+            {
+            }
+
+            public void DragDropUploadCloudDrive(string uploadserverpath)
+            {
+            }
+
+            public void UploadCloudDisk(int uploadtype, string serverpath)
+            {
+            }
+
+            public void CloudDiskDragDrop(string serverpath)
+            {
+            }
+
+            public void UploadGallery(string albumId)
+            {
+            }
+
+            public void SelectGalleryUploadFiles()
+            {
+            }
+
+            public void GetSelectAlbumId(string albumId)
+            {
+            }
         }
     }
 }
