@@ -7,6 +7,7 @@ using SyreBex.Common.Mvvm;
 using SyreBex.Global;
 using SyreBex.Interface;
 using SyreBex.Model;
+using SyreBex.Model.SqlTable.Main;
 using SyreBex.Portal;
 
 namespace SyreBex.ViewModel
@@ -132,8 +133,7 @@ namespace SyreBex.ViewModel
         /// </summary>
         public void On_LogInOrOut(bool isLogOut)
         {
-            var transfer = TransferWindowViewModel;
-            if (isLogOut && transfer != null && (transfer.UploadingCount > 0 || transfer.DownloadingCount > 0))
+            if (isLogOut && (TaskManager<UploadTask>.Instance.TaskListCount > 0 || TaskManager<DownloadTask>.Instance.TaskListCount > 0))
             {
                 LogOutHasTransferTaskAction?.Invoke();
                 return;
