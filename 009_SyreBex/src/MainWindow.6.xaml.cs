@@ -148,7 +148,7 @@ namespace SyreBex
                     // gives "jpg". A path with no dot gives the whole path lowercased, which then
                     // goes through the same format check.
                     string filePathLastName = filePath.Substring(filePath.LastIndexOf(".") + 1, filePath.Length - filePath.LastIndexOf(".") - 1).ToLower();
-                    if (!GlobalConstDescription.UPLOADIMAGEFORMAT.Contains(filePathLastName))
+                    if (!GlobalConstDescription.UPLOADIMAGEFORMAT.Contains("." + filePathLastName))
                     {
                         errorCount = errorCount + 1;
                     }
