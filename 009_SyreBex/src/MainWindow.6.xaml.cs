@@ -298,6 +298,8 @@ namespace SyreBex
                 AppManager.Instance.App.ShowMask(true);
                 ShareData.hasDataMigratingWindow = true;
                 App.ActiveWindow(true);
+                // Uploads refused for the migration are queued again once it ends.
+                _viewModel.TransferWindowViewModel?.CheckDataMigratingState();
                 if (_dataMigratingWindow == null)
                 {
                     LogHelper.WriteTraceLog(ModuleType.PcApplication, UpLogType.ALL, GetType().Name, nameof(OpenDataMigratingWindow), "OpenDataMigratingWindow");

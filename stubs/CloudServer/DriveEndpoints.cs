@@ -45,7 +45,8 @@ namespace CloudStub
             switch (route)
             {
                 case "GET about":
-                    Reply(context, 200, new { dataVersion = Drive.DataVersion });
+                    // The drive's data is in version V2.0 once migrated; while migrating it is not yet.
+                    Reply(context, 200, new { dataVersion = DataMigrating ? "V1.0" : "V2.0" });
                     break;
                 case "GET files/generateIds":
                     Reply(context, 200, new { ids = new[] { Drive.ReserveId() } });

@@ -28,11 +28,6 @@ namespace CloudStub
         /// </summary>
         public int AcceptSlices { get; set; } = int.MaxValue;
 
-        /// <summary>
-        /// The data version /drive/v1/about reports ("V2.0" once migrated).
-        /// </summary>
-        public string DataVersion { get; set; } = "V2.0";
-
         public string ReserveId()
         {
             lock (sync)

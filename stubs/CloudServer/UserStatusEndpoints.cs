@@ -12,7 +12,8 @@ namespace CloudStub
         private readonly Dictionary<string, string> userStatuses = new Dictionary<string, string>();
 
         /// <summary>
-        /// While true, every drive request but the version query (about) is refused with DATA_MIGRATING.
+        /// While true, every drive request but the version query (about) is refused with DATA_MIGRATING,
+        /// and about reports the data not yet in version V2.0.
         /// </summary>
         public bool DataMigrating { get; set; }
 

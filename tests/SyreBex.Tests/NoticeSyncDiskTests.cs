@@ -132,26 +132,35 @@ namespace SyreBex.Tests
         }
 
         [Fact]
-        public void ADriveRequestRefusedForDataMigratingOpensTheMigratingWindow()
+        public void AnUploadRefusedForDataMigratingOpensTheMigratingWindow()
         {
             TestCloudServer.SignIn("migrating-user");
             ShareData.UserInfo.DoPreDataMigrating = false;
+            // As the transfer list's load sets it for a drive not yet in V2.0.
+            ShareData.IsNeedCheckDataMigratingState = true;
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "a");
             var app = new RecordingApp();
             AppManager.Instance.App = app;
             Server.DataMigrating = true;
-            string result;
+            bool uploaded;
+            TaskException exception;
             try
             {
-                new DriveDataMigratingHandler(InterfaceDescription.SyncServerUrl + "/drive/v1/objects/uploadStart?fields=*")
-                    .CheckDriveDataMigratingState(DriveRequestType.PostUploadStart, out result, "{\"fileName\":\"a.txt\",\"size\":1}", "POST");
+                int isFastUpload = 0;
+                string serverPath, uploadInfo, fileId;
+                uploaded = new CloudDriveUpload().UpLoad(file, "folder-m", 1, "a.txt", null, System.Guid.NewGuid().ToString(), null,
+                    out exception, ref isFastUpload, out serverPath, out uploadInfo, out fileId);
             }
             finally
             {
                 Server.DataMigrating = false;
+                ShareData.IsNeedCheckDataMigratingState = false;
                 AppManager.Instance.App = null;
             }
 
-            Assert.Contains("DATA_MIGRATING", result);
+            Assert.False(uploaded);
+            Assert.Equal(TaskException.UploadFailed, exception);
             Assert.True(ShareData.UserInfo.DoPreDataMigrating);
             Assert.Equal(1, app.OpenedMigratingWindows);
         }

@@ -1217,6 +1217,8 @@ namespace SyreBex.ViewModel
             // managers start, and thread counts come from user settings.
             SyncUserKeyService.InitSyncUserKey();
             ShareData.UserInfo.IsV2User = this.IsCompleteDataMigrating();
+            // A drive not yet in V2.0 may be migrated: failed drive requests are then checked for DATA_MIGRATING.
+            ShareData.IsNeedCheckDataMigratingState = !ShareData.UserInfo.IsV2User;
             ShareData.UserInfo.IsCloudPhotoV2User = IsCloudPhotoDataMigrating();
             TaskManager<DownloadTask>.Instance.Init(ShareData.UserPropertiesShow.DownloadThreadCount);
             TaskManager<UploadTask>.Instance.Init(ShareData.UserPropertiesShow.UploadThreadCount);
