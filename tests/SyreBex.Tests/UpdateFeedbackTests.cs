@@ -53,10 +53,11 @@ namespace SyreBex.Tests
             // The tray menu's check speaks the CheckForUpdates_* states.
             Assert.Equal(UpdateStateTypes.CheckForUpdates_Found_Latest, UpdateSoftwareManager.Instance.RequestCheckUpgrade(CheckUpdaeStatuTimeTypes.UserChecked).UpdateStateType);
 
-            Server.Release.Version = Running.ToString();
-            UpdateParameterModel same = UpdateSoftwareManager.Instance.RequestCheckUpgrade(CheckUpdaeStatuTimeTypes.Manualcheck);
-            Assert.Equal(UpdateStateTypes.NoNewer, same.UpdateStateType);
-            Assert.Null(same.Version);
+            // An older release than the running client (which has a version of its own) is not offered.
+            Server.Release.Version = new Version(Running.Major - 1, 9).ToString();
+            UpdateParameterModel older = UpdateSoftwareManager.Instance.RequestCheckUpgrade(CheckUpdaeStatuTimeTypes.Manualcheck);
+            Assert.Equal(UpdateStateTypes.NoNewer, older.UpdateStateType);
+            Assert.Null(older.Version);
         }
 
         [Fact]
