@@ -36,11 +36,13 @@ namespace CloudStub
             listener.Prefixes.Add(BaseAddress + "/");
             listener.Start();
             new Thread(Listen) { IsBackground = true, Name = "CloudServer" }.Start();
+            StartLogCollector();
         }
 
         public void Stop()
         {
             listener.Close();
+            collectorListener.Stop();
         }
 
         private void Listen()
@@ -266,7 +268,7 @@ namespace CloudStub
         }
 
         /// <summary>
-        /// Names the log server for a country (isoCode).
+        /// Names the log server (this one) for a country (isoCode).
         /// </summary>
         private void GetServerInfo(HttpListenerContext context, byte[] body)
         {
@@ -275,7 +277,7 @@ namespace CloudStub
                 Reply(context, 200, new { resultcode = "1" });
                 return;
             }
-            Reply(context, 200, new { resultcode = "0", serverUrl = State.LogServerUrl ?? BaseAddress });
+            Reply(context, 200, new { resultcode = "0", serverUrl = BaseAddress });
         }
 
         /// <summary>

@@ -8,6 +8,8 @@ namespace CloudStub
     /// Runs the server until Ctrl+C: CloudServer.exe [port [version installer]], port 8780 by default
     /// (the address the program's App.config names). With a version and an installer file, update
     /// checks are offered that version and download that file; without, the client is up to date.
+    /// The log collector's certificate, new at each start, is written (PEM) to CloudServer.crt in the
+    /// current folder, to be trusted as a root (see the README).
     /// </summary>
     public static class Program
     {
@@ -21,6 +23,8 @@ namespace CloudStub
             }
             server.Start(port);
             Console.WriteLine("CloudServer listening on " + server.BaseAddress);
+            File.WriteAllText("CloudServer.crt", "-----BEGIN CERTIFICATE-----\n" + Convert.ToBase64String(server.LogCollectorCertificate.RawData, Base64FormattingOptions.InsertLineBreaks) + "\n-----END CERTIFICATE-----\n");
+            Console.WriteLine("Log collector on https://" + server.LogCollectorDomain + ", certificate " + Path.GetFullPath("CloudServer.crt"));
             var stop = new ManualResetEvent(false);
             Console.CancelKeyPress += (sender, e) =>
             {

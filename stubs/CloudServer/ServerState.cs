@@ -39,11 +39,6 @@ namespace CloudStub
         };
 
         /// <summary>
-        /// The log server /getServerInfo names; null names this server itself.
-        /// </summary>
-        public string LogServerUrl { get; set; }
-
-        /// <summary>
         /// Sign-in stand-in: the code names the user; a new access and refresh token are issued.
         /// </summary>
         public Account SignIn(string code)

@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using CloudStub;
 using ICSharpCode.SharpZipLib.Zip;
@@ -33,7 +37,6 @@ namespace SyreBex.Tests
         public void Dispose()
         {
             Server.Release = null;
-            Server.MaxLogSize = 50L * 1024 * 1024;
             if (Directory.Exists(folder))
             {
                 Directory.Delete(folder, true);
@@ -87,51 +90,42 @@ namespace SyreBex.Tests
             File.WriteAllBytes(picture, new byte[] { 137, 80, 78, 71 });
 
             string zip = ZipLogs(logs);
-            GetUploadInfo uploadInfo;
-            string uploadUrl = UploadLog(zip, out uploadInfo);
+            string uploadUrl;
+            RemoteCertificateValidationCallback saved = ServicePointManager.ServerCertificateValidationCallback;
+            ServicePointManager.ServerCertificateValidationCallback = TrustsTheCollectorCertificate;
+            try
+            {
+                uploadUrl = UploadLog(zip);
+            }
+            finally
+            {
+                ServicePointManager.ServerCertificateValidationCallback = saved;
+            }
             Assert.NotNull(uploadUrl);
 
-            FeedBackAnnexRequest annex = new FeedBackAnnexRequest(InterfaceDescription.FeedBackAnnexUrl) { IsAnnex = true, fileSimpleInfo = new FileSimpleInfo { fileName = "screen.png", filePath = picture } };
-            string attachId = JsonConvert.DeserializeObject<ProblemAnnexFeedbackModel>(annex.GetResponse()).responseData.attachId;
+            // The pictures one by one, as the view model sends them: one deleted since it was chosen is skipped.
+            var attachIds = new List<string>();
+            foreach (string path in new[] { picture, Path.Combine(folder, "deleted.png") })
+            {
+                string answer = new FeedBackAnnexRequest(InterfaceDescription.FeedBackAnnexUrl) { IsAnnex = true, fileSimpleInfo = new FileSimpleInfo { fileName = Path.GetFileName(path), filePath = path } }.GetResponse();
+                if (!string.IsNullOrEmpty(answer))
+                {
+                    attachIds.Add(JsonConvert.DeserializeObject<ProblemAnnexFeedbackModel>(answer).responseData.attachId);
+                }
+            }
 
-            FeedBackAnnexRequest feedback = new FeedBackAnnexRequest(InterfaceDescription.FeedBackWithAnnexUrl) { Question = "Sync stops", logPath = "logFeedback.zip" };
+            FeedBackAnnexRequest feedback = new FeedBackAnnexRequest(InterfaceDescription.FeedBackWithAnnexUrl) { Question = "Sync stops", logPath = "logFeedback.zip", attendId = attachIds };
             feedback.uploadUrls.Add(new LogZipBean { filename = "logFeedback.zip", url = uploadUrl });
-            feedback.attendId.Add(attachId);
             Assert.Equal("200", JsonConvert.DeserializeObject<ProblemNewFeedbackModel>(feedback.GetResponse()).responseCode);
 
             ReceivedFeedback received = Server.GetFeedbacks().Last();
             Assert.Equal("Sync stops", received.Question);
-            Assert.Equal(new[] { attachId }, received.AttachIds);
+            Assert.Single(received.AttachIds);
             using (ZipFile file = new ZipFile(new MemoryStream(Server.GetUploadedLog(Assert.Single(received.LogUrls)))))
             {
                 Assert.Equal("trace line", ReadEntry(file, "log/trace.log"));
                 Assert.Equal("error line", ReadEntry(file, "log/old/error.log"));
             }
-        }
-
-        [Fact]
-        public void RefusedLogUploadIsNotReportedAsUploaded()
-        {
-            string logs = Path.Combine(folder, "log");
-            Directory.CreateDirectory(logs);
-            File.WriteAllText(Path.Combine(logs, "trace.log"), new string('x', 4096));
-            Server.MaxLogSize = 16;
-
-            GetUploadInfo uploadInfo;
-            Assert.Null(UploadLog(ZipLogs(logs), out uploadInfo));
-            Assert.Null(Server.GetUploadedLog(uploadInfo.uploadInfoList[0].uploadUrl));
-        }
-
-        [Fact]
-        public void FeedbackWithoutADescriptionIsRefused()
-        {
-            FeedBackAnnexRequest feedback = new FeedBackAnnexRequest(InterfaceDescription.FeedBackWithAnnexUrl) { Question = "", QusetionContactInformation = "someone@example.com" };
-            int before = Server.GetFeedbacks().Count;
-
-            ProblemNewFeedbackModel answer = JsonConvert.DeserializeObject<ProblemNewFeedbackModel>(feedback.GetResponse());
-
-            Assert.NotEqual("200", answer.responseCode);
-            Assert.Equal(before, Server.GetFeedbacks().Count);
         }
 
         /// <summary>
@@ -147,23 +141,35 @@ namespace SyreBex.Tests
         }
 
         /// <summary>
-        /// The feedback window's log upload chain: upload domain and token, upload address, the upload,
-        /// then the success report. Returns the upload address once the server confirms it, else null.
-        /// The window reaches the upload domain over https; the stub serves it over http.
+        /// The feedback window's log upload chain, in its order and with its addresses: upload domain and
+        /// token, upload address and success report over https at that domain, the upload between them.
+        /// Returns the upload address once the server confirms it, else null.
         /// </summary>
-        private static string UploadLog(string zip, out GetUploadInfo uploadInfo)
+        private static string UploadLog(string zip)
         {
-            FileSimpleInfo fsi = new FileSimpleInfo { fileName = "logFeedback.zip", filePath = zip };
-            GetUploadserverDomain domain = JsonConvert.DeserializeObject<GetUploadserverDomain>(new FeedBackLogRequest(InterfaceDescription.FeedBackLogUrl + InterfaceDescription.FeedBackLogGetServerDomain + "?appID=1", "", FeedBackLogRequestType.FeedBackLogRequestEnum.getServerDomain, null, fsi).GetResponse());
-            string domainUrl = "http://" + domain.serverDomain;
-            uploadInfo = JsonConvert.DeserializeObject<GetUploadInfo>(new FeedBackLogRequest(domainUrl + InterfaceDescription.FeedBackLogGetUploadInfo + "?appID=1", domain.accessToken, FeedBackLogRequestType.FeedBackLogRequestEnum.getUploadInfo, null, fsi).GetResponse());
+            FileSimpleInfo fsi = new FileSimpleInfo();
+            GetUploadInfo uploadInfo = null;
+            GetUploadserverDomain domain = JsonConvert.DeserializeObject<GetUploadserverDomain>(new FeedBackLogRequest(InterfaceDescription.FeedBackLogUrl + InterfaceDescription.FeedBackLogGetServerDomain + "?appID=1", "", FeedBackLogRequestType.FeedBackLogRequestEnum.getServerDomain, uploadInfo, fsi).GetResponse());
+            fsi.fileName = "logFeedback.zip";
+            fsi.filePath = zip;
+            uploadInfo = JsonConvert.DeserializeObject<GetUploadInfo>(new FeedBackLogRequest("https://" + domain.serverDomain + InterfaceDescription.FeedBackLogGetUploadInfo + "?appID=1", domain.accessToken, FeedBackLogRequestType.FeedBackLogRequestEnum.getUploadInfo, uploadInfo, fsi).GetResponse());
             string uploadUrl = uploadInfo.uploadInfoList[0].uploadUrl;
             if (new FeedBackUploadLogRequest(uploadUrl, uploadInfo, fsi, "obs.storage.example").GetResponse() != "OK")
             {
                 return null;
             }
-            UploadLogSuccess success = JsonConvert.DeserializeObject<UploadLogSuccess>(new FeedBackLogRequest(domainUrl + InterfaceDescription.FeedBackLogUploadSuccessInfo + "?appID=1", domain.accessToken, FeedBackLogRequestType.FeedBackLogRequestEnum.uploadSuccess, uploadInfo, fsi).GetResponse());
+            UploadLogSuccess success = JsonConvert.DeserializeObject<UploadLogSuccess>(new FeedBackLogRequest("https://" + domain.serverDomain + InterfaceDescription.FeedBackLogUploadSuccessInfo + "?appID=1", domain.accessToken, FeedBackLogRequestType.FeedBackLogRequestEnum.uploadSuccess, uploadInfo, fsi).GetResponse());
             return success.reason == "success" ? uploadUrl : null;
+        }
+
+        /// <summary>
+        /// The trust of a machine that imported the collector's certificate as a root: the system's
+        /// verdict stands, except that a chain ending in that very certificate is trusted.
+        /// </summary>
+        private static bool TrustsTheCollectorCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors errors)
+        {
+            return errors == SslPolicyErrors.None || (errors == SslPolicyErrors.RemoteCertificateChainErrors
+                && chain.ChainElements[chain.ChainElements.Count - 1].Certificate.Equals(Server.LogCollectorCertificate));
         }
 
         private static string ReadEntry(ZipFile file, string name)

@@ -12,7 +12,7 @@ namespace SyreBex.Service
     /// <summary>
     /// 问题反馈服务请求。IsAnnex 为 true 时上传一张图片（fileSimpleInfo）取得附件 id，应答为 ProblemAnnexFeedbackModel；
     /// 为 false 时提交反馈内容（问题、联系方式、机型、国家码、附件 id、日志压缩包），应答为 ProblemNewFeedbackModel。
-    /// 只有 2xx 应答返回应答文本，否则返回空串
+    /// 只有 2xx 应答返回应答文本，否则返回空串；图片已不存在时不发请求，返回空串（该图片被跳过）
     /// </summary>
     public class FeedBackAnnexRequest : AHttpRequest
     {
@@ -65,6 +65,11 @@ namespace SyreBex.Service
             byte[] data;
             if (IsAnnex)
             {
+                if (!File.Exists(fileSimpleInfo.filePath))
+                {
+                    LogHelper.WriteErrorLog("[FeedBackAnnexRequest] picture not found:" + fileSimpleInfo.filePath);
+                    return string.Empty;
+                }
                 request = WebRequest.CreateHttp(_baseUri + AttachmentPath + "?fileName=" + EncoderHelper.UrlEncode(fileSimpleInfo.fileName));
                 request.ContentType = "application/octet-stream";
                 data = File.ReadAllBytes(fileSimpleInfo.filePath);
