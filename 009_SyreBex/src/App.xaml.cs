@@ -67,6 +67,10 @@ namespace SyreBex
             LogHelper.WriteTraceLog("[App.OnStartup] start");
 
             ConfigEntityManager.GetInstance().LoadConfigFile();
+            // 设备标识与机型：使用日志、请求 id、同步盘消息都带上
+            ShareData.MacAddressEncrypt = OSHelper.GetUniqueIdentifier();
+            ShareData.MacAddressEncryptHash = EncryptHelper.SHA256Encrypt(ShareData.MacAddressEncrypt);
+            ShareData.PCModel = OSHelper.GetSystemInfo("Model");
             ShareData.LoadUserProperties();
             LoadLanguage(ShareData.UserPropertiesShow.Language);
             ShareData.UserInfo.UserName = FindResource("MainWindowMenu_Login") as string;

@@ -32,6 +32,7 @@ namespace CloudStub
         public void Start(int port)
         {
             BaseAddress = "http://127.0.0.1:" + port;
+            State.ClientProperties["CheckNetUrl"] = BaseAddress + "/checknet";
             listener = new HttpListener();
             listener.Prefixes.Add(BaseAddress + "/");
             listener.Start();
@@ -100,6 +101,10 @@ namespace CloudStub
                             break;
                         case "/pcclient/getproperties":
                             Reply(context, 200, State.ClientProperties);
+                            break;
+                        case "/checknet":
+                            // The client's network probe (CheckNetUrl): reaching the server is the answer.
+                            Reply(context, 200, new { });
                             break;
                         case "/pcclient/queryuserspace":
                             QueryUserSpace(context);

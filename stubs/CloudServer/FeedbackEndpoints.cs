@@ -30,12 +30,18 @@ namespace CloudStub
         private readonly Dictionary<string, LogUpload> logUploads = new Dictionary<string, LogUpload>();
         private readonly Dictionary<string, byte[]> attachments = new Dictionary<string, byte[]>();
         private readonly List<ReceivedFeedback> feedbacks = new List<ReceivedFeedback>();
+        private readonly Lazy<X509Certificate2> collectorCertificate = new Lazy<X509Certificate2>(() => SelfSignedCertificate.Create("127.0.0.1"));
         private TcpListener collectorListener;
 
         /// <summary>
         /// The certificate the log collector serves over TLS: a client reaches it once it trusts this.
+        /// Made on the collector's thread when the server starts (a read waits for it), so that
+        /// Start returns at once.
         /// </summary>
-        public X509Certificate2 LogCollectorCertificate { get; private set; }
+        public X509Certificate2 LogCollectorCertificate
+        {
+            get { return collectorCertificate.Value; }
+        }
 
         /// <summary>
         /// 127.0.0.1:port of the log collector's TLS side, the domain /v2/getServerDomain names.
@@ -112,16 +118,18 @@ namespace CloudStub
         }
 
         /// <summary>
-        /// Makes the certificate and listens for the collector's TLS side on a free loopback port.
+        /// Listens for the collector's TLS side on a free loopback port; its thread makes the certificate,
+        /// then takes the connections.
         /// </summary>
         private void StartLogCollector()
         {
-            LogCollectorCertificate = SelfSignedCertificate.Create("127.0.0.1");
             collectorListener = new TcpListener(IPAddress.Loopback, 0);
             collectorListener.Start();
             LogCollectorDomain = "127.0.0.1:" + ((IPEndPoint)collectorListener.LocalEndpoint).Port;
             new Thread(() =>
             {
+                // Connections wait in the backlog while the certificate is made.
+                GC.KeepAlive(LogCollectorCertificate);
                 while (true)
                 {
                     TcpClient client;

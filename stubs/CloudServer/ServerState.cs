@@ -31,7 +31,8 @@ namespace CloudStub
         public Dictionary<string, string> OmConfigs { get; } = new Dictionary<string, string>();
 
         /// <summary>
-        /// The properties /pcclient/getproperties hands to clients.
+        /// The properties /pcclient/getproperties hands to clients; CheckNetUrl, set when the server
+        /// starts, names its network probe.
         /// </summary>
         public Dictionary<string, object> ClientProperties { get; } = new Dictionary<string, object>
         {

@@ -161,6 +161,30 @@ namespace SyreBex.Tests
             Assert.DoesNotContain(Server.State.GetLogBatches(), b => b.RequestId == requestId);
         }
 
+        [Fact]
+        public void ARequestLeftUnansweredMarksTheLinkLostUntilTheProbeIsAnswered()
+        {
+            TestCloudServer.SignIn("probe-user");
+            // Answered: the HTTP link is up, and CheckNetUrl comes with the properties.
+            GetPcclientProperties.GetProperties();
+            // The push link down, as the push service reports it.
+            CheckNetHelper.Instance.SetPushStatus(false);
+            try
+            {
+                Assert.True(CheckNetHelper.Instance.OnlineStatus);
+                int status;
+                PCHttpResponse.GetResponseString("nothing listens", System.Net.WebRequest.CreateHttp("http://127.0.0.1:1/"), "", out status);
+                Assert.False(CheckNetHelper.Instance.OnlineStatus);
+                // Offline, the next check sends the probe, which the server answers.
+                Assert.True(CheckNetHelper.Instance.OnlineStatus);
+                Assert.Contains("GET /checknet", Server.State.GetRequests());
+            }
+            finally
+            {
+                CheckNetHelper.Instance.SetPushStatus(true);
+            }
+        }
+
         private static async Task<T> WaitFor<T>(Func<T> find) where T : class
         {
             Stopwatch watch = Stopwatch.StartNew();

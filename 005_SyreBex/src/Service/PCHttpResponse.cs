@@ -14,7 +14,7 @@ namespace SyreBex.Service
     {
         /// <summary>
         /// 发出请求并读取应答。statusCode 为 HTTP 状态码，没有应答（网络不通、超时）时为 -1。
-        /// 只有 2xx 应答返回应答文本，其它应答返回空串（应答内容记入日志）
+        /// 只有 2xx 应答返回应答文本，其它应答返回空串（应答内容记入日志）。有无应答报给 CheckNetHelper（HTTP 链路状态）
         /// </summary>
         public static string GetResponseString(string interfaceName, HttpWebRequest request, string traceId, out int statusCode, byte[] postData = null)
         {
@@ -47,6 +47,7 @@ namespace SyreBex.Service
             {
                 LogHelper.WriteErrorLog($"[{interfaceName}] traceId:{traceId} {ex.Message}");
             }
+            CheckNetHelper.Instance.SetHttpStatus(statusCode != -1);
             LogHelper.WriteNetLog($"[{interfaceName}] traceId:{traceId} status:{statusCode} req:{(postData == null ? 0 : postData.Length)} rsp:{result.Length} {watch.ElapsedMilliseconds}ms");
             return result;
         }
