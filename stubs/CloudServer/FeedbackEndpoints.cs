@@ -35,8 +35,8 @@ namespace CloudStub
 
         /// <summary>
         /// The certificate the log collector serves over TLS: a client reaches it once it trusts this.
-        /// Made on the collector's thread when the server starts (a read waits for it), so that
-        /// Start returns at once.
+        /// Made at its first use (the stand-alone server writes it out as it starts), as the key takes
+        /// a while to generate.
         /// </summary>
         public X509Certificate2 LogCollectorCertificate
         {
@@ -118,8 +118,7 @@ namespace CloudStub
         }
 
         /// <summary>
-        /// Listens for the collector's TLS side on a free loopback port; its thread makes the certificate,
-        /// then takes the connections.
+        /// Listens for the collector's TLS side on a free loopback port.
         /// </summary>
         private void StartLogCollector()
         {
@@ -128,8 +127,6 @@ namespace CloudStub
             LogCollectorDomain = "127.0.0.1:" + ((IPEndPoint)collectorListener.LocalEndpoint).Port;
             new Thread(() =>
             {
-                // Connections wait in the backlog while the certificate is made.
-                GC.KeepAlive(LogCollectorCertificate);
                 while (true)
                 {
                     TcpClient client;

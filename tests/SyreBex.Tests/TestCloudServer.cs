@@ -36,9 +36,10 @@ namespace SyreBex.Tests
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
 
+            // The address first: tests outside the collection may read the program's addresses meanwhile.
+            ServerConfigHelper.OverrideAddress = "http://127.0.0.1:" + port;
             var server = new CloudServer();
             server.Start(port);
-            ServerConfigHelper.OverrideAddress = server.BaseAddress;
             if (SQLiteDBHelper.DataBasePath == null)
             {
                 SQLiteDBHelper.DataBasePath = Path.GetTempFileName();
