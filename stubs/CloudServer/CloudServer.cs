@@ -32,15 +32,18 @@ namespace CloudStub
         public void Start(int port)
         {
             BaseAddress = "http://127.0.0.1:" + port;
+            State.ClientProperties["CheckNetUrl"] = BaseAddress + "/checknet";
             listener = new HttpListener();
             listener.Prefixes.Add(BaseAddress + "/");
             listener.Start();
             new Thread(Listen) { IsBackground = true, Name = "CloudServer" }.Start();
+            StartLogCollector();
         }
 
         public void Stop()
         {
             listener.Close();
+            collectorListener.Stop();
         }
 
         private void Listen()
@@ -98,6 +101,10 @@ namespace CloudStub
                             break;
                         case "/pcclient/getproperties":
                             GetProperties(context);
+                            break;
+                        case "/checknet":
+                            // The client's network probe (CheckNetUrl): reaching the server is the answer.
+                            Reply(context, 200, new { });
                             break;
                         case "/pcclient/queryuserspace":
                             QueryUserSpace(context);
@@ -286,7 +293,7 @@ namespace CloudStub
         }
 
         /// <summary>
-        /// Names the log server for a country (isoCode).
+        /// Names the log server (this one) for a country (isoCode).
         /// </summary>
         private void GetServerInfo(HttpListenerContext context, byte[] body)
         {
@@ -295,7 +302,7 @@ namespace CloudStub
                 Reply(context, 200, new { resultcode = "1" });
                 return;
             }
-            Reply(context, 200, new { resultcode = "0", serverUrl = State.LogServerUrl ?? BaseAddress });
+            Reply(context, 200, new { resultcode = "0", serverUrl = BaseAddress });
         }
 
         /// <summary>

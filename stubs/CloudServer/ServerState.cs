@@ -31,17 +31,13 @@ namespace CloudStub
         public Dictionary<string, string> OmConfigs { get; } = new Dictionary<string, string>();
 
         /// <summary>
-        /// The properties /pcclient/getproperties hands to clients.
+        /// The properties /pcclient/getproperties hands to clients; CheckNetUrl, set when the server
+        /// starts, names its network probe.
         /// </summary>
         public Dictionary<string, object> ClientProperties { get; } = new Dictionary<string, object>
         {
             { "RetryCount", 3 }, { "PushLogWaitTime", 60 }, { "PushLogSize", 100 }, { "PushLogMaxWaitTime", 300 }
         };
-
-        /// <summary>
-        /// The log server /getServerInfo names; null names this server itself.
-        /// </summary>
-        public string LogServerUrl { get; set; }
 
         /// <summary>
         /// Sign-in stand-in: the code names the user; a new access and refresh token are issued.
