@@ -69,8 +69,8 @@ namespace CloudStub
                     {
                         componentID = "1",
                         version = offered.Version,
-                        description = offered.Description,
-                        forceUpgrade = offered.Forced,
+                        description = string.Empty,
+                        forceUpgrade = false,
                         url = BaseAddress + UpdatePackagePath + Uri.EscapeDataString(offered.FileName)
                     }
                 }
