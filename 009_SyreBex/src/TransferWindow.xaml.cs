@@ -55,10 +55,12 @@ namespace SyreBex
         }
 
         /// <summary>
-        /// 登录后载入任务并启动上传、下载
+        /// 登录后载入任务并启动上传、下载；设好传输中退出登录时主窗口的提示
         /// </summary>
         public void LoadTransferData()
         {
+            _viewModel.SetPromptModel(FindResource("HasTransferTask_Title") as string, FindResource("Logout_Text") as string,
+                FindResource("LogoutPrompt_OkButton") as string, FindResource("Prompt_CancelButton") as string, PromptType.LoginOut);
             _viewModel.LoginLoad();
         }
 

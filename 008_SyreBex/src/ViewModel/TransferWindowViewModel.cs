@@ -1213,9 +1213,6 @@ namespace SyreBex.ViewModel
         /// </summary>
         public async void LoginLoad()
         {
-            // The prompt the main window shows when signing out while transfers run.
-            SetPromptModel(Application.Current.FindResource("HasTransferTask_Title") as string, Application.Current.FindResource("Logout_Text") as string,
-                Application.Current.FindResource("LogoutPrompt_OkButton") as string, Application.Current.FindResource("Prompt_CancelButton") as string, PromptType.LoginOut);
             // Order matters here. The migration flags are read from the server before the task
             // managers start, and thread counts come from user settings.
             SyncUserKeyService.InitSyncUserKey();
