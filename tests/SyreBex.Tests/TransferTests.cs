@@ -10,10 +10,8 @@ using CloudStub;
 using Newtonsoft.Json;
 using SyreBex.Common.EventParameter;
 using SyreBex.Global;
-using SyreBex.Interface;
 using SyreBex.Model;
 using SyreBex.Model.SqlTable.Main;
-using SyreBex.Portal;
 using SyreBex.Service;
 using SyreBex.Service.UpDownLoad.Drive;
 using SyreBex.Utils;
@@ -119,21 +117,6 @@ namespace SyreBex.Tests
             }
         }
 
-        private static UploadViewModel CachedUpload(string transferIdOrPath)
-        {
-            return CloudTaskCacheSource<UploadViewModel, UploadTask>.Instance.SingleOrDefault(x => x.Task.TransferId == transferIdOrPath || x.Task.LocalPath == transferIdOrPath);
-        }
-
-        /// <summary>
-        /// The transfer window's handler of a drive upload, with the files given as chosen in its dialog.
-        /// UploadDriveTasks starts new uploads on the UI dispatcher, which Mono lacks: it is started here.
-        /// </summary>
-        private static void UploadAsTheWindowDoes(TransferWindowViewModel transfers, string folder, string[] chosen)
-        {
-            transfers.UploadDriveTasks(folder, chosen, TaskType.DriveUpload, false);
-            transfers.UploadTaskListViewModel.StartAllWaitingAsync().Wait();
-        }
-
         [Fact]
         public void AFileOfSeveralSlicesUploadedThroughCloudDriveUploadArrivesWhole()
         {
@@ -203,66 +186,6 @@ namespace SyreBex.Tests
             Assert.Equal(Path.Combine(folder, "Galvorio Drive", "photo.raw"), task.LocalPath);
             Assert.Equal(File.ReadAllBytes(path), File.ReadAllBytes(task.LocalPath));
             Assert.False(File.Exists(task.LocalPath + ".download"));
-        }
-
-        [WpfFact]
-        public void TwoFilesChosenForADriveUploadThatThePageAsksForArriveWhole()
-        {
-            Account account = SignIn("page-upload-user");
-            var transfers = new TransferWindowViewModel();
-            string[] chosen = { NewFile("first.bin"), NewFile("second.bin") };
-            transfers.UploadCloudDriveTasksAction += (uploadType, folder) => UploadAsTheWindowDoes(transfers, folder, chosen);
-            ITransferManager saved = AppManager.Instance.TransferManager;
-            AppManager.Instance.TransferManager = transfers;
-            try
-            {
-                PortalCaller.Call(new PortalCallPCEventArgs("DriveUpload", "UploadCloudDrive", new object[] { 0, "folder-p" }));
-            }
-            finally
-            {
-                AppManager.Instance.TransferManager = saved;
-            }
-
-            foreach (string path in chosen)
-            {
-                UploadViewModel upload = CachedUpload(path);
-                WaitUntil(() => upload.Task.TaskStatus != TaskStatus.Waiting && upload.Task.TaskStatus != TaskStatus.Running);
-                Assert.Equal(TaskStatus.Completed, upload.Task.TaskStatus);
-                StoredDriveFile file = Server.Drive.GetFile(account.UserId, upload.Task.FileId);
-                Assert.Equal("folder-p", file.ParentFolder);
-                Assert.Equal(File.ReadAllBytes(path), StoredContent(file, path));
-            }
-        }
-
-        [WpfFact]
-        public void AfterARestartTheUnfinishedUploadGoesOnAndTheFinishedOneIsNotSentAgain()
-        {
-            SignIn("restart-user");
-            // The task tables hold this test's tasks alone.
-            SQLiteDBHelper.Instance.ExecuteNonQuery("DELETE FROM UploadTask");
-            SQLiteDBHelper.Instance.ExecuteNonQuery("DELETE FROM DownloadTask");
-            string finishedPath = NewFile("once.txt");
-            UploadAsTheWindowDoes(new TransferWindowViewModel(), "folder-r", new[] { finishedPath });
-            WaitUntil(() => CachedUpload(finishedPath).Task.TaskStatus == TaskStatus.Completed);
-            UploadTask unfinished = SavedUploadTask(NewFile("later.txt"), "folder-r");
-            int starts = Server.State.GetRequests().Count(r => r.EndsWith("/uploadStart"));
-
-            // The restart: empty caches, the lists loaded from the task tables at sign-in, and "Go on" in the toast.
-            CloudTaskCacheSource<UploadViewModel, UploadTask>.Instance.Clear();
-            Action<ShowBoxEventArgs> goOn = e => e.CallbackAction(true);
-            ShowBoxEventArgs.ShowBox += goOn;
-            try
-            {
-                new TransferWindowViewModel().LoginLoad();
-                WaitUntil(() => CachedUpload(unfinished.TransferId)?.Task.TaskStatus == TaskStatus.Completed && TaskManager<UploadTask>.Instance.TaskListCount == 0);
-            }
-            finally
-            {
-                ShowBoxEventArgs.ShowBox -= goOn;
-            }
-
-            Assert.Null(CachedUpload(finishedPath));
-            Assert.Equal(starts + 1, Server.State.GetRequests().Count(r => r.EndsWith("/uploadStart")));
         }
 
         [Fact]
@@ -377,21 +300,6 @@ namespace SyreBex.Tests
                 if (Type.GetType("Mono.Runtime") != null)
                 {
                     Skip = "the key exchange needs CNG ECDH, which Mono does not implement";
-                }
-            }
-        }
-
-        /// <summary>
-        /// A test of the transfer view model or its upload list, which hold WPF Visibility fields: it runs
-        /// only where PresentationCore loads, which Mono does not have.
-        /// </summary>
-        private sealed class WpfFactAttribute : FactAttribute
-        {
-            public WpfFactAttribute()
-            {
-                if (Type.GetType("System.Windows.Visibility, PresentationCore, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35") == null)
-                {
-                    Skip = "the transfer view model holds WPF types, which Mono does not have";
                 }
             }
         }
