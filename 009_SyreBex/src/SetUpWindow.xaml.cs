@@ -10,7 +10,7 @@ using SyreBex.Utils.Helpers;
 namespace SyreBex
 {
     /// <summary>
-    /// 设置窗口：语言、下载目录、自动登录与退出时删除本地缓存，改动立即保存到 UserProperties 表
+    /// 设置窗口：语言、下载目录与退出时删除本地缓存，改动立即保存到 UserProperties 表
     /// </summary>
     public partial class SetUpWindow : CommonWindow
     {
@@ -19,7 +19,6 @@ namespace SyreBex
             InitializeComponent();
             language.SelectedValue = ShareData.UserPropertiesShow.Language;
             downloadFolder.Text = ShareData.UserPropertiesShow.DownLoadFolder;
-            autoLogin.IsChecked = ShareData.UserPropertiesShow.IsAutoLogin;
             isDelCacheFile.IsChecked = ShareData.UserPropertiesShow.IsDelCacheFile == 1;
         }
 
@@ -58,14 +57,6 @@ namespace SyreBex
                     downloadFolder.Text = dialog.SelectedPath;
                 }
             }
-        }
-
-        private void AutoLogin_Click(object sender, RoutedEventArgs e)
-        {
-            bool isAutoLogin = autoLogin.IsChecked == true;
-            ShareData.UserPropertiesShow.IsAutoLogin = isAutoLogin;
-            ShareData.UserInfo.IsAutoLogin = isAutoLogin;
-            ShareData.SaveUserProperty("IsAutoLogin", isAutoLogin ? "1" : "0");
         }
 
         private void IsDelCacheFile_Click(object sender, RoutedEventArgs e)

@@ -1,7 +1,8 @@
 // A small working replacement for the cloud service's servers, for running and testing the client on
 // one machine: a single HttpListener on a loopback port that serves the endpoints the client calls
 // (sign-in stand-in and token refresh, client properties, user space, billing that answers unpaid,
-// agreements query and sign, OM configs, the log server lookup and the operation/BI log collectors).
+// agreements query and sign, OM configs, the network probe, the log server lookup and the operation/BI
+// log collectors).
 // Each endpoint answers from the in-memory ServerState, which tests can prepare and inspect.
 using System;
 using System.Collections.Generic;
@@ -175,7 +176,8 @@ namespace CloudStub
         }
 
         /// <summary>
-        /// The client properties, with the signed-in user's HMAC key when the request carries a valid token.
+        /// The client properties, with the signed-in user's HMAC key when the request carries a valid token;
+        /// a token the server does not hold is refused, as by the other endpoints.
         /// </summary>
         private void GetProperties(HttpListenerContext context)
         {
@@ -184,6 +186,11 @@ namespace CloudStub
             if (account != null)
             {
                 properties["G_HMAC_MK1_KEY"] = account.HmacKey;
+            }
+            else if ((context.Request.Headers["Authorization"] ?? string.Empty).Replace("Bearer", string.Empty).Trim().Length > 0)
+            {
+                Reply(context, 401, new { error = "invalid access token" });
+                return;
             }
             Reply(context, 200, properties);
         }

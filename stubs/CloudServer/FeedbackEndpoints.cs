@@ -2,7 +2,8 @@
 // address, the upload itself stored as received, the success report), picture attachments, and the
 // feedback text, which refers to the attachments and the uploaded log zip. The client reaches the
 // collector's upload address and success report over https at the domain the server names: they are
-// served over TLS on a port of their own, with a self-signed certificate made when the server starts.
+// served over TLS on a port of their own, with a self-signed certificate made at its first use (the
+// stand-alone server makes it when it starts).
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,5 @@
 // Part of the stub server: the self-signed certificate its log collector serves over TLS, made with
-// BouncyCastle when the server starts.
+// BouncyCastle at its first use (the stand-alone server makes it when it starts).
 using System;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;

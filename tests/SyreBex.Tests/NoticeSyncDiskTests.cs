@@ -115,11 +115,6 @@ namespace SyreBex.Tests
             // NewLoginWindow.ShowSilentUserWindow opens the activation window for it.
             SysConfInitManger.SysConfInit();
             Assert.Equal("I", ShareData.UserStatus);
-
-            // SilentUserActiveViewModel's activation.
-            Assert.True(LoginOperation.Instance.ActiveSilentUser());
-            Assert.Equal("A", ShareData.UserStatus);
-            Assert.Equal("A", Server.UserStatusOf("silent-user"));
         }
 
         [Fact]

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using SyreBex.Common.Enum;
@@ -103,6 +105,42 @@ namespace SyreBex.ViewModel
             CapacityUsageModel.Visibility = Visibility.Visible;
             CapacityUsageModel.ShowLoading = Visibility.Collapsed;
             ChangeGradientStopColorAction?.Invoke(isFull);
+            Task.Run(() => SetCapacityLengths(UserSpaceManager.QuerySpaceItems()));
+        }
+
+        /// <summary>
+        /// 容量条：各类已用空间（图库、备份、云盘、家庭共享，其余服务为应用数据）各占总空间的百分比为其长度，空闲部分为 EmptyLenStar
+        /// </summary>
+        private void SetCapacityLengths(List<CloudSpaceItem> items)
+        {
+            long all = ShareData.AllSpace;
+            if (items == null || all <= 0)
+            {
+                return;
+            }
+            Func<CloudSpaceType, long> sizeOf = type => items.Where(x => x.Icon == type).Sum(x => x.Size);
+            var sizes = new Dictionary<string, long>
+            {
+                { "Gallery", sizeOf(CloudSpaceType.Gallery) },
+                { "Backups", sizeOf(CloudSpaceType.CloudBackUp) },
+                { "Collection", sizeOf(CloudSpaceType.CloudDisk) },
+                { "FamilyData", sizeOf(CloudSpaceType.Family) }
+            };
+            sizes["AppData"] = items.Sum(x => x.Size) - sizes.Values.Sum();
+            Func<string, double> share = key => Math.Min(Math.Max(sizes[key], 0), all) * 100.0 / all;
+            var model = CapacityUsageModel;
+            model.DicCapacityHorizontalValues = sizes.Keys.ToDictionary(x => x, x => (int)share(x));
+            model.Gallery = sizes["Gallery"];
+            model.Backups = sizes["Backups"];
+            model.Collection = sizes["Collection"];
+            model.AppData = sizes["AppData"];
+            model.FamilyData = sizes["FamilyData"];
+            model.GalleryLen = share("Gallery");
+            model.BackupsLen = share("Backups");
+            model.CollectionLen = share("Collection");
+            model.AppDataLen = share("AppData");
+            model.FamilyLen = share("FamilyData");
+            model.EmptyLenStar = new GridLength(Math.Max(100 - sizes.Keys.Sum(share), 0), GridUnitType.Star);
         }
     }
 }

@@ -1,7 +1,6 @@
 using SyreBex.Common.Mvvm;
 using SyreBex.Model.Basic;
 using SyreBex.Service;
-using SyreBex.Service.Static;
 using SyreBex.Utils.Helpers;
 using System;
 using System.Threading;
@@ -78,7 +77,13 @@ namespace SyreBex.ViewModel
                 ActiveButtonText = Application.Current.FindResource("SilentUserActive_Activing").ToString();
 
                 //user type
-                bool activeResult = LoginOperation.Instance.ActiveSilentUser();
+                ChangeUserStatusResponse model = PCInterfaceFactory.Instance.HttpRequest<ChangeUserStatusResponse>(BasicType.ChangeUserStatus, new ChangeUserStatusRequest() { operType = 1 });
+                bool activeResult = false;
+                if (model != null && model.result == 0 && "A".Equals(model.NewUserStatus))
+                {
+                    ShareData.UserStatus = model.NewUserStatus;
+                    activeResult = true;
+                }
                 DispatcherHelper.RunAsync(() =>
                 {
                     this.RequestResultRequest.Raise(new Notification()

@@ -81,20 +81,6 @@ namespace SyreBex.Service.Static
         }
 
         /// <summary>
-        /// 激活静默用户：服务器答复新状态 "A" 时记入 ShareData.UserStatus，返回是否激活成功
-        /// </summary>
-        public bool ActiveSilentUser()
-        {
-            ChangeUserStatusResponse model = PCInterfaceFactory.Instance.HttpRequest<ChangeUserStatusResponse>(BasicType.ChangeUserStatus, new ChangeUserStatusRequest() { operType = 1 });
-            if (model != null && model.result == 0 && "A".Equals(model.NewUserStatus))
-            {
-                ShareData.UserStatus = model.NewUserStatus;
-                return true;
-            }
-            return false;
-        }
-
-        /// <summary>
         /// 把本机注册为用户的设备
         /// </summary>
         public LoginErrorCode UserDeviceRegister()
