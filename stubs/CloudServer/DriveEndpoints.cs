@@ -1,12 +1,14 @@
 // The drive endpoints: upload start, storage address, slice upload and download, slice and file
-// completion, file info and download address, the listing of a folder, id generation and the
-// migration version (the user-key exchange comes first, see KeyEndpoints.cs). Uploaded
-// slices are kept as the client encrypted them and served back as they are.
+// completion, folder creation, file info and download address, the listing of a folder, id
+// generation and the migration version (the user-key exchange comes first, see KeyEndpoints.cs).
+// Uploaded slices are kept as the client encrypted them and served back as they are; a file made
+// in a folder that is one of the user's albums is also a photo of that album.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
+using System.Text;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 
@@ -16,6 +18,7 @@ namespace CloudStub
     {
         private const string DrivePath = "/drive/v1/";
         private const string StoragePath = "/obs/";
+        private const string FolderMimeType = "application/vnd.galvorio-apps.folder";
 
         public DriveStore Drive { get; } = new DriveStore();
 
@@ -59,6 +62,9 @@ namespace CloudStub
                     break;
                 case "POST objects/*/uploadComplete":
                     ObjectComplete(context, account, parts[1]);
+                    break;
+                case "POST files":
+                    CreateFolder(context, account, ReadJson(body));
                     break;
                 case "POST files/createComplete":
                     CreateComplete(context, account, ReadJson(body));
@@ -251,7 +257,77 @@ namespace CloudStub
                 return;
             }
             account.UsedSpace += size;
+            PhotoLibrary library = GetPhotoLibrary(account.UserId);
+            byte[] content = library.GetAlbums().Any(a => a.Id == file.ParentFolder && !a.Recycled) ? PlainContent(account, file) : null;
+            if (content != null)
+            {
+                library.AddMedia(file.ParentFolder, file.FileName, content);
+            }
             Reply(context, 200, new { id = file.Id, fileName = file.FileName, mimeType = file.MimeType, parentFolder = new[] { file.ParentFolder }, contentVersion = "1" });
+        }
+
+        /// <summary>
+        /// The file's content as the user sent it: the file key, sent encrypted under one of the user's
+        /// drive keys, opens each slice. Null when the file key is under none of the keys the server issued
+        /// to the user.
+        /// </summary>
+        private byte[] PlainContent(Account account, StoredDriveFile file)
+        {
+            foreach (JToken fek in file.EncFekList ?? new JArray())
+            {
+                StoredUserKey key = KeysOf(account.UserId).Keys.FirstOrDefault(k => k.DataType == 1 && k.KeyUuid == (string)fek["keyUuid"]);
+                if (key == null)
+                {
+                    continue;
+                }
+                byte[] encFek = FromHex((string)fek["encFek"]);
+                byte[] fileKey = FromHex(Encoding.UTF8.GetString(Decrypt(encFek.Skip(16).ToArray(), key.Key, encFek.Take(16).ToArray())));
+                byte[] iv = FromHex((string)fek["IV"]);
+                return file.ObjectKeys.SelectMany(k => Decrypt(Drive.FindObject(k).Data, fileKey, iv)).ToArray();
+            }
+            return null;
+        }
+
+        private static byte[] Decrypt(byte[] data, byte[] key, byte[] iv)
+        {
+            using (var aes = Aes.Create())
+            using (ICryptoTransform decryptor = aes.CreateDecryptor(key, iv))
+            {
+                return decryptor.TransformFinalBlock(data, 0, data.Length);
+            }
+        }
+
+        private static byte[] FromHex(string hex)
+        {
+            return Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(i * 2, 2), 16)).ToArray();
+        }
+
+        /// <summary>
+        /// Makes a folder (the folder mime type) in the given parent folder and answers its id; 403
+        /// SAME_FILENAME_NOT_ALLOWED when the parent has something of that name.
+        /// </summary>
+        private void CreateFolder(HttpListenerContext context, Account account, JObject request)
+        {
+            string parent = (string)request["parentFolder"]?.FirstOrDefault();
+            if ((string)request["mimeType"] != FolderMimeType || string.IsNullOrEmpty((string)request["fileName"]) || parent == null)
+            {
+                DriveError(context, 400, "PARAM_INVALID");
+                return;
+            }
+            StoredDriveFile folder = Drive.CreateFile(new StoredDriveFile
+            {
+                UserId = account.UserId,
+                FileName = (string)request["fileName"],
+                ParentFolder = parent,
+                MimeType = FolderMimeType,
+                ObjectKeys = new List<string>()
+            });
+            if (folder == null)
+            {
+                DriveError(context, 403, "SAME_FILENAME_NOT_ALLOWED");
+                return;
+            }
+            Reply(context, 200, new { id = folder.Id, fileName = folder.FileName, mimeType = folder.MimeType, parentFolder = new[] { folder.ParentFolder } });
         }
 
         private void DownloadAddress(HttpListenerContext context, Account account, string fileId)

@@ -10,6 +10,7 @@ using SyreBex.Gallery.ViewModel;
 using SyreBex.Gallery.ViewModel.Sync;
 using SyreBex.Global;
 using SyreBex.Interface;
+using SyreBex.Model;
 using SyreBex.Model.ServiceModel;
 using SyreBex.Model.SqlTable.Gallery;
 using SyreBex.Model.SqlTable.Main;
@@ -150,12 +151,56 @@ namespace SyreBex.Tests
                 contents.Add(library.AddMedia(album.Id, name, content).Id, content);
             }
             await SyncHelper.Sync(SyncType.Gallery);
-            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-            ShareData.UserPropertiesShow.DownLoadFolder = folder;
-            TaskManager<DownloadTask>.Instance.Init(1);
 
-            // Each gallery file as the transfer list's StartDownloadTasks makes it a task: a picture download.
-            List<GalleryDownloadViewModel> downloads = LocalFiles().Select(file => new GalleryDownloadViewModel(new DownloadTask
+            List<DownloadTask> downloads = await Download(LocalFiles());
+
+            Assert.Equal(2, downloads.Count);
+            foreach (DownloadTask download in downloads)
+            {
+                Assert.Equal(Path.Combine(ShareData.UserPropertiesShow.DownLoadFolder, "Picture", Path.GetFileName(download.FileName)), download.LocalPath);
+                Assert.Equal(contents[download.UniqueId], File.ReadAllBytes(download.LocalPath));
+            }
+        }
+
+        [Fact]
+        public async Task APictureUploadedIntoAnAlbumIsListedBySyncAndDownloadsAsSent()
+        {
+            StoredAlbum album = library.AddAlbum("Trip");
+            // The drive keys the key exchange hands out at sign-in (its ECDH needs CNG, which Mono lacks).
+            List<StoredUserKey> keys = TestCloudServer.Server.KeysOf(ShareData.UserInfo.UserId).Keys.Where(k => k.DataType == 1).ToList();
+            ShareData.UserInfo.G_SyncUserKey = keys.Single(k => k.KeyType == 1).Key;
+            ShareData.UserInfo.G_SyncUserKey_Sefek = keys.Single(k => k.KeyType == 3).Key;
+            ShareData.UserInfo.UserKeysInfo = new UserKeysInfoModel { keys = keys.Select(k => new EncryptedKeyModel { keyType = k.KeyType, keyUuid = k.KeyUuid }).ToList() };
+            ShareData.UserInfo.G_HMAC_MK1_KEY = "hmac-" + ShareData.UserInfo.UserId;
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "sea.jpg");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            var content = new byte[150 * 1024];
+            new Random(3).NextBytes(content);
+            File.WriteAllBytes(path, content);
+
+            // As an upload task of the album page does: the album id is the parent folder.
+            TaskException exception;
+            int isFastUpload = 0;
+            string serverPath, uploadInfo, fileId;
+            Assert.True(new CloudDriveUpload().UpLoad(path, album.Id, content.Length, "sea.jpg", null, Guid.NewGuid().ToString(), null,
+                out exception, ref isFastUpload, out serverPath, out uploadInfo, out fileId), exception.ToString());
+            await SyncHelper.Sync(SyncType.Gallery);
+
+            GalleryFile file = LocalFiles().Single();
+            Assert.Equal("sea.jpg", file.FileName);
+            Assert.Equal(album.Id, file.AlbumId);
+            Assert.Equal(content, File.ReadAllBytes((await Download(new List<GalleryFile> { file })).Single().LocalPath));
+        }
+
+        /// <summary>
+        /// Downloads the gallery files into a new download folder, each as the transfer list's StartDownloadTasks
+        /// makes it a task (a picture download), and waits until each has completed.
+        /// </summary>
+        private static async Task<List<DownloadTask>> Download(List<GalleryFile> files)
+        {
+            ShareData.UserPropertiesShow.DownLoadFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            TaskManager<DownloadTask>.Instance.Init(1);
+            List<GalleryDownloadViewModel> downloads = files.Select(file => new GalleryDownloadViewModel(new DownloadTask
             {
                 TaskType = TaskType.DownloadPic,
                 TransferId = Guid.NewGuid().ToString(),
@@ -168,7 +213,6 @@ namespace SyreBex.Tests
             }, true, file)).ToList();
             downloads.ForEach(download => download.StartToThreadPool());
 
-            Assert.Equal(2, downloads.Count);
             var watch = Stopwatch.StartNew();
             foreach (GalleryDownloadViewModel download in downloads)
             {
@@ -178,9 +222,8 @@ namespace SyreBex.Tests
                     await Task.Delay(20);
                 }
                 Assert.Equal(TaskStatus.Completed, download.Task.TaskStatus);
-                Assert.Equal(Path.Combine(folder, "Picture", Path.GetFileName(download.Task.FileName)), download.Task.LocalPath);
-                Assert.Equal(contents[download.Task.UniqueId], File.ReadAllBytes(download.Task.LocalPath));
             }
+            return downloads.Select(download => download.Task).ToList();
         }
 
         private static List<Album> LocalAlbums()
