@@ -31,8 +31,8 @@ namespace SyreBex
             AppManager.Instance.TransferManager = _viewModel;
             DataContext = _viewModel;
             Closing += TransferWindow_Closing;
-            _viewModel.UploadCloudDiskTasksAction += (uploadType, serverPath) => Upload(uploadType, null, files => _viewModel.UploadTasks(serverPath, files, TaskType.CloudDiskUpload));
-            _viewModel.UploadCloudDriveTasksAction += (uploadType, parentFolderId) => Upload(uploadType, null, files => _viewModel.UploadDriveTasks(parentFolderId, files, TaskType.DriveUpload));
+            _viewModel.UploadCloudDiskTasksAction += (uploadType, serverPath) => Upload(uploadType, null, serverPath, (target, files) => _viewModel.UploadTasks(target, files, TaskType.CloudDiskUpload));
+            _viewModel.UploadCloudDriveTasksAction += (uploadType, parentFolderId) => Upload(uploadType, null, parentFolderId, (target, files) => _viewModel.UploadDriveTasks(target, files, TaskType.DriveUpload));
             _viewModel.DragDropUploadCloudDiskTasksAction += serverPath => _viewModel.UploadTasks(serverPath, TakeDragSelectFiles(), TaskType.CloudDiskUpload);
             _viewModel.DragDropUploadDriveTasksAction += parentFolderId => _viewModel.UploadDriveTasks(parentFolderId, TakeDragSelectFiles(), TaskType.DriveUpload);
             _viewModel.UploadGalleryTasksAction += UploadGallery;
@@ -85,17 +85,15 @@ namespace SyreBex
         /// </summary>
         public void DragFilesIntoPC(List<string> files)
         {
-            // 拖到云盘页面时，页面随后告知上传到哪个目录(DragDropUploadCloudDrive/CloudDiskDragDrop)
-            _viewModel.DragSelectFiles = files;
             _viewModel.PCDragUpload();
             _viewModel.UploadTasks(_viewModel.PortalSelectAlbumId, files.ToArray(), TaskType.CloudDiskUpload);
         }
 
         /// <summary>
-        /// 选择要上传的内容交给 upload：uploadType 为 1 时选一个文件夹（上传其中全部文件），否则选
-        /// 文件（filter 为空时不限类型）；取消时不上传
+        /// 选择要上传的内容交给 upload 传到 target：uploadType 为 1 时选一个文件夹（见 UploadFolder），
+        /// 否则选文件（filter 为空时不限类型）；取消时不上传
         /// </summary>
-        private void Upload(int uploadType, string filter, Action<string[]> upload)
+        private void Upload(int uploadType, string filter, string target, Action<string, string[]> upload)
         {
             Dispatcher.Invoke(() =>
             {
@@ -106,7 +104,7 @@ namespace SyreBex
                     {
                         if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                         {
-                            files = Directory.GetFiles(dialog.SelectedPath, "*", SearchOption.AllDirectories);
+                            UploadFolder(dialog.SelectedPath, target, upload);
                         }
                     }
                 }
@@ -122,9 +120,27 @@ namespace SyreBex
                 }
                 if (files != null)
                 {
-                    upload(files);
+                    upload(target, files);
                 }
             });
+        }
+
+        /// <summary>
+        /// 在云盘目录 folderId 下建同名目录，把文件夹中的文件传到新目录，子文件夹在新目录下同样处理；
+        /// 目录没有建成时其中的内容不上传
+        /// </summary>
+        private void UploadFolder(string path, string folderId, Action<string, string[]> upload)
+        {
+            string id = _viewModel.DriveCreateDirectory(Path.GetFileName(path), folderId);
+            if (string.IsNullOrEmpty(id))
+            {
+                return;
+            }
+            upload(id, Directory.GetFiles(path));
+            foreach (var directory in Directory.GetDirectories(path))
+            {
+                UploadFolder(directory, id, upload);
+            }
         }
 
         /// <summary>
@@ -133,7 +149,7 @@ namespace SyreBex
         private Task UploadGallery(string albumId)
         {
             var formats = GlobalConstDescription.UPLOADIMAGEFORMAT.Concat(GlobalConstDescription.UPLOADVIDEOFORMAT).Select(x => "*" + x);
-            Upload(0, string.Join(";", formats) + "|" + string.Join(";", formats), files => _viewModel.UploadTasks(albumId, files, TaskType.CloudDiskUpload));
+            Upload(0, string.Join(";", formats) + "|" + string.Join(";", formats), albumId, (target, files) => _viewModel.UploadTasks(target, files, TaskType.CloudDiskUpload));
             return Task.FromResult(0);
         }
 
