@@ -95,6 +95,7 @@ namespace SyreBex
         /// </summary>
         private void Upload(int uploadType, string filter, string target, Action<string, string[]> upload)
         {
+            string folder = null;
             Dispatcher.Invoke(() =>
             {
                 string[] files = null;
@@ -104,7 +105,7 @@ namespace SyreBex
                     {
                         if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                         {
-                            UploadFolder(dialog.SelectedPath, target, upload);
+                            folder = dialog.SelectedPath;
                         }
                     }
                 }
@@ -123,6 +124,11 @@ namespace SyreBex
                     upload(target, files);
                 }
             });
+            // 建目录要请求服务器，不在界面线程上做
+            if (folder != null)
+            {
+                UploadFolder(folder, target, upload);
+            }
         }
 
         /// <summary>
