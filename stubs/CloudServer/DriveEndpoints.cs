@@ -18,7 +18,6 @@ namespace CloudStub
     {
         private const string DrivePath = "/drive/v1/";
         private const string StoragePath = "/obs/";
-        private const string FolderMimeType = "application/vnd.galvorio-apps.folder";
 
         public DriveStore Drive { get; } = new DriveStore();
 
@@ -303,23 +302,17 @@ namespace CloudStub
         }
 
         /// <summary>
-        /// Makes a folder (the folder mime type) in the given parent folder and answers its id; 403
+        /// Makes a folder (the request names the folder mime type) in the given parent folder and answers its id; 403
         /// SAME_FILENAME_NOT_ALLOWED when the parent has something of that name.
         /// </summary>
         private void CreateFolder(HttpListenerContext context, Account account, JObject request)
         {
-            string parent = (string)request["parentFolder"]?.FirstOrDefault();
-            if ((string)request["mimeType"] != FolderMimeType || string.IsNullOrEmpty((string)request["fileName"]) || parent == null)
-            {
-                DriveError(context, 400, "PARAM_INVALID");
-                return;
-            }
             StoredDriveFile folder = Drive.CreateFile(new StoredDriveFile
             {
                 UserId = account.UserId,
                 FileName = (string)request["fileName"],
-                ParentFolder = parent,
-                MimeType = FolderMimeType,
+                ParentFolder = (string)request["parentFolder"].First,
+                MimeType = (string)request["mimeType"],
                 ObjectKeys = new List<string>()
             });
             if (folder == null)
