@@ -47,10 +47,10 @@ namespace SyreBex.Utils.Helpers
             byte[] outdata = new byte[BLOCK_SIZE + 16];
             fileStream.Seek(position, SeekOrigin.Begin);
             long totalLength = 0;
-            while (totalLength<length)
+            while (totalLength<length || secretFileLength == 0)
             {
                 //分段读取
-                var blockSize = fileStream.Read(inputdata,0,BLOCK_SIZE);
+                var blockSize = fileStream.Read(inputdata,0,(int)Math.Min(BLOCK_SIZE, length - totalLength));
                 var dataBlock = inputdata.Take(blockSize).ToArray();
                 // The chunk that reaches or passes length must go through TransformFinalBlock so
                 // PKCS7 padding is added. For example, length 2500 gives chunks of 1024, 1024 and
@@ -76,8 +76,8 @@ namespace SyreBex.Utils.Helpers
                 // whatever Read did.
                 fileStream.Seek(position + totalLength, SeekOrigin.Begin);
             }
-            // Hash is valid only after TransformFinalBlock has run. That happens only when at
-            // least one chunk was read, which requires length greater than 0.
+            // Hash is valid only after TransformFinalBlock has run. The loop runs at least once,
+            // so a length of 0 still encrypts one padding block.
             sha256 = BitConverter.ToString(encryptSHA256.Hash).Replace("-", "").ToLower();
             md5 = BitConverter.ToString(encryptMD5.Hash).Replace("-", "").ToLower();
         }
@@ -97,10 +97,8 @@ namespace SyreBex.Utils.Helpers
                 return inputdata;
             }
 
-            // Text is encoded with the system default ANSI code page, but DecryptString decodes
-            // with UTF-8. Round trips therefore match only for text that encodes identically in
-            // both.
-            return Convert.ToBase64String(EncryptNoHead(Encoding.Default.GetBytes(inputdata), skey, iv));
+            // Text is encoded with UTF-8, as DecryptString decodes it.
+            return Convert.ToBase64String(EncryptNoHead(Encoding.UTF8.GetBytes(inputdata), skey, iv));
         }
 
         /// <summary>
@@ -144,6 +142,7 @@ namespace SyreBex.Utils.Helpers
             ICryptoTransform cTransform = AES.CreateEncryptor(AES.Key, AES.IV);
             var encryData = cTransform.TransformFinalBlock(encryptStr, 0, encryptStr.Length);
             cTransform.Dispose();
+            AES.Dispose();
             return encryData;
         }
 
@@ -166,6 +165,7 @@ namespace SyreBex.Utils.Helpers
             ICryptoTransform cTransform = AES.CreateDecryptor(AES.Key, AES.IV);
             var decryData = cTransform.TransformFinalBlock(decryptStr, 0, decryptStr.Length);
             cTransform.Dispose();
+            AES.Dispose();
             return decryData;
         }
 
@@ -180,7 +180,7 @@ namespace SyreBex.Utils.Helpers
             if (IV == null || IV.Length == 0)
                 throw new ArgumentNullException("IV");
 
-            string plaintext = null;
+            byte[] plaintext = null;
 
             // Mode and padding are left at the RijndaelManaged defaults, which are CBC and PKCS7.
             using (RijndaelManaged aesAlg = new RijndaelManaged())
@@ -194,17 +194,17 @@ namespace SyreBex.Utils.Helpers
                 {
                     using (CryptoStream csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read))
                     {
-                        // The plaintext passes through a StreamReader and is then re-encoded with
-                        // the default code page, so non-text bytes may not survive.
-                        using (StreamReader srDecrypt = new StreamReader(csDecrypt))
+                        // The plaintext bytes are copied as they are, so non-text bytes survive.
+                        using (MemoryStream msPlain = new MemoryStream())
                         {
-                            plaintext = srDecrypt.ReadToEnd();
+                            csDecrypt.CopyTo(msPlain);
+                            plaintext = msPlain.ToArray();
                         }
                     }
                 }
             }
 
-            return Encoding.Default.GetBytes(plaintext);
+            return plaintext;
         }
 
         /// <summary>
@@ -314,8 +314,7 @@ namespace SyreBex.Utils.Helpers
         //推送加密
         public static byte[] EncryptPush(byte[] inputdata, byte[] sKey)
         {
-            // With a null IV, the fixed default for RijndaelManaged is used when IV is assigned
-            // null, and no IV is prefixed to the output.
+            // With a null IV, a fixed all-zero IV is used, and no IV is prefixed to the output.
             return EncryptPush(inputdata, sKey, null);
         }
 
@@ -334,7 +333,7 @@ namespace SyreBex.Utils.Helpers
                 return null;
             }
 
-            RijndaelManaged aes = new RijndaelManaged() { Key = skey, IV = iv, Mode = CipherMode.CBC, Padding = PaddingMode.PKCS7 };
+            RijndaelManaged aes = new RijndaelManaged() { Key = skey, IV = iv ?? new byte[AES_128_IV_LEN], Mode = CipherMode.CBC, Padding = PaddingMode.PKCS7 };
 
             Byte[] result = aes.CreateEncryptor().TransformFinalBlock(toEncryptData, 0, toEncryptData.Length);
 
