@@ -11,7 +11,8 @@ namespace SyreBex.Utils.Helpers
     public class CRC32Helper
     {
         /// <summary>
-        /// Rebuilt on every GetCRC32Str call, which is not thread-safe if calls overlap.
+        /// Rebuilt on every GetCRC32Str call; each build fills its own array before it is swapped
+        /// in, so overlapping calls never read a half-filled table.
         /// </summary>
         protected static ulong[] Crc32Table;
 
@@ -21,7 +22,7 @@ namespace SyreBex.Utils.Helpers
         public static void GetCRC32Table()
         {
             // Standard reflected CRC-32 table with polynomial 0xEDB88320.
-            Crc32Table = new ulong[256];
+            ulong[] table = new ulong[256];
             for (int i = 0; i < 256; i++)
             {
                 ulong dwCrc = (ulong)i;
@@ -36,8 +37,9 @@ namespace SyreBex.Utils.Helpers
                         dwCrc >>= 1;
                     }
                 }
-                Crc32Table[i] = dwCrc;
+                table[i] = dwCrc;
             }
+            Crc32Table = table;
         }
 
         /// <summary>
@@ -87,7 +89,7 @@ namespace SyreBex.Utils.Helpers
                 }
 
                 // The file size always comes from the open stream, overriding the output of
-                // GetFileMd5. A zero-length file makes the modulo NaN.
+                // GetFileMd5. A zero-length file gives offset 0 and empty slices.
                 fileSize = fs.Length;
 
                 var fileMd51stSuffix = "1";
@@ -100,7 +102,7 @@ namespace SyreBex.Utils.Helpers
 
                 for (int i = 0; i < fileMd5suffixList.Count; i++)
                 {
-                    var remotePos = (double)GetCRC32Str(fileMd5 + fileMd5suffixList[i]) % fileSize;
+                    var remotePos = fileSize == 0 ? 0 : (double)GetCRC32Str(fileMd5 + fileMd5suffixList[i]) % fileSize;
 
                     var end_num = remotePos + 4096;
 
