@@ -69,6 +69,7 @@ namespace SyreBex.Utils.Helpers
                 // This is null when ReleaseId is absent, and string.Empty when the key could not
                 // be opened.
                 osVersion = (string)softWareKey.GetValue("ReleaseId");
+                softWareKey.Close();
             }
             LogHelper.WriteTraceLog("Windows version:" + osVersion);
             return osVersion;
@@ -159,8 +160,8 @@ namespace SyreBex.Utils.Helpers
             String str = null;
             foreach (ManagementObject mo in moc)
             {
-                // Only the first Win32_BaseBoard instance is read.
-                str = mo.Properties["SerialNumber"].Value.ToString();
+                // Only the first Win32_BaseBoard instance is read. A missing value leaves str null.
+                str = mo.Properties["SerialNumber"].Value?.ToString();
                 break;
             }
             lock (lockobj)
@@ -376,8 +377,9 @@ namespace SyreBex.Utils.Helpers
             if (softWareKey != null)
             {
                 // UBR is read on every call, even when the cached value is returned below. A
-                // missing UBR value throws when unboxed to int.
-                ubr = (int)softWareKey.GetValue("UBR");
+                // missing UBR value reads as 0.
+                ubr = (int)softWareKey.GetValue("UBR", 0);
+                softWareKey.Close();
             }
             if (!string.IsNullOrEmpty(osVersion))
                 return osVersion;

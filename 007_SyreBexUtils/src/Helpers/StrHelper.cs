@@ -40,7 +40,8 @@ namespace SyreBex.Utils.Helpers
                 // FindResource throws if the "ChangePosition" resource key is missing, and it
                 // needs Application.Current.
                 string predefined = Application.Current.FindResource("ChangePosition") as string;
-                if (!string.IsNullOrEmpty(predefined))
+                // Without a glyph typeface no width is measured, so the source is returned whole.
+                if (glyph != null && !string.IsNullOrEmpty(predefined))
                 {
                     foreach (var ch in predefined) //遍历预设字符串每个字符
                     {
@@ -52,7 +53,7 @@ namespace SyreBex.Utils.Helpers
                     }
                 }
 
-                if (!string.IsNullOrEmpty(source))
+                if (glyph != null && !string.IsNullOrEmpty(source))
                 {
                     foreach (var ch in source) //遍历预设字符串每个字符
                     {
