@@ -6,7 +6,7 @@ namespace SyreBex.Utils.Helpers
 {
     /// <summary>
     /// Wrappers over the shell's SHFileOperation that return its code, where 0 means success. If a
-    /// managed exception is caught, the returned value is still 0.
+    /// managed exception is caught, the returned value is -1.
     /// </summary>
     public class SHFileHelper
     {
@@ -40,6 +40,7 @@ namespace SyreBex.Utils.Helpers
             catch (Exception e)
             {
                 LogHelper.WriteErrorLog(e.Message);
+                result = -1;
             }
 
             return result;
@@ -68,6 +69,7 @@ namespace SyreBex.Utils.Helpers
             catch (Exception e)
             {
                 LogHelper.WriteErrorLog(e.Message);
+                result = -1;
             }
 
             return result;
@@ -106,6 +108,7 @@ namespace SyreBex.Utils.Helpers
             catch (Exception ex)
             {
                 LogHelper.WriteErrorLog(ex.Message);
+                result = -1;
             }
 
             return result;
@@ -178,6 +181,7 @@ namespace SyreBex.Utils.Helpers
             catch (Exception ex)
             {
                 LogHelper.WriteErrorLog(ex.Message);
+                result = -1;
             }
 
             return result;
