@@ -37,14 +37,17 @@ namespace SyreBex.Utils
         }
 
         /// <summary>
-        /// This check is not under obj_lock, so two threads calling it at once on first use may
-        /// each build an instance and load the file twice.
+        /// The instance is built under obj_lock, so two threads calling it at once on first use
+        /// share one instance.
         /// </summary>
         public static ConfigEntityManager GetInstance()
         {
-            if (_configEntityManager == null)
+            lock (obj_lock)
             {
-                _configEntityManager = new ConfigEntityManager();
+                if (_configEntityManager == null)
+                {
+                    _configEntityManager = new ConfigEntityManager();
+                }
             }
 
             return _configEntityManager;

@@ -23,10 +23,9 @@ namespace SyreBex.Utils
         /// <param name="pingUrl"></param>
         public static void GrabAllInformation(string storagePath, string diskPath, string pingUrl)
         {
-            // OpenOrCreate does not truncate the file, so a shorter report written over an older,
-            // longer one leaves stale bytes at the end. An exception in this method before Close
-            // leaves the stream open.
-            FileStream storageStream = new FileStream(storagePath, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+            // Create truncates an older report, so no stale bytes remain at the end. An exception
+            // in this method before Close leaves the stream open.
+            FileStream storageStream = new FileStream(storagePath, FileMode.Create, FileAccess.ReadWrite);
             // StreamWriter writes UTF-8 by default, which keeps the Chinese section headings
             // intact.
             StreamWriter storageStreamWriter = new StreamWriter(storageStream);
@@ -73,7 +72,8 @@ namespace SyreBex.Utils
         {
             try
             {
-                string[] drives = Directory.GetLogicalDrives();
+                // An empty diskName lists every logical drive.
+                string[] drives = string.IsNullOrEmpty(diskName) ? Directory.GetLogicalDrives() : new[] { diskName };
                 computeInfoStreamWriter.WriteLine("---------------------磁盘权限信息---------------------");
                 foreach (string drive in drives)
                 {
@@ -155,6 +155,7 @@ namespace SyreBex.Utils
                         computeInfoStreamWriter.WriteLine(ex.Message);
                     }
                 }
+                ping.Dispose();
             }
             catch (Exception ex)
             {
