@@ -24,6 +24,7 @@ namespace SyreBex
             // cast gives null and the next line throws.
             var _mainWindowViewModel = Application.Current.MainWindow.DataContext as MainWindowViewModel;
             _mainWindowViewModel.MainWindowIndexControlViewModel.ChangeGradientStopColorAction += cloud.ChangeGradientStopColor;
+            this.Closed += (s, e) => _mainWindowViewModel.MainWindowIndexControlViewModel.ChangeGradientStopColorAction -= cloud.ChangeGradientStopColor;
             // The usage panel is hidden and a loading state is shown until CloudCapacity_Load has
             // refreshed the data.
             _mainWindowViewModel.MainWindowIndexControlViewModel.CapacityUsageModel.Visibility = Visibility.Collapsed;
@@ -50,7 +51,8 @@ namespace SyreBex
         private void TitleBar_MouseDown(object sender, MouseButtonEventArgs e)
         {
             // DragMove needs the left mouse button to be down; with any other button it throws.
-            DragMove();
+            if (e.ChangedButton == MouseButton.Left)
+                DragMove();
         }
 
         private void _viewModel_CloseWindowAction()
