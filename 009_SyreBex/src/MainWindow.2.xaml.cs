@@ -416,6 +416,8 @@ namespace SyreBex
                 SetMainWindowTitleLeftBackground(pageType);
                 _viewModel.TransferWindowViewModel.UploadTaskListViewModel.UploadingManagerVisibility = false;
                 _viewModel.TransferWindowViewModel.PopUpPrimaryVisibility = false;
+                // On the collection page the upload popups hidden above are restored again.
+                SetCollectionViewPop(pageType);
 
                 // Every page other than the index and album is a web portal page whose path comes
                 // from the client properties.
