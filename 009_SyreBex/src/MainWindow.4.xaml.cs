@@ -392,13 +392,14 @@ namespace SyreBex
         private void _viewModel_StopTaskShowMessageWindowAction()
         {
             LogHelper.WriteTraceLog(ModuleType.Gallery, UpLogType.GalleryModuleLog, GetType().Name, "DatabaseErrorStartExitApplication");
-            // Exit cleanup starts before the dialog, and the process is killed after it.
-            ForceExitApplication();
-            DispatcherHelper.RunAsync(() =>
+            // Exit cleanup starts before the dialog, and the process is killed once it has ended.
+            Task exitTask = ForceExitApplication();
+            DispatcherHelper.RunAsync(async () =>
             {
                 // The colon is replaced so that "C:" appears as "C " in the message.
                 MessageBoxHelper.MessageNormal(this, string.Format(Application.Current.FindResource("Error_NotEnoughSystemDiskSpaceRunGallery") as string, System.Environment.GetEnvironmentVariable("systemdrive").ToString().Replace(":", " ")), Application.Current.FindResource("Error_EndProcess") as string, string.Empty, Visibility.Collapsed);
                 OpenWaitingWindow(this.FindResource("Exit_Loading") as string);
+                await exitTask;
                 App.HideNotifyIcon(false);
                 CloseWaitingWindow();
                 MonitorHelper.Instance.StopSyncMonitor();
@@ -432,11 +433,12 @@ namespace SyreBex
                         // repeated.
                         mRefreshSystemDiskSpace = false;
                         LogHelper.WriteEndTraceLog(ModuleType.Gallery, UpLogType.GalleryModuleLog, GetType().Name, "RefreshSystemDiskSpace");
-                        ForceExitApplication();
-                        DispatcherHelper.RunAsync(() =>
+                        Task exitTask = ForceExitApplication();
+                        DispatcherHelper.RunAsync(async () =>
                         {
                             MessageBoxHelper.MessageNormal(this, string.Format(Application.Current.FindResource("Error_NotEnoughSystemDiskSpaceRunSoftWare") as string, ShareData.PcclientProperties.SystemDiskRunSpace.ToString(), System.Environment.GetEnvironmentVariable("systemdrive").ToString().Replace(":", " ")), Application.Current.FindResource("Error_EndProcess") as string, string.Empty, Visibility.Collapsed);
                             OpenWaitingWindow(this.FindResource("Exit_Loading") as string);
+                            await exitTask;
                             App.HideNotifyIcon(false);
                             CloseWaitingWindow();
                             // On this path the sync side is sent the exit code before its monitor
@@ -462,23 +464,26 @@ namespace SyreBex
         /// <summary>
         /// 强制退出应用
         /// </summary>
-        public void ForceExitApplication()
+        public Task ForceExitApplication()
         {
             LogHelper.WriteBeginTraceLog(ModuleType.App, UpLogType.AllExceptionLog, GetType().Name, "ForceExitApplication", "Exit:Start");
 
-            if (Visibility == Visibility.Hidden)
+            // The disk monitor calls this from a pool thread, so the window is read and activated
+            // on the UI thread.
+            if (Dispatcher.Invoke(() => Visibility) == Visibility.Hidden)
             {
-                App.ActiveWindow();
+                Dispatcher.Invoke(() => App.ActiveWindow());
             }
 
-            // ForceExitSet is async void, so this call returns at its first await. Cleanup is
-            // still running when the caller goes on to show the dialog and kill the process.
-            // Exceptions inside it are logged and never reach this method.
-            ForceExitSet();
+            // ForceExitSet returns at its first await. Cleanup is still running when the caller
+            // goes on to show the dialog, and the caller awaits the returned task before it kills
+            // the process. Exceptions inside it are logged and never reach this method.
+            Task exitSet = ForceExitSet();
             LogHelper.WriteTraceLog(ModuleType.App, UpLogType.AllExceptionLog, GetType().Name, "ForceExitApplication", "StopAsync");
+            return exitSet;
         }
 
-        private async void ForceExitSet()
+        private async Task ForceExitSet()
         {
             LogHelper.WriteTraceLog(ModuleType.App, UpLogType.AllExceptionLog, GetType().Name, "ExitSet", "ExitSet");
 
