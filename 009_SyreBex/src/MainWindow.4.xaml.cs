@@ -66,14 +66,14 @@ namespace SyreBex
                     if (logoutResult == MessageBoxResult.OK)
                     {
                         OperationLogManger.Instance.OperateBisicLog(OperateBisicEventType.OperateLogoutConfirmEvent, OperateType.BasicEvent, EventResult.Success, null);
-                        RunLogout(false);
+                        RunLogout(needKeepUserLoginInfo);
                         LogHelper.WriteTraceLog(ModuleType.App, UpLogType.AppTraceLog, GetType().Name, "Logout");
                     }
                     return;
                 }
             }
 
-            RunLogout(false);
+            RunLogout(needKeepUserLoginInfo);
             LogHelper.WriteTraceLog(ModuleType.App, UpLogType.AppTraceLog, GetType().Name, "Logout");
         }
 
