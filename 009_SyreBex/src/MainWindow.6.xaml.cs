@@ -815,10 +815,9 @@ namespace SyreBex
         {
             try
             {
-                // On a 64-bit process ToInt32 throws OverflowException when the pointer value does
-                // not fit in an int. The catch then returns -1, which the caller reads as a small
-                // leftward tilt.
-                int val = ptr.ToInt32();
+                // ToInt64 fits any pointer value; only its low 32 bits, which hold the tilt, are
+                // kept, so a 64-bit wParam above the int range gives its real delta.
+                int val = unchecked((int)ptr.ToInt64());
                 return (val >> 16) & 0xFFFF;
             }
             catch (Exception)
