@@ -19,10 +19,10 @@ namespace SyreBex
         public readonly NotificationAutoStartTasksViewModel _viewModel;
 
         /// <summary>
-        /// Static, so it is shared by every instance of this window: once one toast has closed, the
-        /// button path and the timer path of later toasts both find it already set.
+        /// Set by whichever of the button and the timer of this toast comes first; each toast has
+        /// its own.
         /// </summary>
-        private static bool uiButtonClick = false;
+        private bool uiButtonClick = false;
         /// <summary>
         /// Guards uiButtonClick so that only the first of the button and the timer runs the
         /// callback and the slide-out.
@@ -122,10 +122,9 @@ namespace SyreBex
                                 self.BeginAnimation(LeftProperty, animation);
                                 _showBoxEventArgs.CallbackAction(false);
                             };
-                            // Dispatcher.Invoke blocks while holding the lock, so the UI thread
-                            // must not need this lock to run the action, or the two would
-                            // deadlock.
-                            Dispatcher.Invoke(action);
+                            // BeginInvoke does not wait while the lock is held, so a button click
+                            // that waits for the lock on the UI thread cannot deadlock with it.
+                            Dispatcher.BeginInvoke(action);
                         }
                     }
                 });
