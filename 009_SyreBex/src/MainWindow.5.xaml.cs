@@ -330,7 +330,7 @@ namespace SyreBex
                     link.TargetPath = exePath;
                     link.Arguments = "";
                     link.Description = FindResource("AppLinkName").ToString();
-                    link.WorkingDirectory = Environment.CurrentDirectory;
+                    link.WorkingDirectory = Path.GetDirectoryName(exePath);
                     link.IconLocation = exePath;
                     link.WindowStyle = 1;
                     link.Save();
@@ -413,8 +413,9 @@ namespace SyreBex
         }
         private void BaseWindow_ContextMenuOpening(object sender, ContextMenuEventArgs e)
         {
-            // The context menu is suppressed for any source element without a BindingGroup.
-            if ((e.OriginalSource as FrameworkElement).BindingGroup == null)
+            // The context menu is suppressed for any source element without a BindingGroup, and
+            // for content elements such as a hyperlink or a text run.
+            if ((e.OriginalSource as FrameworkElement)?.BindingGroup == null)
             {
                 e.Handled = true;
             }
