@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using System.Windows;
 using SyreBex.Controls;
 using SyreBex.Utils.Helpers;
@@ -228,12 +229,11 @@ namespace SyreBex
             {
                 var lang = NetHelper.GetQueryString(qurey)[@"lang"];
 
-                if (lang.ToLower() != ShareData.UserPropertiesShow.Language.ToLower())
+                if (lang != null && lang.ToLower() != ShareData.UserPropertiesShow.Language.ToLower())
                 {
-                    // Every occurrence of the old language value anywhere in the URL is replaced,
-                    // not only the query parameter, so a short code that also appears in the path
-                    // is changed there too.
-                    var newUrl = url.Replace(lang, (ShareData.UserPropertiesShow.Language.ToLower()));
+                    // Only the value of the lang query parameter is replaced, so the same short
+                    // code elsewhere in the URL is left as it is.
+                    var newUrl = Regex.Replace(url, @"(?<=[?&]lang=)" + Regex.Escape(lang) + @"(?=[&#]|$)", (ShareData.UserPropertiesShow.Language.ToLower()));
                     login.Refresh(newUrl);
                 }
 
