@@ -115,9 +115,9 @@ namespace SyreBex
                     syncPath = string.Format("{0}\\{1}.exe", programPath, "SyncFile");
                     try
                     {
-                        // BeginInvoke queues the launch, so the catch below never sees exceptions
-                        // thrown from Process.Start.
-                        this.Dispatcher.BeginInvoke(new Action(() =>
+                        // Invoke runs the launch before returning, so the catch below logs
+                        // exceptions thrown from Process.Start.
+                        this.Dispatcher.Invoke(new Action(() =>
                         {
                             DirectoryInfo syncFileInfo = new DirectoryInfo(syncPath);
                             string args = ShareData.UserPropertiesShow.SyncCloudFolder;
