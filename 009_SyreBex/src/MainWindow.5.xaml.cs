@@ -47,9 +47,9 @@ namespace SyreBex
                 string syncPath = string.Format("{0}\\{1}.exe", baseDirectory, "SyncFile");
                 try
                 {
-                    // Exceptions thrown inside the queued action surface on the dispatcher, not in
-                    // this catch, which only covers queuing it.
-                    Dispatcher.BeginInvoke(new Action(() =>
+                    // Invoke runs the launch before returning, so this catch logs exceptions
+                    // thrown inside it.
+                    Dispatcher.Invoke(new Action(() =>
                     {
                         var syncExe = new DirectoryInfo(syncPath);
                         string syncFolder = ShareData.UserPropertiesShow.SyncCloudFolder;
