@@ -267,15 +267,21 @@ namespace SyreBex
                 // left alone.
                 var processs = System.Diagnostics.Process.GetProcessesByName("CefSharp.BrowserSubprocess")?.Where(s =>
                 {
-                    // Reading MainModule can throw for processes that cannot be inspected; any
-                    // such throw ends the whole loop in the catch below, and the remaining
-                    // processes are not killed.
-                    if (s.MainModule == null)
+                    // Reading MainModule can throw for processes that cannot be inspected; such a
+                    // process is skipped, so the remaining ones are still checked and killed.
+                    try
+                    {
+                        if (s.MainModule == null)
+                        {
+                            return false;
+                        }
+                        string fileName = s.MainModule.FileName;
+                        return baseDir.Contains(fileName) || fileName.Contains(baseDir);
+                    }
+                    catch (Exception)
                     {
                         return false;
                     }
-                    string fileName = s.MainModule.FileName;
-                    return baseDir.Contains(fileName) || fileName.Contains(baseDir);
                 });
                 foreach (var p in processs)
                 {
