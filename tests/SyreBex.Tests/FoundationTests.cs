@@ -6,12 +6,14 @@ using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.Crypto.Signers;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509;
+using SyreBex.Common;
 using SyreBex.Common.Mvvm;
 using SyreBex.Utils;
 using SyreBex.Utils.Helpers;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Xunit;
 
@@ -105,6 +107,21 @@ namespace SyreBex.Tests
             item.Name = "b";
 
             Assert.Equal(new[] { "Name", "Name" }, raised);
+        }
+
+        [Fact]
+        public void RangesTakenFromAFilterOverTheSameCollectionAreAppliedAndLaterChangesStillRaised()
+        {
+            var items = new ObservableCollectionExtension<int>(new List<int> { 1, 2, 3, 4 });
+            var raised = new List<string>();
+            items.CollectionChanged += (s, e) => raised.Add(e.Action.ToString());
+
+            items.RemoveRange(items.Where(i => i % 2 == 0));
+            items.AddRange(items.Where(i => i > 1));
+            items.Add(5);
+
+            Assert.Equal(new[] { 1, 3, 3, 5 }, items);
+            Assert.Equal(new[] { "Reset", "Reset", "Add" }, raised);
         }
 
         [Fact]

@@ -90,7 +90,8 @@ namespace SyreBex.Common
         public void AddRange(IEnumerable<T> list)
         {
             // Count enumerates the sequence once and the loop below enumerates it again. A lazily
-            // built sequence is therefore evaluated twice. A null or empty input returns without
+            // built sequence is therefore evaluated twice; the loop walks a copy, so a query over
+            // this collection is not changed under it. A null or empty input returns without
             // raising any event.
             if (list == null || System.Linq.Enumerable.Count(list)<=0)
             {
@@ -98,7 +99,7 @@ namespace SyreBex.Common
             }
             _suppressNotification = true;
 
-            foreach (T item in list)
+            foreach (T item in list.ToList())
             {
                 Add(item);
             }
@@ -144,7 +145,8 @@ namespace SyreBex.Common
 
             _suppressNotification = true;
 
-            foreach (T item in list)
+            // The loop walks a copy, so a query over this collection is not changed under it.
+            foreach (T item in list.ToList())
             {
                 // Remove drops only the first equal item. Items that are not present are skipped
                 // silently, yet the Reset below is still raised.
