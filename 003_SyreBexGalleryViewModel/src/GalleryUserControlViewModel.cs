@@ -388,7 +388,7 @@ namespace SyreBex.Gallery.ViewModel
                 if (NeedBriefing() && !BriefingHelper.Instance.IsExecuting && LastBriefingTime > 0 && IsLocalDataLoaded())
                 {
                     //间隔时间格式化
-                    LastBriefingTime = TimeHelper.ConvertDateTimeToInt(DateTime.Now);
+                    LastBriefingTime = TimeHelper.ConvertDateTimeToLong(DateTime.Now);
                     new Thread(() =>
                     {
                         // Only a successful run records the real completion time, and it also
