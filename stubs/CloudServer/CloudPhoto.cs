@@ -64,6 +64,11 @@ namespace CloudStub
                     Reply(context, 200, new { dataVersion = PhotoLibrary.DataVersion });
                     break;
                 case "GET changes/getStartCursor":
+                    if (library.VersionsUnavailable)
+                    {
+                        Reply(context, 503, new { error = "versions unavailable" });
+                        break;
+                    }
                     Reply(context, 200, library.GetVersions());
                     break;
                 case "GET albums":

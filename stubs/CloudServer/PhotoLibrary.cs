@@ -38,6 +38,11 @@ namespace CloudStub
         public const int LockSeconds = 60;
 
         /// <summary>
+        /// While set, the versions query (changes/getStartCursor) fails as a server error.
+        /// </summary>
+        public bool VersionsUnavailable { get; set; }
+
+        /// <summary>
         /// Changes per page of the change feed.
         /// </summary>
         private const int ChangePageSize = 100;

@@ -140,6 +140,53 @@ namespace SyreBex.Tests
         }
 
         [Fact]
+        public void ALockTakenInTheLastRoundWhileTheVersionsFailIsReleasedAndNoneIsGiven()
+        {
+            library.VersionsUnavailable = true;
+            // Set, the exit flag makes the first round the last.
+            bool exit = true;
+
+            Assert.Null(new SyncServiceOperationV2().GetLock(ref exit));
+
+            string otherDevice = library.Lock(null);
+            Assert.NotNull(otherDevice);
+            library.Unlock(otherDevice);
+        }
+
+        [Fact]
+        public void AMediaUpdateOrDeleteTheServerRefusesCarriesTheFileErrorCode()
+        {
+            string token = library.Lock(null);
+            var operation = new SyncServiceOperationV2();
+
+            UpdataFilesResponse updated = operation.UploadModifyFile(new List<SyreBex.Model.ServiceModel.FileInfo> { new SyreBex.Model.ServiceModel.FileInfo { uniqueId = "gone", fileName = "a.jpg" } }, token);
+            OldUploadFilesResponse deleted = operation.UploadDeleteFile(new List<DeleteFile> { new DeleteFile { uniqueId = "gone" } }, token);
+
+            // Not found: the file table passes the server's code on, where the album table gives its "4".
+            Assert.Equal("31004909", updated.failList.Single().errCode);
+            Assert.Equal("31004909", deleted.failList.Single().errCode);
+            library.Unlock(token);
+        }
+
+        [Fact]
+        public void AFileGivenARecycleAlbumReadsAsRecycledWhenItsChangeIsRaised()
+        {
+            var file = new GalleryFile();
+            bool? seen = null;
+            file.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(GalleryFile.IsRecycle))
+                {
+                    seen = file.IsRecycle;
+                }
+            };
+
+            file.RecycleAlbumId = "default-album-3";
+
+            Assert.True(seen);
+        }
+
+        [Fact]
         public async Task TwoPhotosOfAnAlbumDownloadByteForByteAsTheTransferListStartsThem()
         {
             StoredAlbum album = library.AddAlbum("Trip");

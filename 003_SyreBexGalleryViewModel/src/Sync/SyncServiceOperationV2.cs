@@ -172,9 +172,15 @@ namespace SyreBex.Gallery.ViewModel.Sync
                 lockResponse = CloudPhotoV2Helper.Instance.GetV2Lock();
                 version = CloudPhotoV2Helper.Instance.GetAllVersion(false);
                 // After a failed round, wait up to 10 seconds. The exit flag is polled every
-                // millisecond, so a cancel stops the wait at once.
+                // millisecond, so a cancel stops the wait at once. A lock taken without the
+                // versions is released first.
                 if (lockResponse == null || version == null)
                 {
+                    if (lockResponse != null)
+                    {
+                        ReleaseLock(lockResponse.xhwlock);
+                        lockResponse = null;
+                    }
                     var begin = DateTime.Now;
                     while ((DateTime.Now - begin).TotalSeconds < 10)
                     {
@@ -192,8 +198,8 @@ namespace SyreBex.Gallery.ViewModel.Sync
             }
             while (!exit && i < _getLockRetry);
 
-            // Only a missing lock yields null. If the lock was taken but version is null, version
-            // is read below and throws.
+            // A lock taken without the versions was released above, so a missing lock or missing
+            // versions yield null.
             if (lockResponse == null)
                 return null;
 
@@ -368,9 +374,7 @@ namespace SyreBex.Gallery.ViewModel.Sync
                     f.uniqueId = file;
                     if (cpe != null && cpe.error != null && cpe.error.errorDetail != null && cpe.error.errorDetail.Count > 0)
                     {
-                        // Album error mapping is applied to media delete failures too, so the
-                        // codes returned are the album codes ("5" or "4"), not the file codes.
-                        f.errCode = ConvertAlbumErrorCode(cpe.error.errorDetail[0].errorCode);
+                        f.errCode = ConvertFileErrorCode(cpe.error.errorDetail[0].errorCode);
                         f.errMsg = cpe.error.errorDetail[0].description;
                     }
                     failList.Add(f);
@@ -488,7 +492,7 @@ namespace SyreBex.Gallery.ViewModel.Sync
                     var f = new SyreBex.Model.ServiceModel.CloudPhoto.FailRet();
                     if (cpe != null && cpe.error != null && cpe.error.errorDetail != null && cpe.error.errorDetail.Count > 0)
                     {
-                        f.errCode = ConvertAlbumErrorCode(cpe.error.errorDetail[0].errorCode);
+                        f.errCode = ConvertFileErrorCode(cpe.error.errorDetail[0].errorCode);
                         f.errMsg = cpe.error.errorDetail[0].description;
                     }
                     f.fileName = file.fileName;

@@ -189,8 +189,8 @@ namespace SyreBex.Model.SqlTable.Gallery
             {
                 lock (_objectlock)
                 {
-                    IsRecycle = !string.IsNullOrEmpty(value);
                     SetProperty(ref recycleAlbumId, value);
+                    IsRecycle = !string.IsNullOrEmpty(value);
                 }
             }
         }
