@@ -48,6 +48,21 @@ namespace SyreBex.Tests
         }
 
         [Fact]
+        public void AnAlbumVersionReadByItsKeyHasEachColumnInItsField()
+        {
+            var version = new AlbumLocalVersion { AlbumVersion = "kv", LatestVersion = 5, TempVersion = -1, SyncToken = "st", CloudPhotoVersion = "v2.0", FileCursor = "fc" };
+            SQLiteDBHelper.Instance.ExecuteNonQuery("DELETE FROM AlbumLocalVersion");
+            SQLiteDBHelper.Instance.FastExecuteItemAsync(AlbumLocalVersionTrans.InsertSQL, version, SaveManager.Instance.AlbumLocalVersionTrans).Wait();
+
+            var row = Assert.Single(SQLiteDBHelper.Instance.ExecuteReaderList(string.Format(AlbumLocalVersionTrans.SelectSQL, "kv"), SaveManager.Instance.AlbumLocalVersionTrans));
+
+            Assert.Equal(5, row.LatestVersion);
+            Assert.Equal("st", row.SyncToken);
+            Assert.Equal("v2.0", row.CloudPhotoVersion);
+            Assert.Equal("fc", row.FileCursor);
+        }
+
+        [Fact]
         public void FailingStatementGivesNoListAndLaterStatementsStillRun()
         {
             var list = SQLiteDBHelper.Instance.ExecuteReaderList("SELECT * FROM Album WHERE NoSuchColumn = 1", SaveManager.Instance.AlbumTrans);

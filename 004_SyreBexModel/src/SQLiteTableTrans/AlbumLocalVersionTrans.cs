@@ -67,6 +67,7 @@ namespace SyreBex.Model.SQLiteTableTrans
                                                     Cursor,
                                                     RecyCursor,
                                                     BriefingTime,
+                                                    SyncToken,
                                                     CloudPhotoVersion,
                                                     FileCursor
                                                     FROM AlbumLocalVersion
