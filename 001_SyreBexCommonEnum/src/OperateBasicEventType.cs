@@ -1031,7 +1031,7 @@ namespace SyreBex.Common.Enum
         /// Explicitly 2. The module and category come from this attribute as written, not from the
         /// member name. Whatever the attribute says is what gets reported for this event.
         /// </summary>
-        [OperateEvent("下载失败", currentModule = "UploadManagement", BaseType = BaseCmd.UploadManagement)]
+        [OperateEvent("下载失败", currentModule = "DownloadingList", BaseType = BaseCmd.DownloadManagement)]
         DownloadManagement_Fail = 2,
 
         /// <summary>

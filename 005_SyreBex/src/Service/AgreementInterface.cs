@@ -183,17 +183,17 @@ namespace SyreBex.Service
                 if (item.agrType.Equals(CLOUD_SPACE.ToString()))
                 {
                     agreementStatusA = item.needSign;
-                    services.Replace("a","");
+                    services = services.Replace("a","");
                 }
                 if (item.agrType.Equals(CONSUMER_PRIVACY.ToString()))
                 {
                     agreementStatusB = item.needSign;
-                    services.Replace("b", "");
+                    services = services.Replace("b", "");
                 }
                 if (item.agrType.Equals(CLOUD_PRIVACY.ToString()))
                 {
                     agreementStatusC = item.needSign;
-                    services.Replace("c", "");
+                    services = services.Replace("c", "");
                 }
             }
             if (agreementlist.Count < 3)

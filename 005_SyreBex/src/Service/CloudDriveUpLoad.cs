@@ -266,7 +266,7 @@ namespace SyreBex.Service
             if (!String.IsNullOrEmpty(recordCursor))
             {
                 query += "&recordCursor=";
-                query += recordCursor;
+                query += HttpUtility.UrlEncode(recordCursor);
             }
             
 

@@ -723,10 +723,13 @@ namespace SyreBex.Service.SyncCommunicate
         {
             if (trans.IsOpen)
             {
-                // Every open transport handed to the factory is appended here and this code never
-                // removes it, so the list grows by one per accepted connection. It is a plain List
-                // shared across pool threads with no lock around the Add.
-                IPCServer.TransportCollection.Add(trans);
+                // Every open transport handed to the factory is appended here, and the ones closed
+                // since are dropped. The list is shared across pool threads, so it is locked.
+                lock (IPCServer.TransportCollection)
+                {
+                    IPCServer.TransportCollection.RemoveAll(t => !t.IsOpen);
+                    IPCServer.TransportCollection.Add(trans);
+                }
             }
             // Each accepted connection gets its own IPCServer handler, not the GetInstance
             // singleton, so handlers must keep no per-instance state; everything they share lives
