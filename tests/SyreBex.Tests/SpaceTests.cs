@@ -52,6 +52,15 @@ namespace SyreBex.Tests
         }
 
         [Fact]
+        public void SpacesThatSortAlikeCompareEqual()
+        {
+            var compare = new SpaceCompare();
+            Assert.Equal(0, compare.Compare(new CloudSpaceItem { Icon = CloudSpaceType.Family, Size = 1 }, new CloudSpaceItem { Icon = CloudSpaceType.Family, Size = 2 }));
+            Assert.Equal(0, compare.Compare(new CloudSpaceItem { Icon = CloudSpaceType.Gallery, Size = 7 }, new CloudSpaceItem { Icon = CloudSpaceType.Notepad, Size = 7 }));
+            Assert.Equal(0, compare.Compare(new CloudSpaceItem { Icon = CloudSpaceType.Contact, Number = "5" }, new CloudSpaceItem { Icon = CloudSpaceType.Notepad, Number = "5" }));
+        }
+
+        [Fact]
         public void AnUploadNeedsMoreThanTheMinimumSpaceLeft()
         {
             Account account = TestCloudServer.SignIn("space-min-user");

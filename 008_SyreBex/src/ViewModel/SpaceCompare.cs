@@ -16,11 +16,10 @@ namespace SyreBex.ViewModel
         /// </summary>
         public int NumCompare(CloudSpaceItem x, CloudSpaceItem y)
         {
-            // Family spaces always sort first; if both are Family, x still wins, so the order
-            // between two Family items depends on the sort's visit order.
+            // Family spaces always sort first; two Family items compare equal.
             if(x.Icon == CloudSpaceType.Family)
             {
-                return -1;
+                return y.Icon == CloudSpaceType.Family ? 0 : -1;
             }
             else if(y.Icon == CloudSpaceType.Family)
             {
@@ -30,7 +29,7 @@ namespace SyreBex.ViewModel
             {
                 if (x.Size - y.Size <= 0)
                 {
-                    return 1;
+                    return x.Size == y.Size ? 0 : 1;
                 }
                 else
                 {
@@ -48,10 +47,10 @@ namespace SyreBex.ViewModel
             else
             {
                 // Neither sized: Number must parse as an int or this throws; larger number first,
-                // e.g. "5" before "3".
+                // e.g. "5" before "3", and equal numbers compare equal.
                 if (int.Parse(x.Number) - int.Parse(y.Number) <= 0)
                 {
-                    return 1;
+                    return int.Parse(x.Number) == int.Parse(y.Number) ? 0 : 1;
                 }
                 else
                 {
