@@ -163,6 +163,23 @@ namespace SyreBex.Tests
         }
 
         [Fact]
+        public void APictureTaskMadeWithoutItsGalleryFileKeepsTheAddressItHas()
+        {
+            var download = new GalleryDownloadViewModel(new DownloadTask
+            {
+                TaskType = TaskType.DownloadPic,
+                TransferId = Guid.NewGuid().ToString(),
+                AlbumId = "album-1",
+                UniqueId = "photo-1",
+                ServerPath = "http://127.0.0.1/photo-1.jpg"
+            });
+
+            bool ret;
+            Assert.Equal("http://127.0.0.1/photo-1.jpg", download.GetServerPath(out ret));
+            Assert.True(ret);
+        }
+
+        [Fact]
         public async Task APictureUploadedIntoAnAlbumIsListedBySyncAndDownloadsAsSent()
         {
             StoredAlbum album = library.AddAlbum("Trip");

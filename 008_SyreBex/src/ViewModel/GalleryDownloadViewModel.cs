@@ -27,21 +27,23 @@ namespace SyreBex.ViewModel
 
         /// <summary>
         /// Tries up to three album ids: the server album id if set, then the local album id,
-        /// retrying only while the base lookup succeeds but returns an empty path.
+        /// retrying only while the base lookup succeeds but returns an empty path. A task made
+        /// without its gallery file tries only its own album id.
         /// </summary>
         public override string GetServerPath(out bool ret)
         {
             // An empty ServerAlbumId leaves the task's current AlbumId in place.
-            if (downloadGalleryFile.ServerAlbumId != null && !string.IsNullOrEmpty(downloadGalleryFile.ServerAlbumId))
+            if (downloadGalleryFile?.ServerAlbumId != null && !string.IsNullOrEmpty(downloadGalleryFile.ServerAlbumId))
             {
                 Task.AlbumId = downloadGalleryFile.ServerAlbumId;
             }
 
             var result = base.GetServerPath(out ret);
-            if (ret && string.IsNullOrEmpty(result))
+            if (ret && string.IsNullOrEmpty(result) && downloadGalleryFile != null)
             {
                 Task.AlbumId = downloadGalleryFile.AlbumId;
-                if (ret && string.IsNullOrEmpty(base.GetServerPath(out ret)))
+                result = base.GetServerPath(out ret);
+                if (ret && string.IsNullOrEmpty(result))
                 {
                     if (downloadGalleryFile.ServerAlbumId != null && string.IsNullOrEmpty(downloadGalleryFile.ServerAlbumId))
                     {
