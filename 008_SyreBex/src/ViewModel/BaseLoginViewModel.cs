@@ -155,7 +155,7 @@ namespace SyreBex.ViewModel
                         // Codes that name an HttpStatusCode, except 908, get the login notice;
                         // others get the network notice, both followed by the code, e.g. 401 shows
                         // the login notice plus "401".
-                        if (Enum.TryParse($"{e.ErrorCode}", out HttpStatusCode result) && e.ErrorCode != 908)
+                        if (Enum.IsDefined(typeof(HttpStatusCode), e.ErrorCode) && e.ErrorCode != 908)
                         {
                             Model.Error_Notice = Application.Current.FindResource("LoginSkipErrorNotice").ToString() + errorCodeStr;
                         }

@@ -207,8 +207,7 @@ namespace SyreBex.ViewModel
                     else
                     {
                         string errMessage = System.Windows.Application.Current.FindResource("ErrorCodeNotice").ToString() + e.ErrorCode.ToString();
-                        HttpStatusCode statusCode;
-                        if (HttpStatusCode.TryParse(e.ErrorCode + string.Empty, out statusCode) && e.ErrorCode != 908)
+                        if (Enum.IsDefined(typeof(HttpStatusCode), e.ErrorCode) && e.ErrorCode != 908)
                         {
                             this.Model.Error_Notice = System.Windows.Application.Current.FindResource("LoginSkipErrorNotice").ToString() + errMessage;
                         }
