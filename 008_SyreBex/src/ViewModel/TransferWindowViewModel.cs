@@ -1654,10 +1654,10 @@ namespace SyreBex.ViewModel
         }
 
         /// <summary>
-        /// Writes out whatever the last Start*DownloadTasks call collected in the shared fields. It
-        /// must run right after that call, before another call replaces the lists.
+        /// Writes out the lists that a Start*DownloadTasks call collected. Each call has its own
+        /// lists, so calls on several threads do not mix their tasks.
         /// </summary>
-        private void OperateDownloadList(int dircount = 0, long totalsize = 0)
+        private void OperateDownloadList(List<DownloadViewModel> downloadList, List<DownloadTask> insertdownloadlist, List<TransferCompleteCloudTask> insertcompletelist, int dircount = 0, long totalsize = 0)
         {
             if (insertcompletelist.Count > 0)
             {
@@ -1776,22 +1776,14 @@ namespace SyreBex.ViewModel
         }
 
         /// <summary>
-        /// These fields are shared between StartDownloadTasks, StartDriveDownloadTasks and
-        /// OperateDownloadList, and each start call replaces them.
-        /// </summary>
-        List<DownloadViewModel> downloadList = null;
-        List<DownloadTask> insertdownloadlist = null;
-        List<TransferCompleteCloudTask> insertcompletelist = null;
-
-        /// <summary>
         /// 添加下载任务
         /// </summary>
         /// <param name="transferTask"></param>
         private void StartDownloadTasks<T>(List<T> transferTask)
         {
-            downloadList = new List<DownloadViewModel>();
-            insertdownloadlist = new List<DownloadTask>();
-            insertcompletelist = new List<TransferCompleteCloudTask>();
+            var downloadList = new List<DownloadViewModel>();
+            var insertdownloadlist = new List<DownloadTask>();
+            var insertcompletelist = new List<TransferCompleteCloudTask>();
             long totalsize = 0;
             int dircount = 0;
             // Gallery files become picture downloads under "Picture\". Any other list is treated
@@ -1816,9 +1808,9 @@ namespace SyreBex.ViewModel
 
                     totalsize += taskData.TotalLength;
                     var newTask = new GalleryDownloadViewModel(taskData, true, file);
-                    this.insertdownloadlist.Add(taskData);
+                    insertdownloadlist.Add(taskData);
                     CloudTaskCacheSource<DownloadViewModel, DownloadTask>.Instance.Add(newTask);
-                    this.downloadList.Add(newTask);
+                    downloadList.Add(newTask);
                 }
             }
             else
@@ -1841,20 +1833,20 @@ namespace SyreBex.ViewModel
                         task.EndTime = System.DateTime.Now;
                         task.TaskStatus = TaskStatus.Completed;
                         task.FileName = task.FileName.Remove(task.FileName.LastIndexOf(Path.DirectorySeparatorChar));
-                        this.insertcompletelist.Add(ConvertCloudTaskToTransferCompleteCloudTask(task));
+                        insertcompletelist.Add(ConvertCloudTaskToTransferCompleteCloudTask(task));
                         this.InsertTransferTaskCompleteList(task);
                     }
                     else
                     {
                         var newTask = new DownloadViewModel(task, true);
                         totalsize += task.TotalLength;
-                        this.insertdownloadlist.Add(task);
+                        insertdownloadlist.Add(task);
                         CloudTaskCacheSource<DownloadViewModel, DownloadTask>.Instance.Add(newTask);
-                        this.downloadList.Add(newTask);
+                        downloadList.Add(newTask);
                     }
                 }
             }
-            OperateDownloadList(dircount, totalsize);
+            OperateDownloadList(downloadList, insertdownloadlist, insertcompletelist, dircount, totalsize);
         }
         #endregion
 
@@ -2629,20 +2621,20 @@ namespace SyreBex.ViewModel
         /// <param name="transferTasks"></param>
         private void StartDriveDownloadTasks(List<DownloadTask> transferTasks)
         {
-            downloadList = new List<DownloadViewModel>();
-            insertdownloadlist = new List<DownloadTask>();
-            insertcompletelist = new List<TransferCompleteCloudTask>();
+            var downloadList = new List<DownloadViewModel>();
+            var insertdownloadlist = new List<DownloadTask>();
+            var insertcompletelist = new List<TransferCompleteCloudTask>();
             long totalsize = 0;
             int dircount = 0;
             foreach (var task in transferTasks)
             {
                 var newTask = new DownloadViewModel(task, true);
                 totalsize += task.TotalLength;
-                this.insertdownloadlist.Add(task);
+                insertdownloadlist.Add(task);
                 CloudTaskCacheSource<DownloadViewModel, DownloadTask>.Instance.Add(newTask);
-                this.downloadList.Add(newTask);
+                downloadList.Add(newTask);
             }
-            OperateDownloadList(dircount, totalsize);
+            OperateDownloadList(downloadList, insertdownloadlist, insertcompletelist, dircount, totalsize);
         }
 
         #region Sence1
