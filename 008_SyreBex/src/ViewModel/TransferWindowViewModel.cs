@@ -457,6 +457,10 @@ namespace SyreBex.ViewModel
                     // "Picture\a b.jpg".
                     var nameStart = url.LastIndexOf('/');
                     var nameEnd = url.LastIndexOf('?');
+                    if (nameEnd < 0)
+                    {
+                        nameEnd = url.Length;
+                    }
                     var taskData = new DownloadTask();
                     taskData.TaskType = TaskType.DownloadPic;
                     taskData.TransferId = Guid.NewGuid().ToString();
@@ -545,11 +549,11 @@ namespace SyreBex.ViewModel
                 this.ShowTipsAction?.Invoke(true, TaskType.DeleteStartAll, addCount, 0);
             }), new object[0]);
 
-            // The missing-photo log compares the full pCUniqueID with the UniqueId stored on
-            // tasks, which is the part before '_'.
+            // The missing-photo log compares the part of pCUniqueID before '_' with the UniqueId
+            // stored on tasks.
             if (fileList.Count != tempList.Count)
             {
-                var missingFiles = fileList.FindAll(x => !tempList.Any(y => y.Task.UniqueId == x.pCUniqueID));
+                var missingFiles = fileList.FindAll(x => !tempList.Any(y => y.Task.UniqueId == x.pCUniqueID.Split('_')[0]));
                 if (missingFiles != null)
                 {
                     var message = new StringBuilder();
@@ -655,10 +659,15 @@ namespace SyreBex.ViewModel
                 });
 
                 // The toast is shown only for unfinished work: pending downloads plus uploads
-                // whose status is not 3 (Completed). Finished uploads alone do not ask.
+                // whose status is not 3 (Completed). Finished uploads alone do not ask; the
+                // waiting continuation is then released as if the user had agreed.
                 if (ShareData.UserInfo != null && this.DownloadingCount + this.UploadingUncompleteCount != 0)
                 {
                     LoadToastWindow(ConfirmLoadModel);
+                }
+                else
+                {
+                    ConfirmLoadModel(true);
                 }
             }
             catch (Exception ex)
@@ -1456,10 +1465,10 @@ namespace SyreBex.ViewModel
                 if (task.TaskType == TaskType.CloudDiskUpload)
                 {
                     var cloudDiskFileInfo = (action as UploadViewModel).CloudDiskFileInfo;
-                    cloudDiskFileInfo.name = task.FileName;
-                    cloudDiskFileInfo.path = string.Format("{0}{1}", task.RelativePath, task.FileName);
                     if (cloudDiskFileInfo != null)
                     {
+                        cloudDiskFileInfo.name = task.FileName;
+                        cloudDiskFileInfo.path = string.Format("{0}{1}", task.RelativePath, task.FileName);
                         var array = JsonConvert.SerializeObject(new List<CloudDiskFileInfo> { cloudDiskFileInfo });
                         eventArgs = new PCCallPortalEventArgs(ModuleType.CloudDisk, "Upload", new object[] { array });
                     }
@@ -1467,10 +1476,10 @@ namespace SyreBex.ViewModel
                 else if (task.TaskType == TaskType.DriveUpload)
                 {
                     var cloudDiskFileInfo = (action as UploadViewModel).CloudDiskFileInfo;
-                    cloudDiskFileInfo.name = task.FileId;
-                    cloudDiskFileInfo.path = task.RelativePath;
                     if (cloudDiskFileInfo != null)
                     {
+                        cloudDiskFileInfo.name = task.FileId;
+                        cloudDiskFileInfo.path = task.RelativePath;
                         var array = JsonConvert.SerializeObject(new List<CloudDiskFileInfo> { cloudDiskFileInfo });
                         eventArgs = new PCCallPortalEventArgs(ModuleType.CloudDisk, "DriveUpload", new object[] { array });
                     }
