@@ -457,6 +457,10 @@ namespace SyreBex.ViewModel
                     // "Picture\a b.jpg".
                     var nameStart = url.LastIndexOf('/');
                     var nameEnd = url.LastIndexOf('?');
+                    if (nameEnd < 0)
+                    {
+                        nameEnd = url.Length;
+                    }
                     var taskData = new DownloadTask();
                     taskData.TaskType = TaskType.DownloadPic;
                     taskData.TransferId = Guid.NewGuid().ToString();
@@ -545,11 +549,11 @@ namespace SyreBex.ViewModel
                 this.ShowTipsAction?.Invoke(true, TaskType.DeleteStartAll, addCount, 0);
             }), new object[0]);
 
-            // The missing-photo log compares the full pCUniqueID with the UniqueId stored on
-            // tasks, which is the part before '_'.
+            // The missing-photo log compares the part of pCUniqueID before '_' with the UniqueId
+            // stored on tasks.
             if (fileList.Count != tempList.Count)
             {
-                var missingFiles = fileList.FindAll(x => !tempList.Any(y => y.Task.UniqueId == x.pCUniqueID));
+                var missingFiles = fileList.FindAll(x => !tempList.Any(y => y.Task.UniqueId == x.pCUniqueID.Split('_')[0]));
                 if (missingFiles != null)
                 {
                     var message = new StringBuilder();
@@ -655,10 +659,15 @@ namespace SyreBex.ViewModel
                 });
 
                 // The toast is shown only for unfinished work: pending downloads plus uploads
-                // whose status is not 3 (Completed). Finished uploads alone do not ask.
+                // whose status is not 3 (Completed). Finished uploads alone do not ask; the
+                // waiting continuation is then released as if the user had agreed.
                 if (ShareData.UserInfo != null && this.DownloadingCount + this.UploadingUncompleteCount != 0)
                 {
                     LoadToastWindow(ConfirmLoadModel);
+                }
+                else
+                {
+                    ConfirmLoadModel(true);
                 }
             }
             catch (Exception ex)
@@ -1456,10 +1465,10 @@ namespace SyreBex.ViewModel
                 if (task.TaskType == TaskType.CloudDiskUpload)
                 {
                     var cloudDiskFileInfo = (action as UploadViewModel).CloudDiskFileInfo;
-                    cloudDiskFileInfo.name = task.FileName;
-                    cloudDiskFileInfo.path = string.Format("{0}{1}", task.RelativePath, task.FileName);
                     if (cloudDiskFileInfo != null)
                     {
+                        cloudDiskFileInfo.name = task.FileName;
+                        cloudDiskFileInfo.path = string.Format("{0}{1}", task.RelativePath, task.FileName);
                         var array = JsonConvert.SerializeObject(new List<CloudDiskFileInfo> { cloudDiskFileInfo });
                         eventArgs = new PCCallPortalEventArgs(ModuleType.CloudDisk, "Upload", new object[] { array });
                     }
@@ -1467,10 +1476,10 @@ namespace SyreBex.ViewModel
                 else if (task.TaskType == TaskType.DriveUpload)
                 {
                     var cloudDiskFileInfo = (action as UploadViewModel).CloudDiskFileInfo;
-                    cloudDiskFileInfo.name = task.FileId;
-                    cloudDiskFileInfo.path = task.RelativePath;
                     if (cloudDiskFileInfo != null)
                     {
+                        cloudDiskFileInfo.name = task.FileId;
+                        cloudDiskFileInfo.path = task.RelativePath;
                         var array = JsonConvert.SerializeObject(new List<CloudDiskFileInfo> { cloudDiskFileInfo });
                         eventArgs = new PCCallPortalEventArgs(ModuleType.CloudDisk, "DriveUpload", new object[] { array });
                     }
@@ -1654,10 +1663,10 @@ namespace SyreBex.ViewModel
         }
 
         /// <summary>
-        /// Writes out whatever the last Start*DownloadTasks call collected in the shared fields. It
-        /// must run right after that call, before another call replaces the lists.
+        /// Writes out the lists that a Start*DownloadTasks call collected. Each call has its own
+        /// lists, so calls on several threads do not mix their tasks.
         /// </summary>
-        private void OperateDownloadList(int dircount = 0, long totalsize = 0)
+        private void OperateDownloadList(List<DownloadViewModel> downloadList, List<DownloadTask> insertdownloadlist, List<TransferCompleteCloudTask> insertcompletelist, int dircount = 0, long totalsize = 0)
         {
             if (insertcompletelist.Count > 0)
             {
@@ -1776,22 +1785,14 @@ namespace SyreBex.ViewModel
         }
 
         /// <summary>
-        /// These fields are shared between StartDownloadTasks, StartDriveDownloadTasks and
-        /// OperateDownloadList, and each start call replaces them.
-        /// </summary>
-        List<DownloadViewModel> downloadList = null;
-        List<DownloadTask> insertdownloadlist = null;
-        List<TransferCompleteCloudTask> insertcompletelist = null;
-
-        /// <summary>
         /// 添加下载任务
         /// </summary>
         /// <param name="transferTask"></param>
         private void StartDownloadTasks<T>(List<T> transferTask)
         {
-            downloadList = new List<DownloadViewModel>();
-            insertdownloadlist = new List<DownloadTask>();
-            insertcompletelist = new List<TransferCompleteCloudTask>();
+            var downloadList = new List<DownloadViewModel>();
+            var insertdownloadlist = new List<DownloadTask>();
+            var insertcompletelist = new List<TransferCompleteCloudTask>();
             long totalsize = 0;
             int dircount = 0;
             // Gallery files become picture downloads under "Picture\". Any other list is treated
@@ -1816,9 +1817,9 @@ namespace SyreBex.ViewModel
 
                     totalsize += taskData.TotalLength;
                     var newTask = new GalleryDownloadViewModel(taskData, true, file);
-                    this.insertdownloadlist.Add(taskData);
+                    insertdownloadlist.Add(taskData);
                     CloudTaskCacheSource<DownloadViewModel, DownloadTask>.Instance.Add(newTask);
-                    this.downloadList.Add(newTask);
+                    downloadList.Add(newTask);
                 }
             }
             else
@@ -1841,20 +1842,20 @@ namespace SyreBex.ViewModel
                         task.EndTime = System.DateTime.Now;
                         task.TaskStatus = TaskStatus.Completed;
                         task.FileName = task.FileName.Remove(task.FileName.LastIndexOf(Path.DirectorySeparatorChar));
-                        this.insertcompletelist.Add(ConvertCloudTaskToTransferCompleteCloudTask(task));
+                        insertcompletelist.Add(ConvertCloudTaskToTransferCompleteCloudTask(task));
                         this.InsertTransferTaskCompleteList(task);
                     }
                     else
                     {
                         var newTask = new DownloadViewModel(task, true);
                         totalsize += task.TotalLength;
-                        this.insertdownloadlist.Add(task);
+                        insertdownloadlist.Add(task);
                         CloudTaskCacheSource<DownloadViewModel, DownloadTask>.Instance.Add(newTask);
-                        this.downloadList.Add(newTask);
+                        downloadList.Add(newTask);
                     }
                 }
             }
-            OperateDownloadList(dircount, totalsize);
+            OperateDownloadList(downloadList, insertdownloadlist, insertcompletelist, dircount, totalsize);
         }
         #endregion
 
@@ -2629,20 +2630,20 @@ namespace SyreBex.ViewModel
         /// <param name="transferTasks"></param>
         private void StartDriveDownloadTasks(List<DownloadTask> transferTasks)
         {
-            downloadList = new List<DownloadViewModel>();
-            insertdownloadlist = new List<DownloadTask>();
-            insertcompletelist = new List<TransferCompleteCloudTask>();
+            var downloadList = new List<DownloadViewModel>();
+            var insertdownloadlist = new List<DownloadTask>();
+            var insertcompletelist = new List<TransferCompleteCloudTask>();
             long totalsize = 0;
             int dircount = 0;
             foreach (var task in transferTasks)
             {
                 var newTask = new DownloadViewModel(task, true);
                 totalsize += task.TotalLength;
-                this.insertdownloadlist.Add(task);
+                insertdownloadlist.Add(task);
                 CloudTaskCacheSource<DownloadViewModel, DownloadTask>.Instance.Add(newTask);
-                this.downloadList.Add(newTask);
+                downloadList.Add(newTask);
             }
-            OperateDownloadList(dircount, totalsize);
+            OperateDownloadList(downloadList, insertdownloadlist, insertcompletelist, dircount, totalsize);
         }
 
         #region Sence1
