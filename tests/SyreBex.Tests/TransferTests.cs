@@ -101,6 +101,30 @@ namespace SyreBex.Tests
             SQLiteDBHelper.Instance.FastExecuteItemAsync(sql, task, trans).Wait();
         }
 
+        /// <summary>
+        /// A file uploaded to the drive, a new download folder, and the file's download task as the transfer
+        /// window makes one, under the given name.
+        /// </summary>
+        private static DownloadTask DriveDownloadTask(string code, string fileName, out string path)
+        {
+            SignIn(code);
+            path = NewFile(Path.GetFileName(fileName));
+            var upload = new UploadViewModel(SavedUploadTask(path, "folder-" + code));
+            RunToEnd(upload);
+            Assert.Equal(TaskStatus.Completed, upload.Task.TaskStatus);
+            ShareData.UserPropertiesShow.DownLoadFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            return new DownloadTask
+            {
+                TaskType = TaskType.DriveCloudDiskDownload,
+                TransferId = Guid.NewGuid().ToString(),
+                FileName = fileName,
+                StartTime = DateTime.Now,
+                TotalLength = FileSize,
+                FileId = upload.Task.FileId,
+                UniqueId = FileHelper.GetSHA256Stream(path)
+            };
+        }
+
         private static void RunToEnd<T>(CloudTaskViewModel<T> viewModel) where T : CloudTask
         {
             viewModel.StartToThreadPool();
@@ -208,6 +232,59 @@ namespace SyreBex.Tests
 
             Assert.Equal(TaskStatus.Error, task.TaskStatus);
             Assert.Equal(TaskException.RequestError, download.TaskException);
+        }
+
+        [Fact]
+        public void ADriveDownloadResumedAfterTheFileChangedStartsAgainFromItsFirstByte()
+        {
+            string path;
+            DownloadTask task = DriveDownloadTask("changed-user", "Galvorio Drive" + Path.DirectorySeparatorChar + "notes.raw", out path);
+            // The task and its partial file are of the file's earlier content.
+            string earlier = NewFile("notes-earlier.raw");
+            task.UniqueId = FileHelper.GetSHA256Stream(earlier);
+            task.LocalPath = Path.Combine(ShareData.UserPropertiesShow.DownLoadFolder, "Galvorio Drive", "notes.raw");
+            Directory.CreateDirectory(Path.GetDirectoryName(task.LocalPath));
+            File.WriteAllBytes(task.LocalPath + ".download", File.ReadAllBytes(earlier).Take(100 * 1024).ToArray());
+
+            RunToEnd(new DownloadViewModel(task, false));
+
+            Assert.Equal(TaskStatus.Completed, task.TaskStatus);
+            Assert.Equal(File.ReadAllBytes(path), File.ReadAllBytes(task.LocalPath));
+        }
+
+        [Fact]
+        public void ADriveDownloadStopsAtASliceWithoutAddressAndResumesFromIt()
+        {
+            string path;
+            DownloadTask task = DriveDownloadTask("slice-user", "Galvorio Drive" + Path.DirectorySeparatorChar + "clip.raw", out path);
+            StoredDriveObject second = Server.Drive.FindObject(Server.Drive.GetFile("slice-user", task.FileId).ObjectKeys[1]);
+            second.Confirmed = false;
+            var download = new DownloadViewModel(task, true);
+            RunToEnd(download);
+            Assert.Equal(TaskStatus.Error, task.TaskStatus);
+            Assert.Equal(TaskException.RequestError, download.TaskException);
+
+            second.Confirmed = true;
+            RunToEnd(new DownloadViewModel(task, false));
+
+            Assert.Equal(TaskStatus.Completed, task.TaskStatus);
+            Assert.Equal(File.ReadAllBytes(path), File.ReadAllBytes(task.LocalPath));
+        }
+
+        [Fact]
+        public void ADownloadWithoutSubFolderResumesWhereItIs()
+        {
+            string path;
+            DownloadTask task = DriveDownloadTask("plain-user", "plain.raw", out path);
+            task.LocalPath = Path.Combine(ShareData.UserPropertiesShow.DownLoadFolder, "plain.raw");
+            Directory.CreateDirectory(ShareData.UserPropertiesShow.DownLoadFolder);
+            File.WriteAllBytes(task.LocalPath + ".download", File.ReadAllBytes(path).Take(64 * 1024).ToArray());
+
+            RunToEnd(new DownloadViewModel(task, false));
+
+            Assert.Equal(TaskStatus.Completed, task.TaskStatus);
+            Assert.Equal(Path.Combine(ShareData.UserPropertiesShow.DownLoadFolder, "plain.raw"), task.LocalPath);
+            Assert.Equal(File.ReadAllBytes(path), File.ReadAllBytes(task.LocalPath));
         }
 
         [Fact]

@@ -274,7 +274,9 @@ namespace SyreBex.ViewModel
                 {
                     downloadPath += Path.DirectorySeparatorChar;
                 }
-                if (downloadPath != ShareData.UserPropertiesShow.DownLoadFolder)
+                // A path already inside the configured folder stays where it is, whether it has
+                // no sub-folder ("D:\Dl\a.jpg") or several ("D:\Dl\Drive\A\a.jpg").
+                if (downloadPath != ShareData.UserPropertiesShow.DownLoadFolder && !Task.LocalPath.StartsWith(ShareData.UserPropertiesShow.DownLoadFolder.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar))
                 {
                     // The remainder keeps the sub-folder and file name. Old "D:\Dl\Album\a.jpg"
                     // with new folder "E:\New" gives "\Album\a.jpg", so the result is
@@ -1244,10 +1246,10 @@ namespace SyreBex.ViewModel
                         {
                             // The offset is aligned only when the task's UniqueId equals the
                             // sha256 returned for the file. Otherwise sliceSizeIndex stays 0 and
-                            // the loop starts at the first slice.
+                            // the loop starts at the first slice, written from offset 0.
                             sliceSizeIndex = (int) Math.Floor( (double)startPosition / (double)driveDownloadAddressResponse.objectInfoList[0].sliceSize);
-                               startPosition = sliceSizeIndex * driveDownloadAddressResponse.objectInfoList[0].sliceSize;
                         }
+                        startPosition = sliceSizeIndex * driveDownloadAddressResponse.objectInfoList[0].sliceSize;
                     // Target of the md5-key fallback, which restarts the slice loop from 0 without
                     // asking for the address again.
                     GetFileinfo:
@@ -1422,6 +1424,10 @@ namespace SyreBex.ViewModel
                                         }
                                         Task.ServerPath = null;
                                     }
+                                    // A slice that cannot be fetched ends the run, so no later slice is
+                                    // written at its offset.
+                                    Excepted(tex);
+                                    break;
 
                                 }
                             }
@@ -1438,6 +1444,10 @@ namespace SyreBex.ViewModel
                                     tex = TaskException.RequestError;
                                 }
                                 Task.ServerPath = null;
+                                // A slice without an address ends the run, so no later slice is
+                                // written at its offset.
+                                Excepted(tex);
+                                break;
                             }
 
                         }
