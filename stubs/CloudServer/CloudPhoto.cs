@@ -122,7 +122,7 @@ namespace CloudStub
 
         /// <summary>
         /// The record of the media that the address (/cloudPhoto/v1/media/{id}, with or without a query) names,
-        /// its unencrypted content as the one attachment; null if the library has no such media.
+        /// its unencrypted content as the one attachment and its status (2 when offline); null if the library has no such media.
         /// </summary>
         private object MediaDetails(string userId, PhotoLibrary library, string address)
         {
@@ -133,7 +133,7 @@ namespace CloudStub
                 return null;
             }
             var resource = new { length = item.Size, downloadUrl = new { method = "GET", url = BaseAddress + MediaContentPath + userId + "/" + item.Id } };
-            return new { id = item.Id, fileName = item.FileName, albumId = item.AlbumId, size = item.Size, attachments = new[] { new { usage = "content", asset = new { id = item.Id, resource } } } };
+            return new { id = item.Id, fileName = item.FileName, albumId = item.AlbumId, size = item.Size, status = item.Offline ? 2 : 0, attachments = new[] { new { usage = "content", asset = new { id = item.Id, resource } } } };
         }
 
         /// <summary>

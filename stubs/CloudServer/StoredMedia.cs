@@ -41,6 +41,11 @@ namespace CloudStub
         public bool Deleted { get; set; }
 
         /// <summary>
+        /// The cloud copy is offline: the media's record has status 2.
+        /// </summary>
+        public bool Offline { get; set; }
+
+        /// <summary>
         /// The library version of the media's latest change.
         /// </summary>
         public long Version { get; set; }

@@ -192,6 +192,22 @@ namespace SyreBex.Tests
             Assert.Equal(content, File.ReadAllBytes((await Download(new List<GalleryFile> { file })).Single().LocalPath));
         }
 
+        [Fact]
+        public async Task AnOfflinePhotoWhoseOriginalIsOnThisComputerIsCopiedFromIt()
+        {
+            var original = new byte[120 * 1024];
+            new Random(5).NextBytes(original);
+            StoredAlbum album = library.AddAlbum("Trip");
+            library.AddMedia(album.Id, "dawn.jpg", original).Offline = true;
+            await SyncHelper.Sync(SyncType.Gallery);
+            GalleryFile file = LocalFiles().Single();
+            file.LocalPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".jpg");
+            File.WriteAllBytes(file.LocalPath, original);
+            file.IsExistLocalFile = true;
+
+            Assert.Equal(original, File.ReadAllBytes((await Download(new List<GalleryFile> { file })).Single().LocalPath));
+        }
+
         /// <summary>
         /// Downloads the gallery files into a new download folder, each as the transfer list's StartDownloadTasks
         /// makes it a task (a picture download), and waits until each has completed.
@@ -209,7 +225,9 @@ namespace SyreBex.Tests
                 UniqueId = file.UniqueId,
                 AlbumId = file.AlbumId,
                 TotalLength = file.Size,
-                FileId = file.FileId
+                FileId = file.FileId,
+                OriginalFileLocalPath = file.LocalPath,
+                IsLocalFileDownload = file.IsExistLocalFile
             }, true, file)).ToList();
             downloads.ForEach(download => download.StartToThreadPool());
 

@@ -665,6 +665,7 @@ namespace SyreBex.ViewModel
                     if (Task.IsLocalFileDownload && File.Exists(Task.OriginalFileLocalPath))
                     {
                         helper.Dispose();
+                        DisposeHelper();
                         return DownFileFromLocalAndUpdate();
                     }
                     else
@@ -811,6 +812,10 @@ namespace SyreBex.ViewModel
                                     }
                                     Task.ServerPath = null;
                                 }
+                                // A slice that cannot be fetched ends the run, so no later slice is
+                                // written at its offset.
+                                Excepted(tex);
+                                break;
                             }
                         }
                         // After the loop, a pause is reported with TaskException Success, so it
@@ -904,6 +909,7 @@ namespace SyreBex.ViewModel
                         tex = TaskException.RequestError;
                     }
                     LogHelper.WriteErrorLog("cloudPhotoDownloadResponseModel is null,Fileid is " + Task.FileId);
+                    Excepted(tex);
                     return TaskStatus.Error;
                 }
             }
