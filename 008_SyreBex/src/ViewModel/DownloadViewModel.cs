@@ -180,6 +180,7 @@ namespace SyreBex.ViewModel
                         {
                             return;
                         }
+                        bitmap.Dispose();
                     }
                 }
 
@@ -1372,7 +1373,7 @@ namespace SyreBex.ViewModel
                                             {
                                                 string getMd5QueryUrl = String.Format("/drive/v1/files/{0}", Task.FileId) + "?fields=md5";
                                                 Dictionary<string, string> md5Dic = PCInterfaceFactory.Instance.HttpRequest<Dictionary<string, string>>(DriveRequestType.GetFileMd5,out _, null, "Get", null, null, getMd5QueryUrl);
-                                                if (md5Dic.ContainsKey("md5"))
+                                                if (md5Dic != null && md5Dic.ContainsKey("md5"))
                                                 {
                                                     string md5 = md5Dic["md5"];
                                                     // The first 32 characters become the key and the
@@ -2027,11 +2028,11 @@ namespace SyreBex.ViewModel
                 {
                     LogHelper.WriteTraceLog(ModuleType.CloudSuit_Client, UpLogType.GET_CLOUD_DISK_INFO, this.GetType().Name, "GetCloudDiskPath",
                                    Pairing.PairedWith("file:", nsps.Count()),
-                                   Pairing.PairedWith("successList:", downloadInfo.successList.Count()),
+                                   Pairing.PairedWith("successList:", downloadInfo.successList?.Count()),
                                    Pairing.PairedWith("InterfaceName:", "NSPGETATTR"));
                     BiLogManager.Instance.OperateLog(UpLogType.UploadFile_Failure, new Dictionary<string, object>() { { this.GetType().Name.ToString(), "GetCloudDiskPath" },
                                 { "file", nsps.Count() },
-                                { "successList", downloadInfo.successList.Count()},
+                                { "successList", downloadInfo.successList?.Count()},
                                 { "InterfaceName", "NSPGETATTR"}});
                     if (downloadInfo.successList != null && downloadInfo.successList.Count > 0)
                     {
