@@ -180,6 +180,7 @@ namespace SyreBex.ViewModel
                         {
                             return;
                         }
+                        bitmap.Dispose();
                     }
                 }
 
@@ -274,7 +275,9 @@ namespace SyreBex.ViewModel
                 {
                     downloadPath += Path.DirectorySeparatorChar;
                 }
-                if (downloadPath != ShareData.UserPropertiesShow.DownLoadFolder)
+                // A path already inside the configured folder stays where it is, whether it has
+                // no sub-folder ("D:\Dl\a.jpg") or several ("D:\Dl\Drive\A\a.jpg").
+                if (downloadPath != ShareData.UserPropertiesShow.DownLoadFolder && !Task.LocalPath.StartsWith(ShareData.UserPropertiesShow.DownLoadFolder.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar))
                 {
                     // The remainder keeps the sub-folder and file name. Old "D:\Dl\Album\a.jpg"
                     // with new folder "E:\New" gives "\Album\a.jpg", so the result is
@@ -663,6 +666,7 @@ namespace SyreBex.ViewModel
                     if (Task.IsLocalFileDownload && File.Exists(Task.OriginalFileLocalPath))
                     {
                         helper.Dispose();
+                        DisposeHelper();
                         return DownFileFromLocalAndUpdate();
                     }
                     else
@@ -809,6 +813,10 @@ namespace SyreBex.ViewModel
                                     }
                                     Task.ServerPath = null;
                                 }
+                                // A slice that cannot be fetched ends the run, so no later slice is
+                                // written at its offset.
+                                Excepted(tex);
+                                break;
                             }
                         }
                         // After the loop, a pause is reported with TaskException Success, so it
@@ -902,6 +910,7 @@ namespace SyreBex.ViewModel
                         tex = TaskException.RequestError;
                     }
                     LogHelper.WriteErrorLog("cloudPhotoDownloadResponseModel is null,Fileid is " + Task.FileId);
+                    Excepted(tex);
                     return TaskStatus.Error;
                 }
             }
@@ -1244,10 +1253,10 @@ namespace SyreBex.ViewModel
                         {
                             // The offset is aligned only when the task's UniqueId equals the
                             // sha256 returned for the file. Otherwise sliceSizeIndex stays 0 and
-                            // the loop starts at the first slice.
+                            // the loop starts at the first slice, written from offset 0.
                             sliceSizeIndex = (int) Math.Floor( (double)startPosition / (double)driveDownloadAddressResponse.objectInfoList[0].sliceSize);
-                               startPosition = sliceSizeIndex * driveDownloadAddressResponse.objectInfoList[0].sliceSize;
                         }
+                        startPosition = sliceSizeIndex * driveDownloadAddressResponse.objectInfoList[0].sliceSize;
                     // Target of the md5-key fallback, which restarts the slice loop from 0 without
                     // asking for the address again.
                     GetFileinfo:
@@ -1364,7 +1373,7 @@ namespace SyreBex.ViewModel
                                             {
                                                 string getMd5QueryUrl = String.Format("/drive/v1/files/{0}", Task.FileId) + "?fields=md5";
                                                 Dictionary<string, string> md5Dic = PCInterfaceFactory.Instance.HttpRequest<Dictionary<string, string>>(DriveRequestType.GetFileMd5,out _, null, "Get", null, null, getMd5QueryUrl);
-                                                if (md5Dic.ContainsKey("md5"))
+                                                if (md5Dic != null && md5Dic.ContainsKey("md5"))
                                                 {
                                                     string md5 = md5Dic["md5"];
                                                     // The first 32 characters become the key and the
@@ -1422,6 +1431,10 @@ namespace SyreBex.ViewModel
                                         }
                                         Task.ServerPath = null;
                                     }
+                                    // A slice that cannot be fetched ends the run, so no later slice is
+                                    // written at its offset.
+                                    Excepted(tex);
+                                    break;
 
                                 }
                             }
@@ -1438,6 +1451,10 @@ namespace SyreBex.ViewModel
                                     tex = TaskException.RequestError;
                                 }
                                 Task.ServerPath = null;
+                                // A slice without an address ends the run, so no later slice is
+                                // written at its offset.
+                                Excepted(tex);
+                                break;
                             }
 
                         }
@@ -2011,11 +2028,11 @@ namespace SyreBex.ViewModel
                 {
                     LogHelper.WriteTraceLog(ModuleType.CloudSuit_Client, UpLogType.GET_CLOUD_DISK_INFO, this.GetType().Name, "GetCloudDiskPath",
                                    Pairing.PairedWith("file:", nsps.Count()),
-                                   Pairing.PairedWith("successList:", downloadInfo.successList.Count()),
+                                   Pairing.PairedWith("successList:", downloadInfo.successList?.Count()),
                                    Pairing.PairedWith("InterfaceName:", "NSPGETATTR"));
                     BiLogManager.Instance.OperateLog(UpLogType.UploadFile_Failure, new Dictionary<string, object>() { { this.GetType().Name.ToString(), "GetCloudDiskPath" },
                                 { "file", nsps.Count() },
-                                { "successList", downloadInfo.successList.Count()},
+                                { "successList", downloadInfo.successList?.Count()},
                                 { "InterfaceName", "NSPGETATTR"}});
                     if (downloadInfo.successList != null && downloadInfo.successList.Count > 0)
                     {
