@@ -23,7 +23,7 @@ namespace SyreBex.Tests
         public void EveryResourceKeyOfTheProgramIsInEachLanguageDictionary()
         {
             string root = RepositoryRoot();
-            var sources = Directory.GetDirectories(root, "0??_*")
+            var sources = new[] { "SyreBex", "Cloud.MediaAlbum" }.Select(project => Path.Combine(root, project))
                 .SelectMany(part => Directory.GetFiles(part, "*.*", SearchOption.AllDirectories).Where(f => f.EndsWith(".cs") || f.EndsWith(".xaml")))
                 .Where(file => !file.Contains(Path.DirectorySeparatorChar + "obj" + Path.DirectorySeparatorChar))
                 .ToDictionary(file => file, File.ReadAllText);
@@ -35,7 +35,7 @@ namespace SyreBex.Tests
                 .Concat(Keys(sources.First(s => s.Key.EndsWith("SyncFolderWarningViewModel.cs")).Value, @"return ""(\w+)"";"))
                 .Concat(Enum.GetNames(typeof(CloudSpaceType)).Select(name => "SpaceManagement_" + name))
                 .Distinct().ToList();
-            var dictionaries = Directory.GetFiles(Path.Combine(root, "009_SyreBex", "src", "Language"), "*.xaml");
+            var dictionaries = Directory.GetFiles(Path.Combine(root, "SyreBex", "Language"), "*.xaml");
 
             Assert.Contains("MainWindow_Title", keys);
             Assert.Contains("Toast_SpaceFull", keys);
