@@ -792,7 +792,7 @@ namespace SyreBex.Common.Enum
         Setting_AutoStartUnfinishTransferTask,
         #endregion
 
-        #region 其他事件（追加）
+        #region 其他事件
 
         /// <summary>
         /// 主窗口加载
@@ -1163,7 +1163,7 @@ namespace SyreBex.Common.Enum
         Setting_DisableCollection_Message,
         #endregion
 
-        #region 其他事件（追加）
+        #region 其他事件
 
         /// <summary>
         /// 退出客户端
