@@ -348,7 +348,7 @@ namespace SyreBex.ViewModel
         private List<string> _dragSelectFiles = new List<string>();
         private bool _uploadingManagerInScreen = true;
         private bool _isOK;
-        private readonly AutoResetEvent _manualResetEvent = new AutoResetEvent(false);
+        private readonly AutoResetEvent _loadConfirmedEvent = new AutoResetEvent(false);
 
         public TransferWindowViewModel()
         {
@@ -639,8 +639,8 @@ namespace SyreBex.ViewModel
                 {
                     // This blocks a worker thread, not the UI thread. The event is disposed right
                     // after, so it can be waited on only once per view model.
-                    _manualResetEvent.WaitOne();
-                    _manualResetEvent.Dispose();
+                    _loadConfirmedEvent.WaitOne();
+                    _loadConfirmedEvent.Dispose();
                     this.DownloadTaskListViewModel.LoadingVisibility = Visibility.Collapsed;
                     this.UploadTaskListViewModel.LoadingVisibility = Visibility.Collapsed;
                     LoginShowUploadingManagement();
@@ -702,7 +702,7 @@ namespace SyreBex.ViewModel
             Messenger.Instance().Notify("StartTaskFromPortalAction");
             // Releases the continuation in LoadCount that is waiting to start or pause the
             // restored tasks.
-            _manualResetEvent.Set();
+            _loadConfirmedEvent.Set();
         }
 
         private async void GetCompletePageList<T, V>(int lastid, int pageCount, bool isSort) where T : CloudTaskViewModel<V> where V : CloudTask, new()
@@ -1469,8 +1469,8 @@ namespace SyreBex.ViewModel
                     {
                         cloudDiskFileInfo.name = task.FileName;
                         cloudDiskFileInfo.path = string.Format("{0}{1}", task.RelativePath, task.FileName);
-                        var array = JsonConvert.SerializeObject(new List<CloudDiskFileInfo> { cloudDiskFileInfo });
-                        eventArgs = new PCCallPortalEventArgs(ModuleType.CloudDisk, "Upload", new object[] { array });
+                        var filesJson = JsonConvert.SerializeObject(new List<CloudDiskFileInfo> { cloudDiskFileInfo });
+                        eventArgs = new PCCallPortalEventArgs(ModuleType.CloudDisk, "Upload", new object[] { filesJson });
                     }
                 }
                 else if (task.TaskType == TaskType.DriveUpload)
@@ -1480,8 +1480,8 @@ namespace SyreBex.ViewModel
                     {
                         cloudDiskFileInfo.name = task.FileId;
                         cloudDiskFileInfo.path = task.RelativePath;
-                        var array = JsonConvert.SerializeObject(new List<CloudDiskFileInfo> { cloudDiskFileInfo });
-                        eventArgs = new PCCallPortalEventArgs(ModuleType.CloudDisk, "DriveUpload", new object[] { array });
+                        var filesJson = JsonConvert.SerializeObject(new List<CloudDiskFileInfo> { cloudDiskFileInfo });
+                        eventArgs = new PCCallPortalEventArgs(ModuleType.CloudDisk, "DriveUpload", new object[] { filesJson });
                     }
                 }
 
@@ -1559,38 +1559,38 @@ namespace SyreBex.ViewModel
         public static TransferCompleteCloudTask ConvertCloudTaskToTransferCompleteCloudTask<T>(T cloudTask)
         {
             var transferCompleteCloudTask = new TransferCompleteCloudTask();
-            var inforArrySource = transferCompleteCloudTask.GetType().GetProperties();
-            var inforArryDest = cloudTask.GetType().GetProperties();
-            if (inforArrySource.Length == 0 || inforArryDest.Length == 0)
+            var targetProperties = transferCompleteCloudTask.GetType().GetProperties();
+            var sourceProperties = cloudTask.GetType().GetProperties();
+            if (targetProperties.Length == 0 || sourceProperties.Length == 0)
                 return transferCompleteCloudTask;
-            for (int i = 0; i < inforArrySource.Length; i++)
+            for (int i = 0; i < targetProperties.Length; i++)
             {
-                for (int j = 0; j < inforArryDest.Length; j++)
+                for (int j = 0; j < sourceProperties.Length; j++)
                 {
-                    if (inforArrySource[i].Name == inforArryDest[j].Name && inforArrySource[i].PropertyType == inforArryDest[j].PropertyType)
+                    if (targetProperties[i].Name == sourceProperties[j].Name && targetProperties[i].PropertyType == sourceProperties[j].PropertyType)
                     {
-                        var value = inforArryDest[j].GetValue(cloudTask, null);
-                        inforArrySource[i].SetValue(transferCompleteCloudTask, value, null);
+                        var value = sourceProperties[j].GetValue(cloudTask, null);
+                        targetProperties[i].SetValue(transferCompleteCloudTask, value, null);
                     }
                 }
             }
             return transferCompleteCloudTask;
         }
 
-        private void OnCompletedTasksLoaded<T, V>(Task<List<V>> p) where T : CloudTaskViewModel<V> where V : CloudTask, new()
+        private void OnCompletedTasksLoaded<T, V>(Task<List<V>> loaded) where T : CloudTaskViewModel<V> where V : CloudTask, new()
         {
-            this.LoadCompletedTask<T, V>(p.Result);
+            this.LoadCompletedTask<T, V>(loaded.Result);
         }
 
-        private void OnTasksLoaded<T, V>(Task<List<V>> p) where T : CloudTaskViewModel<V> where V : CloudTask, new()
+        private void OnTasksLoaded<T, V>(Task<List<V>> loaded) where T : CloudTaskViewModel<V> where V : CloudTask, new()
         {
             try
             {
-                if (p == null || p.Result == null)
+                if (loaded == null || loaded.Result == null)
                 {
                     return;
                 }
-                this.LoadTask<T, V>(p.Result);
+                this.LoadTask<T, V>(loaded.Result);
             }
             catch (Exception ex)
             {
@@ -1906,8 +1906,8 @@ namespace SyreBex.ViewModel
                             infoArray.Add(file);
                         }
 
-                        string array = JsonConvert.SerializeObject(infoArray);
-                        Messenger.Instance().Notify("TransferCompletePCCallCommand", new PCCallPortalEventArgs(ModuleType.CloudDisk, "Upload", new object[] { array }));
+                        string filesJson = JsonConvert.SerializeObject(infoArray);
+                        Messenger.Instance().Notify("TransferCompletePCCallCommand", new PCCallPortalEventArgs(ModuleType.CloudDisk, "Upload", new object[] { filesJson }));
                     }
                 }
                 else if (nspResponse.failList != null && nspResponse.failList.Count > 0)
@@ -2340,10 +2340,10 @@ namespace SyreBex.ViewModel
         /// </summary>
         public string ExsitCompleteTask(string uniqueId)
         {
-            var qu = this.TransferTaskCompleteListViewModel.Tasks.Where(x => x.Task.UniqueId == uniqueId).ToList();
-            if (qu != null && qu.Count > 0)
+            var matches = this.TransferTaskCompleteListViewModel.Tasks.Where(x => x.Task.UniqueId == uniqueId).ToList();
+            if (matches != null && matches.Count > 0)
             {
-                return qu[0].Task.LocalPath;
+                return matches[0].Task.LocalPath;
             }
             return string.Empty;
         }
@@ -2547,8 +2547,8 @@ namespace SyreBex.ViewModel
                             var file = new CloudDiskFileInfo { name = Response.id, path = folderId, type = "Directory", timeStamp = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") };
                             infoArray.Add(file);
 
-                            string array = JsonConvert.SerializeObject(infoArray);
-                            Messenger.Instance().Notify("TransferCompletePCCallCommand", new PCCallPortalEventArgs(ModuleType.CloudDisk, "DriveUpload", new object[] { array }));
+                            string filesJson = JsonConvert.SerializeObject(infoArray);
+                            Messenger.Instance().Notify("TransferCompletePCCallCommand", new PCCallPortalEventArgs(ModuleType.CloudDisk, "DriveUpload", new object[] { filesJson }));
                         }
                         return result;
                     }
