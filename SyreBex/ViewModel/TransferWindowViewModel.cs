@@ -1803,9 +1803,8 @@ namespace SyreBex.ViewModel
                 {
 
                     var taskData = new DownloadTask();
-                    var transferId = Guid.NewGuid().ToString();
                     taskData.TaskType = TaskType.DownloadPic;
-                    taskData.TransferId = transferId;
+                    taskData.TransferId = Guid.NewGuid().ToString();
                     taskData.FileName = ModuleType.Picture.ToString() + Path.DirectorySeparatorChar + ToLocalFileName(file.FileName);
                     taskData.StartTime = System.DateTime.Now;
                     taskData.UniqueId = file.UniqueId;
@@ -1961,8 +1960,7 @@ namespace SyreBex.ViewModel
                         continue;
                     }
                     var taskData = new UploadTask();
-                    var transferId = Guid.NewGuid().ToString();
-                    taskData.TransferId = transferId;
+                    taskData.TransferId = Guid.NewGuid().ToString();
                     taskData.TaskType = taskType;
                     taskData.FileName = Path.GetFileName(file);
                     taskData.TotalLength = new FileInfo(file).Length;
@@ -2201,9 +2199,7 @@ namespace SyreBex.ViewModel
 
                                     foreach (var transferObj in preTask)
                                     {
-                                        var t = new UploadViewModel(transferObj);
-
-                                        CloudTaskCacheSource<UploadViewModel, UploadTask>.Instance.Add(t);
+                                        CloudTaskCacheSource<UploadViewModel, UploadTask>.Instance.Add(new UploadViewModel(transferObj));
                                     }
 
                                     // With nothing to re-add, both flags are reset so that a later
@@ -2412,8 +2408,7 @@ namespace SyreBex.ViewModel
                         continue;
                     }
                     var taskData = new UploadTask();
-                    var transferId = Guid.NewGuid().ToString();
-                    taskData.TransferId = transferId;
+                    taskData.TransferId = Guid.NewGuid().ToString();
                     taskData.TaskType = taskType;
                     taskData.FileName = Path.GetFileName(file);
                     taskData.TotalLength = new FileInfo(file).Length;
