@@ -60,7 +60,7 @@ namespace SyreBex.ViewModel
         /// <summary>
         /// Reset before each phase so messages show that phase's time.
         /// </summary>
-        private Stopwatch st = new Stopwatch();
+        private Stopwatch stopwatch = new Stopwatch();
         /// <summary>
         /// Initializes a new instance of the <see cref="DownloadViewModel" /> class.
         /// </summary>
@@ -408,7 +408,7 @@ namespace SyreBex.ViewModel
                 TaskMessage = string.Empty;
 
                 AddTaskMessage(Task.FileName + "任务开始");
-                st.Start();
+                stopwatch.Start();
                 /*********************************************路径已经确定*************************************/
                 string serverPath = Task.ServerPath;
                 helper = new DownloadFromWeb();
@@ -422,7 +422,7 @@ namespace SyreBex.ViewModel
 
                 RenameDownloadFile();
 
-                bool retDownloadLocalpath = false;
+                bool succeeded = false;
                 // Starting at 1 means RetryCount is the total number of attempts. With RetryCount
                 // 3, the tries run with counts 1, 2 and 3. URL fetches and download attempts share
                 // this counter.
@@ -430,11 +430,11 @@ namespace SyreBex.ViewModel
 
                 while (true)
                 {
-                    Task.ServerPath = GetServerPath(out retDownloadLocalpath);
+                    Task.ServerPath = GetServerPath(out succeeded);
                     #region 获取地址判断业务失败处理
                     // ret true with an empty path means the service answered but gave no URL. That
                     // is final: ErrorUrl, or NetBreak when offline, with no retry.
-                    if (retDownloadLocalpath && String.IsNullOrEmpty(Task.ServerPath))
+                    if (succeeded && String.IsNullOrEmpty(Task.ServerPath))
                     {
                         if (!CheckNetHelper.Instance.OnlineStatus)
                         {
@@ -448,7 +448,7 @@ namespace SyreBex.ViewModel
                     }
                     // ret false means the request itself failed. It is retried until the counter
                     // reaches RetryCount, unless the task was stopped meanwhile.
-                    if (!retDownloadLocalpath)
+                    if (!succeeded)
                     {
                         if (helper.IsStop)
                         {
@@ -462,7 +462,7 @@ namespace SyreBex.ViewModel
                         }
                     }
                     #endregion
-                    if (!retDownloadLocalpath)
+                    if (!succeeded)
                     {
                         if (!CheckNetHelper.Instance.OnlineStatus)
                         {
@@ -482,8 +482,8 @@ namespace SyreBex.ViewModel
                     Task.IsLocalFileDownload = false;
 
                     AddTaskMessage("开始下载");
-                    st.Reset();
-                    st.Start();
+                    stopwatch.Reset();
+                    stopwatch.Start();
 
                     string originalLocalpath = Task.LocalPath;
                     // The last argument is true only when the previous attempt ended in
@@ -496,7 +496,7 @@ namespace SyreBex.ViewModel
                     responseStream = helper.GetStream(serverPath, out retCode, out contentLength, startPosition, 100000, errorModel.TraceId);
                     if (responseStream != null)
                     {
-                        retDownloadLocalpath = helper.Download(Task.UniqueId, serverPath, Task.TotalLength, Task.LocalPath, Task.IsLocalFileDownload,
+                        succeeded = helper.Download(Task.UniqueId, serverPath, Task.TotalLength, Task.LocalPath, Task.IsLocalFileDownload,
                             ".download", responseStream, fromBeginning, startPosition, out tex);
                     }
                     else
@@ -516,15 +516,15 @@ namespace SyreBex.ViewModel
                     }
                     // Stops retrying on success, when the helper is gone, or when the user stopped
                     // the task.
-                    if (retDownloadLocalpath || helper == null || helper.IsStop) //请求之前是否被取消 || helper已经被释放 || 已经点击了暂停 退出下载
+                    if (succeeded || helper == null || helper.IsStop) //请求之前是否被取消 || helper已经被释放 || 已经点击了暂停 退出下载
                     {
                         break;
                     }
                     else
                     {
                         AddTaskMessage("开始重试下载");
-                        st.Reset();
-                        st.Start();
+                        stopwatch.Reset();
+                        stopwatch.Start();
                     }
 
                     // After the first attempt the partial file is resumed, not renamed again.
@@ -599,7 +599,7 @@ namespace SyreBex.ViewModel
             }
             finally
             {
-                st.Stop();
+                stopwatch.Stop();
                 TaskMessage += "任务执行结束";
                 if (responseStream != null)
                     responseStream.Close();
@@ -632,7 +632,7 @@ namespace SyreBex.ViewModel
 
                 _task.Speed = 0;
 
-                st.Start();
+                stopwatch.Start();
                 helper = new DownloadFromGallery();
                 TaskException tex = TaskException.Success;
                 bool fromBeginning = false;
@@ -768,8 +768,8 @@ namespace SyreBex.ViewModel
                                     else
                                     {
                                         AddTaskMessage("开始重试下载");
-                                        st.Reset();
-                                        st.Start();
+                                        stopwatch.Reset();
+                                        stopwatch.Start();
                                         _isNew = false;
                                         // These two errors use up the retry budget, so they are
                                         // reported at once.
@@ -846,8 +846,8 @@ namespace SyreBex.ViewModel
                     {
                         Task.ServerPath = cloudPhotoDownloadResponseModel.attachments[0].asset.resource.downloadUrl.url;//下载地址
                         string download = Task.ServerPath;
-                        st.Reset();
-                        st.Start();
+                        stopwatch.Reset();
+                        stopwatch.Start();
                         string originalLocalpath = Task.LocalPath;
                         long startPosition = helper.GetStartPosition(ShareData.LocalFileLocker, Task.LocalPath, _isNew, ".download", out tex, out fromBeginning, out  originalLocalpath, tex == TaskException.SpaceNotEnough);//获取已下载的字节
                         Task.LocalPath = originalLocalpath;
@@ -947,7 +947,7 @@ namespace SyreBex.ViewModel
             }
             finally
             {
-                st.Stop();
+                stopwatch.Stop();
                 TaskMessage += "任务执行结束";
                 if (responseStream != null)
                     responseStream.Close();
@@ -984,7 +984,7 @@ namespace SyreBex.ViewModel
                 _task.Speed = 0;
                 TaskMessage = string.Empty;
                 AddTaskMessage(Task.FileName + "任务开始");
-                st.Start();
+                stopwatch.Start();
                 /*********************************************路径已经确定*************************************/
                 string downloadFile = Task.OriginalFileLocalPath;
                 helper = new DownloadFromLocal();
@@ -996,7 +996,7 @@ namespace SyreBex.ViewModel
                 SetDownloadUserLocalPath(); //获取 下载路径 _task.LocalPath
                 RenameDownloadFile();
 
-                bool retDownloadLocalpath = false;
+                bool succeeded = false;
                 // Same counting as StartTask: RetryCount attempts in total.
                 int retryCount = 1;
                 while (true)
@@ -1011,8 +1011,8 @@ namespace SyreBex.ViewModel
                         return TaskStatus.Error;
                     }
                     AddTaskMessage("开始下载");
-                    st.Reset();
-                    st.Start();
+                    stopwatch.Reset();
+                    stopwatch.Start();
                     string originalLocalpath = Task.LocalPath;
                     long startPosition = helper.GetStartPosition(ShareData.LocalFileLocker, Task.LocalPath, _isNew, ".download", out tex, out fromBeginning, out  originalLocalpath, tex == TaskException.SpaceNotEnough);//获取已下载的字节
                     Task.LocalPath = originalLocalpath;
@@ -1023,7 +1023,7 @@ namespace SyreBex.ViewModel
                     responseStream = helper.GetStream(downloadFile, out retCode, out contentLength, 0, 0);
                     if (responseStream != null)
                     {
-                        retDownloadLocalpath = helper.Download(Task.UniqueId, downloadFile, Task.TotalLength, Task.LocalPath, Task.IsLocalFileDownload,
+                        succeeded = helper.Download(Task.UniqueId, downloadFile, Task.TotalLength, Task.LocalPath, Task.IsLocalFileDownload,
                             ".download", responseStream, fromBeginning, startPosition, out tex);
                     }
                     else
@@ -1041,15 +1041,15 @@ namespace SyreBex.ViewModel
                     }
                     #endregion
 
-                    if (retDownloadLocalpath || helper == null || helper.IsStop)
+                    if (succeeded || helper == null || helper.IsStop)
                     {
                         break;
                     }
                     else
                     {
                         AddTaskMessage("开始重试下载");
-                        st.Reset();
-                        st.Start();
+                        stopwatch.Reset();
+                        stopwatch.Start();
                         _isNew = false;
                         if (retryCount < ShareData.PcclientProperties.RetryCount)
                         {
@@ -1121,7 +1121,7 @@ namespace SyreBex.ViewModel
             }
             finally
             {
-                st.Stop();
+                stopwatch.Stop();
                 TaskMessage += "任务执行结束";
                 if (responseStream != null)
                     responseStream.Close();
@@ -1167,7 +1167,7 @@ namespace SyreBex.ViewModel
                     return _task.TaskStatus;
                 }
                 _task.Speed = 0;
-                st.Start();
+                stopwatch.Start();
                 helper = new DownloadFromDrive();
                 TaskException tex = TaskException.Success;
                 bool fromBeginning = false;
@@ -1198,10 +1198,10 @@ namespace SyreBex.ViewModel
                     // entry's key, IV and key uuid are used.
                     if (driveDownloadAddressResponse.encFekList != null && driveDownloadAddressResponse.encFekList.Count > 0)
                     {
-                        string recordCursorLocalVar = "";
+                        string recordCursor = "";
                         if (!string.IsNullOrEmpty(driveDownloadAddressResponse.recordCursor))
                         {
-                            recordCursorLocalVar = driveDownloadAddressResponse.recordCursor;
+                            recordCursor = driveDownloadAddressResponse.recordCursor;
                         }
                         encFek = driveDownloadAddressResponse.encFekList[0].encFek;//获取EFEK
                         iv = driveDownloadAddressResponse.encFekList[0].IV;
@@ -1280,7 +1280,7 @@ namespace SyreBex.ViewModel
                             getSliceTraceid = string.Empty;
                             // Each slice gets its own address, and the record cursor from the
                             // address response is passed along.
-                            DriveGetSliceAddressResponseModel driveGetSliceAddressResponse = PCInterfaceFactory.Instance.HttpRequest<DriveGetSliceAddressResponseModel>(DriveRequestType.TianJi, out getSliceTraceid, null, "Get", null, null, SetGetSliceQueryUrl(downloadFragmentInfo, recordCursorLocalVar));
+                            DriveGetSliceAddressResponseModel driveGetSliceAddressResponse = PCInterfaceFactory.Instance.HttpRequest<DriveGetSliceAddressResponseModel>(DriveRequestType.TianJi, out getSliceTraceid, null, "Get", null, null, SetGetSliceQueryUrl(downloadFragmentInfo, recordCursor));
                             if (driveGetSliceAddressResponse != null)//继续获取下载地址
                             {
 
@@ -1356,8 +1356,8 @@ namespace SyreBex.ViewModel
                                         else
                                         {
                                             AddTaskMessage("开始重试下载");
-                                            st.Reset();
-                                            st.Start();
+                                            stopwatch.Reset();
+                                            stopwatch.Start();
                                             _isNew = false;
                                             if (tex == TaskException.GetDownloadUrlLimit || tex == TaskException.FileNameTooLong)
                                             {
@@ -1486,8 +1486,8 @@ namespace SyreBex.ViewModel
                     {
                         Task.ServerPath = driveDownloadAddressResponse.downloadURL;//下载地址
                         string download = Task.ServerPath;
-                        st.Reset();
-                        st.Start();
+                        stopwatch.Reset();
+                        stopwatch.Start();
                         string originalLocalpath = Task.LocalPath;
                         long startPosition = helper.GetStartPosition(ShareData.LocalFileLocker, Task.LocalPath, _isNew, ".download", out tex, out fromBeginning, out  originalLocalpath, tex == TaskException.SpaceNotEnough);
                         Task.LocalPath = originalLocalpath;
@@ -1587,7 +1587,7 @@ namespace SyreBex.ViewModel
             }
             finally
             {
-                st.Stop();
+                stopwatch.Stop();
                 TaskMessage += "任务执行结束";
                 if (responseStream != null)
                     responseStream.Close();
@@ -1603,10 +1603,10 @@ namespace SyreBex.ViewModel
             switch (keyUUidType)
             {
                 case KeyUUidType.CloudphotoKey:
-                    var cloudPhotoFileEfekBody1 = new { data = new { algorithm = algorithm, version = 12, deviceKeyDigest = iv, keychains = new List<object>() { new { id = id, type = 3, algorithm = algorithm, ekey = updataFek } } } };
+                    var cloudPhotoFileEfekBody = new { data = new { algorithm = algorithm, version = 12, deviceKeyDigest = iv, keychains = new List<object>() { new { id = id, type = 3, algorithm = algorithm, ekey = updataFek } } } };
                     string cloudPhotoFileUrl = String.Format("/cloudPhoto/v1/media/{0}/assets/{1}/revisions/{2}", fileId, assetId, versionId);
                     SyncHelper.Lock();
-                    PCInterfaceFactory.Instance.HttpRequest<Object>(CloudPhotoRequestType.updataFek, cloudPhotoFileEfekBody1, "POST", null, new Dictionary<string, string>() { { "x-hw-lock", ShareData.LockToken } }, cloudPhotoFileUrl);
+                    PCInterfaceFactory.Instance.HttpRequest<Object>(CloudPhotoRequestType.updataFek, cloudPhotoFileEfekBody, "POST", null, new Dictionary<string, string>() { { "x-hw-lock", ShareData.LockToken } }, cloudPhotoFileUrl);
                     await SyncHelper.ReleaseLock();
                     break;
                 case KeyUUidType.SafeboxKey:
@@ -1703,7 +1703,7 @@ namespace SyreBex.ViewModel
         /// </summary>
         private void Helper_Log(string message)
         {
-            AddTaskMessage(message + (st.ElapsedMilliseconds > 1000 ? "【耗时：" + st.ElapsedMilliseconds / 1000 + "s】" : "【耗时：" + st.ElapsedMilliseconds + "ms】"));
+            AddTaskMessage(message + (stopwatch.ElapsedMilliseconds > 1000 ? "【耗时：" + stopwatch.ElapsedMilliseconds / 1000 + "s】" : "【耗时：" + stopwatch.ElapsedMilliseconds + "ms】"));
         }
 
         /// <summary>
@@ -1712,8 +1712,8 @@ namespace SyreBex.ViewModel
         /// </summary>
         public virtual string GetServerPath(out bool ret)
         {
-            st.Reset();
-            st.Start();
+            stopwatch.Reset();
+            stopwatch.Start();
             AddTaskMessage("开始获取下载地址");
             if (Task.TaskType == TaskType.AlbumDownLoad)
             {
@@ -1747,7 +1747,7 @@ namespace SyreBex.ViewModel
             {
                 downLoadUrlInfo = (PCInterfaceFactory.Instance.CreateHttpRequest<DownLoadUrlInfo>(CloudPhotoInterfaceType.GetDownLoadUrl) as CloudPhotoPCRequest<DownLoadUrlInfo>).
                     HttpRequest(CloudPhotoInterfaceType.GetDownLoadUrl, cloudPhotoUrl, errorModel);
-                AddTaskMessage("获取下载地址" + (st.ElapsedMilliseconds > 1000 ? "【耗时：" + st.ElapsedMilliseconds / 1000 + "s】" : "【耗时：" + st.ElapsedMilliseconds + "ms】"));
+                AddTaskMessage("获取下载地址" + (stopwatch.ElapsedMilliseconds > 1000 ? "【耗时：" + stopwatch.ElapsedMilliseconds / 1000 + "s】" : "【耗时：" + stopwatch.ElapsedMilliseconds + "ms】"));
                 if (downLoadUrlInfo != null)
                 {
                     ret = true;
@@ -1842,7 +1842,7 @@ namespace SyreBex.ViewModel
                         Model.ServiceModel.CloudPhoto.GetUrlResponse getUrlInfo = null;
                         getUrlRequest = PCInterfaceFactory.Instance.CreateHttpRequest<Model.ServiceModel.CloudPhoto.GetUrlResponse>(CloudPhotoInterfaceType.GetUrl) as CloudPhotoPCRequest<Model.ServiceModel.CloudPhoto.GetUrlResponse>;
                         getUrlInfo = getUrlRequest.HttpRequest(CloudPhotoInterfaceType.GetUrl, cloudPhotoUrl, errorModel);
-                        AddTaskMessage("获取文件信息" + (st.ElapsedMilliseconds > 1000 ? "【耗时：" + st.ElapsedMilliseconds / 1000 + "s】" : "【耗时：" + st.ElapsedMilliseconds + "ms】"));
+                        AddTaskMessage("获取文件信息" + (stopwatch.ElapsedMilliseconds > 1000 ? "【耗时：" + stopwatch.ElapsedMilliseconds / 1000 + "s】" : "【耗时：" + stopwatch.ElapsedMilliseconds + "ms】"));
                         if (getUrlInfo != null)
                         {
                             LogHelper.WriteTraceLog(ModuleType.CloudSuit_Client, UpLogType.RunError, this.GetType().Name, "GetPathFromAlbumFile",
@@ -1933,7 +1933,7 @@ namespace SyreBex.ViewModel
                         AlbumFilesInfo albumFilesInfo = null;
                         albumFilesInfoRequest = PCInterfaceFactory.Instance.CreateHttpRequest<AlbumFilesInfo>(CloudPhotoInterfaceType.QueryAlbumFiles) as CloudPhotoPCRequest<AlbumFilesInfo>;
                         albumFilesInfo = albumFilesInfoRequest.HttpRequest(CloudPhotoInterfaceType.QueryAlbumFiles, queryAlbumFilesBody, errorModel);
-                        AddTaskMessage("获取文件信息" + (st.ElapsedMilliseconds > 1000 ? "【耗时：" + st.ElapsedMilliseconds / 1000 + "s】" : "【耗时：" + st.ElapsedMilliseconds + "ms】"));
+                        AddTaskMessage("获取文件信息" + (stopwatch.ElapsedMilliseconds > 1000 ? "【耗时：" + stopwatch.ElapsedMilliseconds / 1000 + "s】" : "【耗时：" + stopwatch.ElapsedMilliseconds + "ms】"));
                         if (albumFilesInfo != null)
                         {
                             LogHelper.WriteTraceLog(ModuleType.CloudSuit_Client, UpLogType.RunError, this.GetType().Name, "GetPathFromAlbumFile",
