@@ -107,31 +107,31 @@ namespace SyreBex.Model.SQLiteTableTrans
             return entity;
         }
 
-        public SQLiteParameter[] TransToParameter(Album version)
+        public SQLiteParameter[] TransToParameter(Album album)
         {
             var Parameters = GetParamaters();
-            Parameters[0].Value = version.AlbumId;
-            Parameters[1].Value = version.AlbumName;
-            Parameters[2].Value = version.CreateTime;
-            Parameters[3].Value = version.Lpath;
-            Parameters[4].Value = version.AlbumType;
-            Parameters[5].Value = version.Operation;
-            Parameters[6].Value = version.IsDelete;
-            Parameters[7].Value = version.Expand;
+            Parameters[0].Value = album.AlbumId;
+            Parameters[1].Value = album.AlbumName;
+            Parameters[2].Value = album.CreateTime;
+            Parameters[3].Value = album.Lpath;
+            Parameters[4].Value = album.AlbumType;
+            Parameters[5].Value = album.Operation;
+            Parameters[6].Value = album.IsDelete;
+            Parameters[7].Value = album.Expand;
             return Parameters;
         }
 
-        public string TransToUpdateSQL(Album version)
+        public string TransToUpdateSQL(Album album)
         {
             return string.Format(UpdateSQL,
-                EscapeSqlText(version.AlbumName),
-                version.CreateTime,
-                EscapeSqlText(version.Lpath),
-                EscapeSqlText(version.AlbumType),
-                EscapeSqlText(version.Operation),
-                version.IsDelete,
-                EscapeSqlText(version.Expand),
-                EscapeSqlText(version.AlbumId)
+                EscapeSqlText(album.AlbumName),
+                album.CreateTime,
+                EscapeSqlText(album.Lpath),
+                EscapeSqlText(album.AlbumType),
+                EscapeSqlText(album.Operation),
+                album.IsDelete,
+                EscapeSqlText(album.Expand),
+                EscapeSqlText(album.AlbumId)
                 );
         }
 
