@@ -402,9 +402,9 @@ namespace SyreBex.Model.SqlTable.Gallery
             set
             {
                 SetProperty(ref fileType, value);
-                if (fileType.Equals(FileType.OriginalFile - 1))
+                if (fileType.Equals(FileType.Gif))
                 {
-                    SavedFileType = FileType.OriginalFile + 1;
+                    SavedFileType = FileType.Image;
                 }
                 else
                 {
