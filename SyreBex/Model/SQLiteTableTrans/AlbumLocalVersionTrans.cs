@@ -123,7 +123,7 @@ namespace SyreBex.Model.SQLiteTableTrans
 
         public AlbumLocalVersion TransToObject(System.Data.SQLite.SQLiteDataReader reader)
         {
-            var entity = new AlbumLocalVersion()
+            return new AlbumLocalVersion()
             {
                 AlbumVersion = reader.IsDBNull(0) ? string.Empty : reader.GetString(0),
                 AlbumListVersion = reader.IsDBNull(1) ? string.Empty : reader.GetString(1),
@@ -139,7 +139,6 @@ namespace SyreBex.Model.SQLiteTableTrans
                 CloudPhotoVersion = reader.IsDBNull(11) ? string.Empty : reader.GetString(11),
                 FileCursor = reader.IsDBNull(12) ? string.Empty : reader.GetString(12),
             };
-            return entity;
         }
 
         public SQLiteParameter[] TransToParameter(AlbumLocalVersion version)

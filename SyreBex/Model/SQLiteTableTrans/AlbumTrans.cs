@@ -93,7 +93,7 @@ namespace SyreBex.Model.SQLiteTableTrans
 
         public Album TransToObject(System.Data.SQLite.SQLiteDataReader reader)
         {
-            var entity = new Album()
+            return new Album()
             {
                 AlbumId = reader.IsDBNull(0) ? string.Empty : reader.GetString(0),
                 AlbumName = reader.IsDBNull(1) ? string.Empty : reader.GetString(1),
@@ -104,7 +104,6 @@ namespace SyreBex.Model.SQLiteTableTrans
                 IsDelete = reader.GetInt32(6),
                 Expand = reader.IsDBNull(7) ? string.Empty : reader.GetString(7)
             };
-            return entity;
         }
 
         public SQLiteParameter[] TransToParameter(Album album)

@@ -62,7 +62,7 @@ namespace SyreBex.Model.SQLiteTableTrans
         /// </summary>
         public UserLog TransToObject(SQLiteDataReader reader)
         {
-            var entity = new UserLog()
+            return new UserLog()
             {
                 Time = GetText(reader, 0),
                 Action = GetText(reader, 1),
@@ -83,7 +83,6 @@ namespace SyreBex.Model.SQLiteTableTrans
                 TraceEndFlag = reader.IsDBNull(16) ? 0 : reader.GetInt32(16),
                 Id = reader.GetInt32(17)
             };
-            return entity;
         }
 
         public SQLiteParameter[] TransToParameter(UserLog log)
