@@ -67,8 +67,8 @@ namespace SyreBex.Common.Enum
         Gif,
 
         /// <summary>
-        /// GalleryFile reads these three as a run: OriginalFile 13 sits right after Gif 12, and
-        /// OriginalFile + 1 is Image 14, so a Gif keeps Image as its saved type. VideoFile is 15.
+        /// OriginalFile 13 follows Gif 12, then Image 14 and VideoFile 15. GalleryFile keeps Image as
+        /// the saved type of a Gif.
         /// </summary>
         OriginalFile,
         Image,
