@@ -96,7 +96,7 @@ namespace SyreBex.Service
                 int index = 0;
                 do
                 {
-                    HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.CreateHttp(url);
+                    HttpWebRequest httpWebRequest = WebRequest.CreateHttp(url);
                     string jsonData = PCHttpResponse.GetResponseString("as.user.query", httpWebRequest, string.Empty, out var appStatusCode);
                     index++;
                     if (!string.IsNullOrEmpty(jsonData))
@@ -147,7 +147,7 @@ namespace SyreBex.Service
                     int index = 0;
                     do
                     {
-                        HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.CreateHttp(url);
+                        HttpWebRequest httpWebRequest = WebRequest.CreateHttp(url);
                         string jsonData = PCHttpResponse.GetResponseString("as.user.sign", httpWebRequest, string.Empty, out var appStatusCode);
                         index++;
                         if (!string.IsNullOrEmpty(jsonData))
