@@ -1000,7 +1000,7 @@ namespace SyreBex.Service
         /// </summary>
         private Dictionary<string, string> GetUploadObsAddressRequestQuery(FragmentInfo fragmentInfo)
         {
-            var request = new Dictionary<string, string>
+            return new Dictionary<string, string>
             {
                 {"loadType", fragmentInfo.loadType},
                 {"objectSize", fragmentInfo.objectSize},
@@ -1009,7 +1009,6 @@ namespace SyreBex.Service
                 {"syncKey", HttpUtility.UrlEncode(fragmentInfo.syncKey)},
                 {"timeStamp", fragmentInfo.timeStamp}
             };
-            return request;
         }
 
         /// <summary>
