@@ -566,17 +566,17 @@ namespace SyreBex.Service
         /// </summary>
         private string SetQueryUrl( string objectId, string recordCursor)
         {
-            var getObsAddress = "";
-            getObsAddress += String.Format("/drive/v1/objects/{0}/uploadComplete",
+            var uploadCompleteQuery = "";
+            uploadCompleteQuery += String.Format("/drive/v1/objects/{0}/uploadComplete",
                 HttpUtility.UrlEncode(objectId));
             if (!String.IsNullOrEmpty(recordCursor))
             {
-                getObsAddress += "?";
-                getObsAddress += "recordCursor=";
-                getObsAddress += HttpUtility.UrlEncode(recordCursor);
+                uploadCompleteQuery += "?";
+                uploadCompleteQuery += "recordCursor=";
+                uploadCompleteQuery += HttpUtility.UrlEncode(recordCursor);
             }
 
-            return getObsAddress;
+            return uploadCompleteQuery;
         }
 
         /// <summary>
