@@ -314,10 +314,10 @@ namespace SyreBex.Service
                 // encryption key and bytes 16 to 31 become the IV. Because the values come from
                 // the file content, the same file always gets the same key and IV.
                 var encryptHmacSHA = FileHelper.GetHmacSHA256(sourcePath, Encoding.UTF8.GetBytes(ShareData.UserInfo.G_HMAC_MK1_KEY));
-                var encryptHmacSHA256_byte16 = new byte[16];
-                var encryptHmacSHA256_byte32_48 = new byte[16];
-                Array.Copy(encryptHmacSHA, encryptHmacSHA256_byte16, 16);
-                Array.Copy(encryptHmacSHA, 16, encryptHmacSHA256_byte32_48, 0, 16);
+                var fileKey = new byte[16];
+                var fileIv = new byte[16];
+                Array.Copy(encryptHmacSHA, fileKey, 16);
+                Array.Copy(encryptHmacSHA, 16, fileIv, 0, 16);
                 var file = new FileInfo(sourcePath);
                 var mimeType = FileHelper.GetFileMimeType(sourcePath);
 
@@ -365,8 +365,8 @@ namespace SyreBex.Service
                                 // They go into the obsAddress query, so this step must run before
                                 // the address request. secretFileLength is the encrypted size, and
                                 // InstallMentUpLoad needs it for the body.
-                                AESCBCUtils.EncryptSha256AndMd5(fileStream, encryptHmacSHA256_byte16,
-                                    encryptHmacSHA256_byte32_48, position, length, out contentSha256, out contentMd5,
+                                AESCBCUtils.EncryptSha256AndMd5(fileStream, fileKey,
+                                    fileIv, position, length, out contentSha256, out contentMd5,
                                     out secretFileLength);
 
 
@@ -411,8 +411,8 @@ namespace SyreBex.Service
                                     // A failed transfer runs the migration check against the
                                     // address query. The transfer URL comes from the storage
                                     // service and is not a drive endpoint.
-                                    if (!InstallMentUpLoad(getObsAddressRespone,serverType, fileStream, encryptHmacSHA256_byte16,
-                                        encryptHmacSHA256_byte32_48, position, length, secretFileLength))
+                                    if (!InstallMentUpLoad(getObsAddressRespone,serverType, fileStream, fileKey,
+                                        fileIv, position, length, secretFileLength))
                                     {
                                         if (ShareData.IsNeedCheckDataMigratingState)
                                         {
@@ -473,7 +473,7 @@ namespace SyreBex.Service
 
                             // createComplete is sent only after every item has been confirmed. It
                             // lists all objectIds, including those from earlier runs.
-                            if (UploadComplete(encryptHmacSHA256_byte16, encryptHmacSHA256_byte32_48,
+                            if (UploadComplete(fileKey, fileIv,
                                 upLoadPostUploadStartInfo, file.Name, file.Length, uploadFileSha256, mimeType, parentFolder, currentObjectBucketId, upLoadPostUploadStartInfo.recordCursor, out var resultFileId))
                             {
                                 fileId = resultFileId;
@@ -496,7 +496,7 @@ namespace SyreBex.Service
                 }
                 else if (string.Compare(upLoadPostUploadStartInfo.uploadType, "exist") == 0)
                 {
-                    if (UploadComplete(encryptHmacSHA256_byte16, encryptHmacSHA256_byte32_48,
+                    if (UploadComplete(fileKey, fileIv,
                         upLoadPostUploadStartInfo, file.Name, file.Length, uploadFileSha256, mimeType, parentFolder, currentObjectBucketId, upLoadPostUploadStartInfo.recordCursor, out var resultFileId))
                     {
                         using (FileStream fileStream = file.OpenRead())
