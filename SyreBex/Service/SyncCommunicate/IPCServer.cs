@@ -85,8 +85,8 @@ namespace SyreBex.Service.SyncCommunicate
                     // When the configured port is taken, a free one is chosen and saved to the
                     // sync ini and to ShareData. The saved value is what clients read on their
                     // next start.
-                    bool bPort = GetAvailablePortHelper.PortIsAvailable(MainPort);
-                    if (!bPort)
+                    bool isPortAvailable = GetAvailablePortHelper.PortIsAvailable(MainPort);
+                    if (!isPortAvailable)
                     {
                         MainPort = GetAvailablePortHelper.GetFirstAvailablePort();
                         UpdateWriteSyncIni(FileHelper.SettingSyncPath, "MainPort", MainPort.ToString());
@@ -433,8 +433,8 @@ namespace SyreBex.Service.SyncCommunicate
                 case 5:
                     //检查端口是有占用，被占用，重新选取一个安全的端口
                     int SyncPort = ShareData.SyncPort;
-                    bool aPort = GetAvailablePortHelper.PortIsAvailable(SyncPort);
-                    if (!aPort)
+                    bool isPortAvailable = GetAvailablePortHelper.PortIsAvailable(SyncPort);
+                    if (!isPortAvailable)
                     {
                         SyncPort = GetAvailablePortHelper.GetFirstAvailablePort();
                         ShareData.SyncPort = SyncPort;
@@ -591,8 +591,8 @@ namespace SyreBex.Service.SyncCommunicate
                     // The channel id is built from the BIOS serial, the user id, the app channel
                     // id and a fixed suffix. It stays the same for one user on one machine and
                     // changes when either of them changes.
-                    string SyncChannelId1 = OSHelper.GetBiosSerialNumber() + ShareData.UserInfo.UserId + AppChannelId + "Drive";
-                    string syncChannelId = EncryptHelper.SHA256Encrypt(Encoding.UTF8.GetBytes(SyncChannelId1));
+                    string channelIdSource = OSHelper.GetBiosSerialNumber() + ShareData.UserInfo.UserId + AppChannelId + "Drive";
+                    string syncChannelId = EncryptHelper.SHA256Encrypt(Encoding.UTF8.GetBytes(channelIdSource));
                     LogHelper.WriteTraceLog("SyncChannelId :" + syncChannelId);
                     // Every call overwrites the cached subscribe channel id with the freshly
                     // computed value, so the cache follows the current user.
