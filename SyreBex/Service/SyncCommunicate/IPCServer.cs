@@ -567,8 +567,7 @@ namespace SyreBex.Service.SyncCommunicate
                 {
                     // The whole JSON reply is sent as a single list element of uppercase hex. An
                     // empty result leaves the list empty rather than holding one empty entry.
-                    var unprotectData = BitConverter.ToString(SecurityHelper.Protect(Encoding.UTF8.GetBytes(result), false)).Replace("-", "").ToUpper();
-                    resultList.Add(unprotectData);
+                    resultList.Add(BitConverter.ToString(SecurityHelper.Protect(Encoding.UTF8.GetBytes(result), false)).Replace("-", "").ToUpper());
                 }
             }
             catch (Exception Xcpt)
