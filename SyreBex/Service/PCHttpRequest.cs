@@ -194,8 +194,8 @@ namespace SyreBex.Service
                     }
                 }
 
-                string text = PCHttpResponse.GetResponseString(interfaceName, request, TraceId, out StatusCode, data);
-                if (string.IsNullOrEmpty(text))
+                string responseText = PCHttpResponse.GetResponseString(interfaceName, request, TraceId, out StatusCode, data);
+                if (string.IsNullOrEmpty(responseText))
                 {
                     if (errorModel != null)
                     {
@@ -203,7 +203,7 @@ namespace SyreBex.Service
                     }
                     return default(T);
                 }
-                return JsonConvert.DeserializeObject<T>(text);
+                return JsonConvert.DeserializeObject<T>(responseText);
             }
             catch (Exception ex)
             {

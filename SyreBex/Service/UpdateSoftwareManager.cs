@@ -89,7 +89,7 @@ namespace SyreBex.Service
         /// </summary>
         private UpdateStateTypes QueryLatestVersion(UpdateParameterModel model)
         {
-            string text;
+            string responseText;
             try
             {
                 HttpWebRequest request = WebRequest.CreateHttp(ServerConfigHelper.GetServerAddress(ServiceAddressEnum.UPDATESERVER) + InterfaceDescription.UpdateUrl);
@@ -105,7 +105,7 @@ namespace SyreBex.Service
                 using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
                 {
-                    text = reader.ReadToEnd();
+                    responseText = reader.ReadToEnd();
                 }
             }
             catch (WebException ex)
@@ -123,10 +123,10 @@ namespace SyreBex.Service
                 return UpdateStateTypes.CheckError;
             }
 
-            CheckUpdateResponse answer = UpdateHelper.JsonToObject<CheckUpdateResponse>(text);
+            CheckUpdateResponse answer = UpdateHelper.JsonToObject<CheckUpdateResponse>(responseText);
             if (answer == null || answer.status != "0")
             {
-                LogHelper.WriteErrorLog("[UpdateSoftwareManager.QueryLatestVersion]answer:" + text);
+                LogHelper.WriteErrorLog("[UpdateSoftwareManager.QueryLatestVersion]answer:" + responseText);
                 return UpdateStateTypes.CheckError;
             }
             CheckUpdateResponse.Component component = answer.components == null ? null : answer.components.FirstOrDefault(c => c.componentID == "1");
