@@ -654,7 +654,7 @@ namespace SyreBex.Service
                     }
                 };
 
-                var getCreateCompleteRequest = new List<CompleteEncFekList>
+                var encFekEntries = new List<CompleteEncFekList>
                 {
                     new CompleteEncFekList
                     {
@@ -689,11 +689,11 @@ namespace SyreBex.Service
                     var parentFolders = new List<string>();
                     parentFolders.Add(parentFolder);
 
-                    var bodyString = new DriveCreateCompleteRequest
+                    var requestBody = new DriveCreateCompleteRequest
                     {
                         favorite = false,
                         description = "",
-                        encFekList = getCreateCompleteRequest,
+                        encFekList = encFekEntries,
                         fileName = name,
                         md5 = uploadFileSha256,
                         mimeType = mimeType,
@@ -724,8 +724,8 @@ namespace SyreBex.Service
                         var creatCompleteHttp = new DriveCreateCompleteHttp(query);
 
                         string errorResponse = "";
-                        var createCompleteResponse = creatCompleteHttp.GetCreateCompleteResponse(DriveRequestType.CreateComplete, JsonConvert.SerializeObject(bodyString), out getDriveCreateCompleteStatus, out errorResponse);
-                        LogHelper.WriteNetLog("[DriveCreateComplete]:RequestBody:" + JsonConvert.SerializeObject(bodyString) +
+                        var createCompleteResponse = creatCompleteHttp.GetCreateCompleteResponse(DriveRequestType.CreateComplete, JsonConvert.SerializeObject(requestBody), out getDriveCreateCompleteStatus, out errorResponse);
+                        LogHelper.WriteNetLog("[DriveCreateComplete]:RequestBody:" + JsonConvert.SerializeObject(requestBody) +
                                               "ResponseData:" + getDriveCreateCompleteStatus + createCompleteResponse);
                         // A 200 answer counts as success even when its body has no id. In that
                         // case fileId stays empty.
@@ -759,7 +759,7 @@ namespace SyreBex.Service
                                         });
                                     // The new name is built from the name just rejected, so each
                                     // clash changes the name again.
-                                    bodyString.fileName = FileHelper.RenameFileName(bodyString.fileName);
+                                    requestBody.fileName = FileHelper.RenameFileName(requestBody.fileName);
                                     continue;
                                 }
                                 else if (driveCreateErrorReponse != null && driveCreateErrorReponse.error != null &&
@@ -789,11 +789,11 @@ namespace SyreBex.Service
                 {
                     // An "exist" upload sends recycled and fileSize in addition to the fields of
                     // the "client" request.
-                    var bodyString = new DriveExistCreateCompleteRequest()
+                    var requestBody = new DriveExistCreateCompleteRequest()
                     {
                         favorite = false,
                         description = "",
-                        encFekList = getCreateCompleteRequest,
+                        encFekList = encFekEntries,
                         fileName = name,
                         md5 = uploadFileSha256,
                         parentFolder = new List<string>()
@@ -810,12 +810,12 @@ namespace SyreBex.Service
                     // items. Otherwise the field is left unset.
                     if (objectKeys.Count > 0)
                     {
-                        bodyString.objectInfoList = new List<ExistCompleteObjectInfoList>();
+                        requestBody.objectInfoList = new List<ExistCompleteObjectInfoList>();
                         ExistCompleteObjectInfoList objectInfo = new ExistCompleteObjectInfoList();
                         objectInfo.objectKeys = objectKeys;
                         objectInfo.sliceSize = upLoadPostUploadStartInfo.sliceSize;
                         objectInfo.attributes = attributeses;
-                        bodyString.objectInfoList.Add(objectInfo);
+                        requestBody.objectInfoList.Add(objectInfo);
                     }
 
                     var reTry = true;
@@ -834,8 +834,8 @@ namespace SyreBex.Service
 
                         var creatCompleteHttp = new DriveCreateCompleteHttp(query);
                         var errorResponse = "";
-                        var createCompleteResponse = creatCompleteHttp.GetCreateCompleteResponse(DriveRequestType.CreateComplete, JsonConvert.SerializeObject(bodyString), out getDriveCreateCompleteStatus, out errorResponse);
-                        LogHelper.WriteNetLog("[DriveCreateComplete]:RequestBody:" + JsonConvert.SerializeObject(bodyString) +
+                        var createCompleteResponse = creatCompleteHttp.GetCreateCompleteResponse(DriveRequestType.CreateComplete, JsonConvert.SerializeObject(requestBody), out getDriveCreateCompleteStatus, out errorResponse);
+                        LogHelper.WriteNetLog("[DriveCreateComplete]:RequestBody:" + JsonConvert.SerializeObject(requestBody) +
                                               "ResponseData:" + getDriveCreateCompleteStatus + createCompleteResponse);
                         if (getDriveCreateCompleteStatus == 200)
                         {
@@ -863,7 +863,7 @@ namespace SyreBex.Service
                                         {
                                             { "File Create Complete Fast！", "SAME_FILENAME_NOT_ALLOWED" }
                                         });
-                                    bodyString.fileName = FileHelper.RenameFileName(bodyString.fileName);
+                                    requestBody.fileName = FileHelper.RenameFileName(requestBody.fileName);
                                     continue;
                                 }
                                 else if (driveCreateErrorReponse != null && driveCreateErrorReponse.error != null &&
