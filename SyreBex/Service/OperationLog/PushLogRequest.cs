@@ -238,14 +238,14 @@ namespace SyreBex.Service.OperationLog
                     // The country code is inserted into the JSON without escaping.
                     string bodyString = $"{{\"isoCode\":\"{ShareData.UserInfo.CountryCode}\"}}";
 
-                    byte[] cmsString = Encoding.UTF8.GetBytes(bodyString);
+                    byte[] bodyData = Encoding.UTF8.GetBytes(bodyString);
                     using (var requestStream = request?.GetRequestStream())
                     {
-                        requestStream?.Write(cmsString, 0, cmsString.Length);
+                        requestStream?.Write(bodyData, 0, bodyData.Length);
                     }
 
                     int statuscode = 0;
-                    string resString = PCHttpResponse.GetResponseString("/getServerInfo", request, string.Empty,out statuscode,cmsString);
+                    string resString = PCHttpResponse.GetResponseString("/getServerInfo", request, string.Empty,out statuscode,bodyData);
                     if (!string.IsNullOrEmpty(resString))
                     {
                         Dictionary<string, string> dic = JsonConvert.DeserializeObject<Dictionary<string, string>>(resString);
