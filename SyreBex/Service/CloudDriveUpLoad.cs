@@ -314,10 +314,10 @@ namespace SyreBex.Service
                 // encryption key and bytes 16 to 31 become the IV. Because the values come from
                 // the file content, the same file always gets the same key and IV.
                 var encryptHmacSHA = FileHelper.GetHmacSHA256(sourcePath, Encoding.UTF8.GetBytes(ShareData.UserInfo.G_HMAC_MK1_KEY));
-                var encryptHmacSHA256_byte16 = new byte[16];
-                var encryptHmacSHA256_byte32_48 = new byte[16];
-                Array.Copy(encryptHmacSHA, encryptHmacSHA256_byte16, 16);
-                Array.Copy(encryptHmacSHA, 16, encryptHmacSHA256_byte32_48, 0, 16);
+                var fileKey = new byte[16];
+                var fileIv = new byte[16];
+                Array.Copy(encryptHmacSHA, fileKey, 16);
+                Array.Copy(encryptHmacSHA, 16, fileIv, 0, 16);
                 var file = new FileInfo(sourcePath);
                 var mimeType = FileHelper.GetFileMimeType(sourcePath);
 
@@ -365,8 +365,8 @@ namespace SyreBex.Service
                                 // They go into the obsAddress query, so this step must run before
                                 // the address request. secretFileLength is the encrypted size, and
                                 // InstallMentUpLoad needs it for the body.
-                                AESCBCUtils.EncryptSha256AndMd5(fileStream, encryptHmacSHA256_byte16,
-                                    encryptHmacSHA256_byte32_48, position, length, out contentSha256, out contentMd5,
+                                AESCBCUtils.EncryptSha256AndMd5(fileStream, fileKey,
+                                    fileIv, position, length, out contentSha256, out contentMd5,
                                     out secretFileLength);
 
 
@@ -411,8 +411,8 @@ namespace SyreBex.Service
                                     // A failed transfer runs the migration check against the
                                     // address query. The transfer URL comes from the storage
                                     // service and is not a drive endpoint.
-                                    if (!InstallMentUpLoad(getObsAddressRespone,serverType, fileStream, encryptHmacSHA256_byte16,
-                                        encryptHmacSHA256_byte32_48, position, length, secretFileLength))
+                                    if (!InstallMentUpLoad(getObsAddressRespone,serverType, fileStream, fileKey,
+                                        fileIv, position, length, secretFileLength))
                                     {
                                         if (ShareData.IsNeedCheckDataMigratingState)
                                         {
@@ -473,7 +473,7 @@ namespace SyreBex.Service
 
                             // createComplete is sent only after every item has been confirmed. It
                             // lists all objectIds, including those from earlier runs.
-                            if (UploadComplete(encryptHmacSHA256_byte16, encryptHmacSHA256_byte32_48,
+                            if (UploadComplete(fileKey, fileIv,
                                 upLoadPostUploadStartInfo, file.Name, file.Length, uploadFileSha256, mimeType, parentFolder, currentObjectBucketId, upLoadPostUploadStartInfo.recordCursor, out var resultFileId))
                             {
                                 fileId = resultFileId;
@@ -496,7 +496,7 @@ namespace SyreBex.Service
                 }
                 else if (string.Compare(upLoadPostUploadStartInfo.uploadType, "exist") == 0)
                 {
-                    if (UploadComplete(encryptHmacSHA256_byte16, encryptHmacSHA256_byte32_48,
+                    if (UploadComplete(fileKey, fileIv,
                         upLoadPostUploadStartInfo, file.Name, file.Length, uploadFileSha256, mimeType, parentFolder, currentObjectBucketId, upLoadPostUploadStartInfo.recordCursor, out var resultFileId))
                     {
                         using (FileStream fileStream = file.OpenRead())
@@ -566,17 +566,17 @@ namespace SyreBex.Service
         /// </summary>
         private string SetQueryUrl( string objectId, string recordCursor)
         {
-            var getObsAddress = "";
-            getObsAddress += String.Format("/drive/v1/objects/{0}/uploadComplete",
+            var uploadCompleteQuery = "";
+            uploadCompleteQuery += String.Format("/drive/v1/objects/{0}/uploadComplete",
                 HttpUtility.UrlEncode(objectId));
             if (!String.IsNullOrEmpty(recordCursor))
             {
-                getObsAddress += "?";
-                getObsAddress += "recordCursor=";
-                getObsAddress += HttpUtility.UrlEncode(recordCursor);
+                uploadCompleteQuery += "?";
+                uploadCompleteQuery += "recordCursor=";
+                uploadCompleteQuery += HttpUtility.UrlEncode(recordCursor);
             }
 
-            return getObsAddress;
+            return uploadCompleteQuery;
         }
 
         /// <summary>
@@ -654,7 +654,7 @@ namespace SyreBex.Service
                     }
                 };
 
-                var getCreateCompleteRequest = new List<CompleteEncFekList>
+                var encFekEntries = new List<CompleteEncFekList>
                 {
                     new CompleteEncFekList
                     {
@@ -689,11 +689,11 @@ namespace SyreBex.Service
                     var parentFolders = new List<string>();
                     parentFolders.Add(parentFolder);
 
-                    var bodyString = new DriveCreateCompleteRequest
+                    var requestBody = new DriveCreateCompleteRequest
                     {
                         favorite = false,
                         description = "",
-                        encFekList = getCreateCompleteRequest,
+                        encFekList = encFekEntries,
                         fileName = name,
                         md5 = uploadFileSha256,
                         mimeType = mimeType,
@@ -724,8 +724,8 @@ namespace SyreBex.Service
                         var creatCompleteHttp = new DriveCreateCompleteHttp(query);
 
                         string errorResponse = "";
-                        var createCompleteResponse = creatCompleteHttp.GetCreateCompleteResponse(DriveRequestType.CreateComplete, JsonConvert.SerializeObject(bodyString), out getDriveCreateCompleteStatus, out errorResponse);
-                        LogHelper.WriteNetLog("[DriveCreateComplete]:RequestBody:" + JsonConvert.SerializeObject(bodyString) +
+                        var createCompleteResponse = creatCompleteHttp.GetCreateCompleteResponse(DriveRequestType.CreateComplete, JsonConvert.SerializeObject(requestBody), out getDriveCreateCompleteStatus, out errorResponse);
+                        LogHelper.WriteNetLog("[DriveCreateComplete]:RequestBody:" + JsonConvert.SerializeObject(requestBody) +
                                               "ResponseData:" + getDriveCreateCompleteStatus + createCompleteResponse);
                         // A 200 answer counts as success even when its body has no id. In that
                         // case fileId stays empty.
@@ -759,7 +759,7 @@ namespace SyreBex.Service
                                         });
                                     // The new name is built from the name just rejected, so each
                                     // clash changes the name again.
-                                    bodyString.fileName = FileHelper.RenameFileName(bodyString.fileName);
+                                    requestBody.fileName = FileHelper.RenameFileName(requestBody.fileName);
                                     continue;
                                 }
                                 else if (driveCreateErrorReponse != null && driveCreateErrorReponse.error != null &&
@@ -789,11 +789,11 @@ namespace SyreBex.Service
                 {
                     // An "exist" upload sends recycled and fileSize in addition to the fields of
                     // the "client" request.
-                    var bodyString = new DriveExistCreateCompleteRequest()
+                    var requestBody = new DriveExistCreateCompleteRequest()
                     {
                         favorite = false,
                         description = "",
-                        encFekList = getCreateCompleteRequest,
+                        encFekList = encFekEntries,
                         fileName = name,
                         md5 = uploadFileSha256,
                         parentFolder = new List<string>()
@@ -810,12 +810,12 @@ namespace SyreBex.Service
                     // items. Otherwise the field is left unset.
                     if (objectKeys.Count > 0)
                     {
-                        bodyString.objectInfoList = new List<ExistCompleteObjectInfoList>();
+                        requestBody.objectInfoList = new List<ExistCompleteObjectInfoList>();
                         ExistCompleteObjectInfoList objectInfo = new ExistCompleteObjectInfoList();
                         objectInfo.objectKeys = objectKeys;
                         objectInfo.sliceSize = upLoadPostUploadStartInfo.sliceSize;
                         objectInfo.attributes = attributeses;
-                        bodyString.objectInfoList.Add(objectInfo);
+                        requestBody.objectInfoList.Add(objectInfo);
                     }
 
                     var reTry = true;
@@ -834,8 +834,8 @@ namespace SyreBex.Service
 
                         var creatCompleteHttp = new DriveCreateCompleteHttp(query);
                         var errorResponse = "";
-                        var createCompleteResponse = creatCompleteHttp.GetCreateCompleteResponse(DriveRequestType.CreateComplete, JsonConvert.SerializeObject(bodyString), out getDriveCreateCompleteStatus, out errorResponse);
-                        LogHelper.WriteNetLog("[DriveCreateComplete]:RequestBody:" + JsonConvert.SerializeObject(bodyString) +
+                        var createCompleteResponse = creatCompleteHttp.GetCreateCompleteResponse(DriveRequestType.CreateComplete, JsonConvert.SerializeObject(requestBody), out getDriveCreateCompleteStatus, out errorResponse);
+                        LogHelper.WriteNetLog("[DriveCreateComplete]:RequestBody:" + JsonConvert.SerializeObject(requestBody) +
                                               "ResponseData:" + getDriveCreateCompleteStatus + createCompleteResponse);
                         if (getDriveCreateCompleteStatus == 200)
                         {
@@ -863,7 +863,7 @@ namespace SyreBex.Service
                                         {
                                             { "File Create Complete Fast！", "SAME_FILENAME_NOT_ALLOWED" }
                                         });
-                                    bodyString.fileName = FileHelper.RenameFileName(bodyString.fileName);
+                                    requestBody.fileName = FileHelper.RenameFileName(requestBody.fileName);
                                     continue;
                                 }
                                 else if (driveCreateErrorReponse != null && driveCreateErrorReponse.error != null &&
@@ -1000,7 +1000,7 @@ namespace SyreBex.Service
         /// </summary>
         private Dictionary<string, string> GetUploadObsAddressRequestQuery(FragmentInfo fragmentInfo)
         {
-            var request = new Dictionary<string, string>
+            return new Dictionary<string, string>
             {
                 {"loadType", fragmentInfo.loadType},
                 {"objectSize", fragmentInfo.objectSize},
@@ -1009,7 +1009,6 @@ namespace SyreBex.Service
                 {"syncKey", HttpUtility.UrlEncode(fragmentInfo.syncKey)},
                 {"timeStamp", fragmentInfo.timeStamp}
             };
-            return request;
         }
 
         /// <summary>
