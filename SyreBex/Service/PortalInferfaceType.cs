@@ -7,7 +7,7 @@ using SyreBex.Model;
 namespace SyreBex.Service
 {
     /// <summary>
-    /// Members after QueryTask take implicit values 1 to 6, so inserting one in the middle
+    /// Members after QueryTask take implicit values 1 to 9, so inserting one in the middle
     /// renumbers everything after it.
     /// </summary>
     public enum PortalInferfaceType
