@@ -35,10 +35,10 @@ namespace SyreBex.Gallery.ViewModel.Sync
         {
             List<AlbumInfo> albums = new List<AlbumInfo>();
 
-            var fas = CloudPhotoV2Helper.Instance.GetAlbums("0", false);
-            if (fas == null)
+            var cloudAlbums = CloudPhotoV2Helper.Instance.GetAlbums("0", false);
+            if (cloudAlbums == null)
                 return null;
-            foreach (var album in fas)
+            foreach (var album in cloudAlbums)
             {
                 albums.Add(new AlbumInfo()
                 {
@@ -53,14 +53,14 @@ namespace SyreBex.Gallery.ViewModel.Sync
 
             // The local recycle album is added by hand, because the album list fetched from the
             // cloud is only the "0" query. It is skipped when the local gallery has no such album.
-            var sa = Global.AppManager.Instance.GalleryAlbums.GetAlbums().Values.ToList().Find(x => x.AlbumId == "default-album-3");
-            if (sa != null)
+            var recycleAlbum = Global.AppManager.Instance.GalleryAlbums.GetAlbums().Values.ToList().Find(x => x.AlbumId == "default-album-3");
+            if (recycleAlbum != null)
                 albums.Add(new AlbumInfo()
                 {
-                    albumId = sa.AlbumId,
-                    albumName = sa.AlbumName,
-                    albumType = sa.AlbumType,
-                    createTime = sa.CreateTime
+                    albumId = recycleAlbum.AlbumId,
+                    albumName = recycleAlbum.AlbumName,
+                    albumType = recycleAlbum.AlbumType,
+                    createTime = recycleAlbum.CreateTime
                 });
 
             LogHelper.WriteSyncLog("Get Cloud Albums Success");
@@ -140,17 +140,17 @@ namespace SyreBex.Gallery.ViewModel.Sync
 
         public QueryVersionResponse GetCloudVersion()
         {
-            var fa = CloudPhotoV2Helper.Instance.GetAllVersion(false);
-            if (fa == null)
+            var cloudVersion = CloudPhotoV2Helper.Instance.GetAllVersion(false);
+            if (cloudVersion == null)
                 return null;
 
             LogHelper.WriteSyncLog("Get CloudVersion Success");
             return new QueryVersionResponse()
             {
-                albumVersion = fa.albumVersion,
-                albumListVersion = fa.albumListVersion,
-                latestVersion = long.Parse(fa.latestVersion),
-                clearVersion = fa.clearVersion
+                albumVersion = cloudVersion.albumVersion,
+                albumListVersion = cloudVersion.albumListVersion,
+                latestVersion = long.Parse(cloudVersion.latestVersion),
+                clearVersion = cloudVersion.clearVersion
             };
         }
 
@@ -274,15 +274,15 @@ namespace SyreBex.Gallery.ViewModel.Sync
                 }
                 else
                 {
-                    var cpe = JsonConvert.DeserializeObject<CloudPhotoErrorDescription>(jsonText);
-                    var f = new SyreBex.Model.ServiceModel.CloudPhoto.AlbumFailRet();
-                    f.albumId = album.albumId;
-                    if (cpe != null && cpe.error != null && cpe.error.errorDetail != null && cpe.error.errorDetail.Count > 0)
+                    var errorDescription = JsonConvert.DeserializeObject<CloudPhotoErrorDescription>(jsonText);
+                    var failRet = new SyreBex.Model.ServiceModel.CloudPhoto.AlbumFailRet();
+                    failRet.albumId = album.albumId;
+                    if (errorDescription != null && errorDescription.error != null && errorDescription.error.errorDetail != null && errorDescription.error.errorDetail.Count > 0)
                     {
-                        f.errCode = ConvertAlbumErrorCode(cpe.error.errorDetail[0].errorCode);
-                        f.errMsg = cpe.error.errorDetail[0].description;
+                        failRet.errCode = ConvertAlbumErrorCode(errorDescription.error.errorDetail[0].errorCode);
+                        failRet.errMsg = errorDescription.error.errorDetail[0].description;
                     }
-                    failList.Add(f);
+                    failList.Add(failRet);
                 }
             }
             return SetUploadAlbumsResponse(sucessList, failList, batchResponse);
@@ -323,15 +323,15 @@ namespace SyreBex.Gallery.ViewModel.Sync
                 }
                 else
                 {
-                    var cpe = JsonConvert.DeserializeObject<CloudPhotoErrorDescription>(jsonText);
-                    var f = new SyreBex.Model.ServiceModel.CloudPhoto.AlbumFailRet();
-                    f.albumId = album;
-                    if (cpe != null && cpe.error != null && cpe.error.errorDetail != null && cpe.error.errorDetail.Count > 0)
+                    var errorDescription = JsonConvert.DeserializeObject<CloudPhotoErrorDescription>(jsonText);
+                    var failRet = new SyreBex.Model.ServiceModel.CloudPhoto.AlbumFailRet();
+                    failRet.albumId = album;
+                    if (errorDescription != null && errorDescription.error != null && errorDescription.error.errorDetail != null && errorDescription.error.errorDetail.Count > 0)
                     {
-                        f.errCode = ConvertAlbumErrorCode(cpe.error.errorDetail[0].errorCode);
-                        f.errMsg = cpe.error.errorDetail[0].description;
+                        failRet.errCode = ConvertAlbumErrorCode(errorDescription.error.errorDetail[0].errorCode);
+                        failRet.errMsg = errorDescription.error.errorDetail[0].description;
                     }
-                    failList.Add(f);
+                    failList.Add(failRet);
                 }
             }
             return SetUploadAlbumsResponse(sucessList, failList, batchResponse);
@@ -361,23 +361,23 @@ namespace SyreBex.Gallery.ViewModel.Sync
             {
                 // Each result is paired with the delete request at the same index, so deleteFiles
                 // keeps the order in which its requests were sent.
-                var file = deleteFiles[i].uniqueId;
+                var uniqueId = deleteFiles[i].uniqueId;
                 var jsonText = JsonConvert.SerializeObject(batchResponse.batchRes[i].httpBody);
                 if (batchResponse.batchRes[i].httpCode.Substring(0, 1).Equals("2"))
                 {
-                    sucessList.Add(file);
+                    sucessList.Add(uniqueId);
                 }
                 else
                 {
-                    var cpe = JsonConvert.DeserializeObject<CloudPhotoErrorDescription>(jsonText);
-                    var f = new SyreBex.Model.ServiceModel.CloudPhoto.FailRet();
-                    f.uniqueId = file;
-                    if (cpe != null && cpe.error != null && cpe.error.errorDetail != null && cpe.error.errorDetail.Count > 0)
+                    var errorDescription = JsonConvert.DeserializeObject<CloudPhotoErrorDescription>(jsonText);
+                    var failRet = new SyreBex.Model.ServiceModel.CloudPhoto.FailRet();
+                    failRet.uniqueId = uniqueId;
+                    if (errorDescription != null && errorDescription.error != null && errorDescription.error.errorDetail != null && errorDescription.error.errorDetail.Count > 0)
                     {
-                        f.errCode = ConvertFileErrorCode(cpe.error.errorDetail[0].errorCode);
-                        f.errMsg = cpe.error.errorDetail[0].description;
+                        failRet.errCode = ConvertFileErrorCode(errorDescription.error.errorDetail[0].errorCode);
+                        failRet.errMsg = errorDescription.error.errorDetail[0].description;
                     }
-                    failList.Add(f);
+                    failList.Add(failRet);
                 }
             }
             var response = new OldUploadFilesResponse();
@@ -436,15 +436,15 @@ namespace SyreBex.Gallery.ViewModel.Sync
                 }
                 else
                 {
-                    var cpe = JsonConvert.DeserializeObject<CloudPhotoErrorDescription>(jsonText);
-                    var f = new SyreBex.Model.ServiceModel.CloudPhoto.AlbumFailRet();
-                    f.albumId = album.albumId;
-                    if (cpe != null && cpe.error != null && cpe.error.errorDetail != null && cpe.error.errorDetail.Count > 0)
+                    var errorDescription = JsonConvert.DeserializeObject<CloudPhotoErrorDescription>(jsonText);
+                    var failRet = new SyreBex.Model.ServiceModel.CloudPhoto.AlbumFailRet();
+                    failRet.albumId = album.albumId;
+                    if (errorDescription != null && errorDescription.error != null && errorDescription.error.errorDetail != null && errorDescription.error.errorDetail.Count > 0)
                     {
-                        f.errCode = ConvertAlbumErrorCode(cpe.error.errorDetail[0].errorCode);
-                        f.errMsg = cpe.error.errorDetail[0].description;
+                        failRet.errCode = ConvertAlbumErrorCode(errorDescription.error.errorDetail[0].errorCode);
+                        failRet.errMsg = errorDescription.error.errorDetail[0].description;
                     }
-                    failList.Add(f);
+                    failList.Add(failRet);
                 }
             }
             return SetUploadAlbumsResponse(sucessList, failList, batchResponse);
@@ -488,16 +488,16 @@ namespace SyreBex.Gallery.ViewModel.Sync
                 }
                 else
                 {
-                    var cpe = JsonConvert.DeserializeObject<CloudPhotoErrorDescription>(jsonText);
-                    var f = new SyreBex.Model.ServiceModel.CloudPhoto.FailRet();
-                    if (cpe != null && cpe.error != null && cpe.error.errorDetail != null && cpe.error.errorDetail.Count > 0)
+                    var errorDescription = JsonConvert.DeserializeObject<CloudPhotoErrorDescription>(jsonText);
+                    var failRet = new SyreBex.Model.ServiceModel.CloudPhoto.FailRet();
+                    if (errorDescription != null && errorDescription.error != null && errorDescription.error.errorDetail != null && errorDescription.error.errorDetail.Count > 0)
                     {
-                        f.errCode = ConvertFileErrorCode(cpe.error.errorDetail[0].errorCode);
-                        f.errMsg = cpe.error.errorDetail[0].description;
+                        failRet.errCode = ConvertFileErrorCode(errorDescription.error.errorDetail[0].errorCode);
+                        failRet.errMsg = errorDescription.error.errorDetail[0].description;
                     }
-                    f.fileName = file.fileName;
-                    f.uniqueId = file.uniqueId;
-                    failList.Add(f);
+                    failRet.fileName = file.fileName;
+                    failRet.uniqueId = file.uniqueId;
+                    failList.Add(failRet);
                 }
             }
             var response = new UpdataFilesResponse();
