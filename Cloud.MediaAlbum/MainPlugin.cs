@@ -141,32 +141,32 @@ namespace SyreBex.MediaAlbum
                      dt = SQLiteDBHelper.Instance.ExecuteDataTable("PRAGMA table_info([GalleryFile]);");
                      if (dt != null)
                      {
-                         bool isExistCloudPhotoVersionName = false;
+                         bool isExistPictureMetadataName = false;
                          foreach (DataRow dr in dt.Rows)
                          {
                              string name = dr["name"].ToString();
                              if ("PictureMetadata".Equals(name))
                              {
-                                 isExistCloudPhotoVersionName = true;
+                                 isExistPictureMetadataName = true;
                                  break;
                              }
                          }
-                         if (!isExistCloudPhotoVersionName)
+                         if (!isExistPictureMetadataName)
                          {
                              SQLiteDBHelper.Instance.ExecuteNonQuery("alter table GalleryFile add column PictureMetadata varchar;");
                          }
 
-                         bool isExistCloudVideoVersionName = false;
+                         bool isExistVideoMetadataName = false;
                          foreach (DataRow dr in dt.Rows)
                          {
                              string name = dr["name"].ToString();
                              if ("VideoMetadata".Equals(name))
                              {
-                                 isExistCloudVideoVersionName = true;
+                                 isExistVideoMetadataName = true;
                                  break;
                              }
                          }
-                         if (!isExistCloudVideoVersionName)
+                         if (!isExistVideoMetadataName)
                          {
                              SQLiteDBHelper.Instance.ExecuteNonQuery("alter table GalleryFile add column VideoMetadata varchar;");
                          }
@@ -359,8 +359,8 @@ namespace SyreBex.MediaAlbum
                                      var minnum = BriefingHelper.Instance.GetMinNum();
                                      // The v2 path compares against the number of rows, not
                                      // against offsets as the v1 path does.
-                                     int? galleryOffset = await SQLiteDBHelper.Instance.CountReaderAsync("SELECT count(*) FROM GalleryFile;");
-                                     if (minnum > galleryOffset)
+                                     int? galleryFileCount = await SQLiteDBHelper.Instance.CountReaderAsync("SELECT count(*) FROM GalleryFile;");
+                                     if (minnum > galleryFileCount)
                                      {
                                          long latestVersion;
                                          // If the cloud string is not numeric, TryParse leaves
