@@ -174,8 +174,7 @@ namespace SyreBex.MediaAlbum
 
                      // The status read here is compared below against "v1.0" and "v2.0". Every
                      // branch depends on it, so it must be set before the version loop runs.
-                     var result = CloudPhotoV2Helper.Instance.GetCutStatus();
-                     ShareData.CloudPhotoVersion = result.ToString();
+                     ShareData.CloudPhotoVersion = CloudPhotoV2Helper.Instance.GetCutStatus().ToString();
                      LogHelper.WriteTraceLog("CloudPhoto UserStatus " + ShareData.CloudPhotoVersion);
                      List<AlbumLocalVersion> versions;
                      AlbumLocalVersion dbVersion;

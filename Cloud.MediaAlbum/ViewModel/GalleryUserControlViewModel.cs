@@ -395,8 +395,7 @@ namespace SyreBex.Gallery.ViewModel
                         // counts as a sync time.
                         if (BriefingHelper.Instance.BeginBriefing(BriefingType.Timing) == BriefingResult.Success)
                         {
-                            long nowtime = TimeHelper.ConvertDateTimeToLong(DateTime.Now);
-                            LastBriefingTime = UpdataTime = nowtime;
+                            LastBriefingTime = UpdataTime = TimeHelper.ConvertDateTimeToLong(DateTime.Now);
                         }
                     }) {IsBackground = true}.Start();
                 }
