@@ -560,11 +560,11 @@ namespace SyreBex.Gallery.ViewModel
                 this.SilentUserDetail = Visibility.Collapsed;
 
                 /***最后的*/
-                DateTime t = TimeHelper.ConvertStringToDateTime(UpdataTime + "");
+                DateTime syncTime = TimeHelper.ConvertStringToDateTime(UpdataTime + "");
                 // A sync earlier today gives relative text. Anything older shows only the date.
-                if (DateTime.Now.ToLongDateString().Equals(t.ToLongDateString()))     //当天同步
+                if (DateTime.Now.ToLongDateString().Equals(syncTime.ToLongDateString()))     //当天同步
                 {
-                    TimeSpan ts = DateTime.Now - t;
+                    TimeSpan ts = DateTime.Now - syncTime;
                     if (ts.TotalHours < 1)       //1小时内
                     {
                         // Under one minute the text reads as a plain success.
@@ -592,14 +592,14 @@ namespace SyreBex.Gallery.ViewModel
                     {
                         // From one hour on, the same day shows the clock time as hour and minute.
                         this.GalleryStatus = string.Format(Application.Current.FindResource("SyncInHour").ToString(),
-                            t.ToString("HH"), t.ToString("mm"));
+                            syncTime.ToString("HH"), syncTime.ToString("mm"));
                     }
 
                 }
                 else    //之前的时间
                 {
                     string syncday = "";
-                    syncday = t.ToString("yyyyMMdd");
+                    syncday = syncTime.ToString("yyyyMMdd");
                     // The date is round-tripped through yyyyMMdd and then shown in Chinese or US
                     // English format. Every language other than zh-CN gets the English form.
                     if (ShareData.UserPropertiesShow.Language == "zh-CN")
@@ -653,12 +653,12 @@ namespace SyreBex.Gallery.ViewModel
             }
         }
 
-        private void SyncHelper_StatusUpdate(SyncStatus obj)
+        private void SyncHelper_StatusUpdate(SyncStatus status)
         {
 
 
             // Only the Synced state moves the sync time. Other states leave it unchanged.
-            if (obj == SyncStatus.Synced)
+            if (status == SyncStatus.Synced)
                 UpdataTime = TimeHelper.ConvertDateTimeToLong(DateTime.Now);
         }
 
