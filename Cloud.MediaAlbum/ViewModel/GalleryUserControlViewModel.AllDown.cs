@@ -83,10 +83,10 @@ namespace SyreBex.Gallery.ViewModel
                                         latestResponse.latestVersion, 0));
                                 // ToList takes a snapshot, so removing items does not change the
                                 // sequence being looped over.
-                                var deleld = originalSource.Where(x => x.GalleryState == GalleryState.Default).ToList();
-                                for (var i = 0; i < deleld.Count; i++)
+                                var deletedFiles = originalSource.Where(x => x.GalleryState == GalleryState.Default).ToList();
+                                for (var i = 0; i < deletedFiles.Count; i++)
                                 {
-                                    RemoveItemFromOriginalSource(deleld[i]);
+                                    RemoveItemFromOriginalSource(deletedFiles[i]);
                                 }
                                 await UpdataLocalFiles();
                             }
@@ -141,10 +141,10 @@ namespace SyreBex.Gallery.ViewModel
                                 SQLiteDBHelper.Instance.ExecuteNonQuery(@"UPDATE GalleryFile SET Offset = 0;");
                                 SQLiteDBHelper.Instance.ExecuteNonQuery(string.Format(@"UPDATE AlbumLocalVersion SET LatestVersion = {0}, UpdateTime = {1}",
                                         latestVersion, 0));
-                                var deleld = originalSource.Where(x => x.GalleryState == GalleryState.Default).ToList();
-                                for (var i = 0; i < deleld.Count; i++)
+                                var deletedFiles = originalSource.Where(x => x.GalleryState == GalleryState.Default).ToList();
+                                for (var i = 0; i < deletedFiles.Count; i++)
                                 {
-                                    RemoveItemFromOriginalSource(deleld[i]);
+                                    RemoveItemFromOriginalSource(deletedFiles[i]);
                                 }
                                 await UpdataLocalFiles();
                             }
@@ -202,13 +202,13 @@ namespace SyreBex.Gallery.ViewModel
         {
             // The matches are copied first, because removing from the collection while enumerating
             // it would throw.
-            var thelist = coll.Where(condition).ToList();
-            foreach (var item in thelist)
+            var matches = coll.Where(condition).ToList();
+            foreach (var item in matches)
             {
                 coll.Remove(item);
             }
             // Returns the number of matches found, which is 0 for an empty collection.
-            return thelist.Count;
+            return matches.Count;
         }
     }
 }
