@@ -28,9 +28,9 @@ namespace SyreBex.Gallery
             _viewModel.SelectAction += Select;
             DataContext = _viewModel;
         }
-        private void Select(int obj)
+        private void Select(int date)
         {
-            selectedDate = obj;
+            selectedDate = date;
             // Hide rather than Close, so the window object stays usable and the caller can read
             // selectedDate after ShowDialog returns.
             Hide();
