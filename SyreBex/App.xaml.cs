@@ -140,7 +140,7 @@ namespace SyreBex
             ResourceDictionary dictionary;
             try
             {
-                dictionary = new ResourceDictionary { Source = new Uri("pack://application:,,,/SyreBex;component/src/Language/" + language + ".xaml") };
+                dictionary = new ResourceDictionary { Source = new Uri("pack://application:,,,/SyreBex;component/Language/" + language + ".xaml") };
             }
             catch (Exception ex)
             {
