@@ -23,8 +23,7 @@ namespace SyreBex.Utils.Helpers
             RsaKeyParameters rsaKeyParameters = (RsaKeyParameters)PublicKeyFactory.CreateKey(Convert.FromBase64String(publicKey));
             IBufferedCipher cipher = CipherUtilities.GetCipher(algorithm);
             cipher.Init(true, rsaKeyParameters);
-            byte[] cipherBytes = cipher.DoFinal(waitEncryptBytes);
-            return cipherBytes;
+            return cipher.DoFinal(waitEncryptBytes);
         }
 
         public static byte[] RSAEncryptByPublicKey(string publicKey, byte[] waitEncryptBytes)
@@ -39,8 +38,7 @@ namespace SyreBex.Utils.Helpers
         public static string RSAEncryptByPublicKey(string publicKey, string waitEncryptString)
         {
             byte[] data = Encoding.UTF8.GetBytes(waitEncryptString);
-            string sign = Convert.ToBase64String(RSAEncryptByPublicKey(publicKey, data, "RSA/ECB/OAEPWithSHA-256AndMGF1Padding"));
-            return sign;
+            return Convert.ToBase64String(RSAEncryptByPublicKey(publicKey, data, "RSA/ECB/OAEPWithSHA-256AndMGF1Padding"));
         }
 
         /// <summary>
@@ -57,8 +55,7 @@ namespace SyreBex.Utils.Helpers
             }
             signer.Init(false, rsaKeyParameters);
             signer.BlockUpdate(waitSign, 0, waitSign.Length);
-            bool result = signer.VerifySignature(sign);
-            return result;
+            return signer.VerifySignature(sign);
         }
 
         private static ISigner GetSHA256RSASigner()
