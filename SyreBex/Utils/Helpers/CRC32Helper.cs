@@ -57,7 +57,7 @@ namespace SyreBex.Utils.Helpers
             int iLen = buffer.Length;
             for (int i = 0; i < iLen; i++)
             {
-                dwCrc32 = (ulong)((dwCrc32) >> 8) ^ Crc32Table[(dwCrc32 & 0xFF) ^ buffer[i]];
+                dwCrc32 = (dwCrc32 >> 8) ^ Crc32Table[(dwCrc32 & 0xFF) ^ buffer[i]];
             }
             dwCrc32 = dwCrc32 ^ 0xffffffff;
 
