@@ -317,13 +317,13 @@ namespace SyreBex.Utils.Helpers
             String bios_vers = identifier("Win32_BIOS", "Version");
 
             //Motherboard ID
-            String mainboard_manuf = identifier("Win32_BaseBoard", "Model");
-            String mainboard_product = identifier("Win32_BaseBoard", "Manufacturer");
-            String mainboard_version = identifier("Win32_BaseBoard", "Name");
+            String mainboard_model = identifier("Win32_BaseBoard", "Model");
+            String mainboard_manuf = identifier("Win32_BaseBoard", "Manufacturer");
+            String mainboard_name = identifier("Win32_BaseBoard", "Name");
             String mainboard_serial = identifier("Win32_BaseBoard", "SerialNumber");
 
-            String mainboard_memory = identifier("Win32_VideoController", "Name");
-            result = EncryptHelper.SHA256Encrypt(result + bios_manuf + bios_ver + bios_ident + bios_serial + bios_release + bios_vers + mainboard_manuf + mainboard_product + mainboard_version + mainboard_serial + mainboard_memory);
+            String video_name = identifier("Win32_VideoController", "Name");
+            result = EncryptHelper.SHA256Encrypt(result + bios_manuf + bios_ver + bios_ident + bios_serial + bios_release + bios_vers + mainboard_model + mainboard_manuf + mainboard_name + mainboard_serial + video_name);
 
             uniqueIdentifier = result;
             // Before the first call this field holds 64; afterwards it holds the actual hash
