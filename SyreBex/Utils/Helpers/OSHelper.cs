@@ -157,23 +157,23 @@ namespace SyreBex.Utils.Helpers
                 return sn;
             ManagementClass mcb = new ManagementClass("Win32_BaseBoard");
             ManagementObjectCollection moc = mcb.GetInstances();
-            String str = null;
+            String serial = null;
             foreach (ManagementObject mo in moc)
             {
-                // Only the first Win32_BaseBoard instance is read. A missing value leaves str null.
-                str = mo.Properties["SerialNumber"].Value?.ToString();
+                // Only the first Win32_BaseBoard instance is read. A missing value leaves serial null.
+                serial = mo.Properties["SerialNumber"].Value?.ToString();
                 break;
             }
             lock (lockobj)
             {
                 // A missing or blank serial falls back to the GUID from ConfigEntityManager.
-                if (str == null || string.IsNullOrEmpty(str.Trim()))
+                if (serial == null || string.IsNullOrEmpty(serial.Trim()))
                 {
-                    str = ConfigEntityManager.GetInstance().GetGuid();
+                    serial = ConfigEntityManager.GetInstance().GetGuid();
                 }
             }
-            sn = str;
-            return str;
+            sn = serial;
+            return serial;
         }
 
         /// <summary>
@@ -183,32 +183,32 @@ namespace SyreBex.Utils.Helpers
         public static string GetBiosSerialNumber()
         {
             // The raw BIOS value is kept in OriginSN before any cleanup.
-            string str = GetBiosSerialOriginNumber();
-            OriginSN = str;
+            string serial = GetBiosSerialOriginNumber();
+            OriginSN = serial;
 
             lock (lockobj)
             {
                 // The literal text "null", in any case, counts as a missing serial.
-                if (str == null || string.IsNullOrEmpty(str.Trim()) || str.ToLower().Equals("null"))
+                if (serial == null || string.IsNullOrEmpty(serial.Trim()) || serial.ToLower().Equals("null"))
                 {
-                    str = ConfigEntityManager.GetInstance().GetGuid();
+                    serial = ConfigEntityManager.GetInstance().GetGuid();
                 }
                 else
                 {
                     // Only ASCII letters and digits are kept, for example "ABC-123 x" becomes
                     // "ABC123x". If nothing remains, the GUID is used.
-                    str = GetNumberAlpha(str);
-                    if (string.IsNullOrEmpty(str))
-                        str = ConfigEntityManager.GetInstance().GetGuid();
+                    serial = GetNumberAlpha(serial);
+                    if (string.IsNullOrEmpty(serial))
+                        serial = ConfigEntityManager.GetInstance().GetGuid();
                 }
                 // The 40-character cap also applies to the GUID fallback.
-                if (str.Length > 40)
-                    str = str.Substring(0, 40);
+                if (serial.Length > 40)
+                    serial = serial.Substring(0, 40);
             }
 
-            biosSn = str;
+            biosSn = serial;
 
-            return str;
+            return serial;
         }
 
         /// <summary>
