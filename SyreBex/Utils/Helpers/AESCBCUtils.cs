@@ -65,8 +65,8 @@ namespace SyreBex.Utils.Helpers
                 {
                     // TransformBlock may return fewer bytes than it was given, because CBC keeps
                     // the last block for the final call. Only the returned count is hashed.
-                    Int32 encryData = encryptor.TransformBlock(dataBlock, 0, dataBlock.Length, outdata, 0);
-                    byte[] encryptedData = outdata.Take(encryData).ToArray();
+                    Int32 encryptedLength = encryptor.TransformBlock(dataBlock, 0, dataBlock.Length, outdata, 0);
+                    byte[] encryptedData = outdata.Take(encryptedLength).ToArray();
                     encryptSHA256.TransformBlock(encryptedData, 0, encryptedData.Length, shaOutdata, 0);
                     encryptMD5.TransformBlock(encryptedData, 0, encryptedData.Length, md5Outdata, 0);
                     secretFileLength += encryptedData.Length;
