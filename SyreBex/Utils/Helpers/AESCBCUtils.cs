@@ -287,7 +287,7 @@ namespace SyreBex.Utils.Helpers
         /// </summary>
         /// <param name="Str"></param>
         /// <returns></returns>
-        public static byte[] HexToString(string Str)
+        public static byte[] HexToBytes(string Str)
         {
             // Odd-length input silently drops the last character.
             byte[] StrArray = new byte[Str.Length / 2];
