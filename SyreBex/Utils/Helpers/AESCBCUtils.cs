@@ -293,8 +293,7 @@ namespace SyreBex.Utils.Helpers
             byte[] StrArray = new byte[Str.Length / 2];
             for (int i = 0; i < (StrArray.Length); i++)
             {
-                int r = Convert.ToInt32(Str.Substring(i * 2, 2), 16);
-                StrArray[i] = (byte)r;
+                StrArray[i] = (byte)Convert.ToInt32(Str.Substring(i * 2, 2), 16);
             }
             return StrArray;
         }
