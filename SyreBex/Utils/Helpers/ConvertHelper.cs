@@ -168,36 +168,36 @@ namespace SyreBex.Utils.Helpers
             {
                 String[] units = new String[] { "B", "KB", "MB", "GB" };
                 int pos = 0;
-                double a = size;
+                double scaledSize = size;
                 int mod = 1024;
                 // Moves up a unit once the value passes 900, not 1024, so 950 B shows as "0.93
                 // KB". Three steps at most.
-                if (a > 900)
+                if (scaledSize > 900)
                 {
                     pos = 1;
-                    a = a / mod;
+                    scaledSize = scaledSize / mod;
                 }
 
-                if (a > 900)
+                if (scaledSize > 900)
                 {
                     pos = 2;
-                    a = a / mod;
+                    scaledSize = scaledSize / mod;
                 }
 
-                if (a > 900)
+                if (scaledSize > 900)
                 {
                     pos = 3;
-                    a = a / mod;
+                    scaledSize = scaledSize / mod;
                 }
-                if (a > 999)
+                if (scaledSize > 999)
                 {
-                    a = Math.Round(Convert.ToDouble(a.ToString()), 2);
-                    return ConvertDouble(a) + " " + units[pos];
+                    scaledSize = Math.Round(Convert.ToDouble(scaledSize.ToString()), 2);
+                    return ConvertDouble(scaledSize) + " " + units[pos];
                 }
                 else
                 {
-                    a = Convert.ToDouble(a.ToString());
-                    return Math.Round(a, 2) + " " + units[pos];
+                    scaledSize = Convert.ToDouble(scaledSize.ToString());
+                    return Math.Round(scaledSize, 2) + " " + units[pos];
                 }
             }
             catch (Exception)
@@ -237,8 +237,8 @@ namespace SyreBex.Utils.Helpers
                     return createTime;
                 }
                 // An unparsable value returns 0, not createTime.
-                long.TryParse(time, out long num);
-                return num;
+                long.TryParse(time, out long firstUpdateTime);
+                return firstUpdateTime;
             }
 
             return createTime;
