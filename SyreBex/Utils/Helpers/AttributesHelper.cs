@@ -21,16 +21,16 @@ namespace SyreBex.Utils.Helpers
             try
             {
                 Type objType = obj.GetType();
-                Type typeTT = typeof(T);
+                Type attributeType = typeof(T);
                 // A combined flags value or an undefined enum number yields no matching field, so
                 // the method returns default(T).
                 System.Reflection.FieldInfo TheField = objType.GetField(obj.ToString());
                 if (TheField != null)
                 {
-                    object[] arrAtts = TheField.GetCustomAttributes(typeTT, false);
+                    object[] arrAtts = TheField.GetCustomAttributes(attributeType, false);
                     if (arrAtts != null && arrAtts.Length > 0)
                     {
-                        result = (T)Convert.ChangeType(arrAtts[0], typeTT);
+                        result = (T)Convert.ChangeType(arrAtts[0], attributeType);
                     }
                 }
             }
