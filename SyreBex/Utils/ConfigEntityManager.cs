@@ -60,12 +60,12 @@ namespace SyreBex.Utils
         {
             try
             {
-                string str = JsonConvert.SerializeObject(this.entity);
+                string json = JsonConvert.SerializeObject(this.entity);
                 // The file is kept hidden. Its hidden attribute is cleared before writing and set
                 // again after, since File.WriteAllText cannot open a hidden file for overwrite. If
                 // the write fails, the file stays visible until the next successful write.
                 FileHelper.ShowFile(configFileName);
-                File.WriteAllText(this.configFileName, str);
+                File.WriteAllText(this.configFileName, json);
                 FileHelper.HideFile(configFileName);
             }
             catch (System.Exception ex)
@@ -205,14 +205,14 @@ namespace SyreBex.Utils
                 if (this.entity.gInfo == null)
                 {
                     retGuid = System.Guid.NewGuid().ToString("N");
-                    byte[] tmpG = Encoding.UTF8.GetBytes(retGuid);
-                    this.UpdateConfigContent(ConfigEntityType.GuidInfo, SecurityHelper.Protect(tmpG, true));
+                    byte[] guidBytes = Encoding.UTF8.GetBytes(retGuid);
+                    this.UpdateConfigContent(ConfigEntityType.GuidInfo, SecurityHelper.Protect(guidBytes, true));
                 }
                 else
                 {
-                    byte[] tmp = SecurityHelper.Unprotect(this.entity.gInfo, true);
+                    byte[] guidBytes = SecurityHelper.Unprotect(this.entity.gInfo, true);
                     // Any NUL characters are removed from the decoded text before it is returned.
-                    retGuid = Encoding.UTF8.GetString(tmp).Replace("\0", "");
+                    retGuid = Encoding.UTF8.GetString(guidBytes).Replace("\0", "");
                 }
             }
 
