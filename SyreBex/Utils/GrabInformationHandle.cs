@@ -127,9 +127,9 @@ namespace SyreBex.Utils
                 // host, which makes Send throw; that error is written for that entry only.
                 string[] remoteInfoArray = pingUrl.Split(';');
 
-                foreach (string docItem in remoteInfoArray)
+                foreach (string host in remoteInfoArray)
                 {
-                    remoteInfoList.Add(docItem);
+                    remoteInfoList.Add(host);
                 }
 
                 Ping ping = new Ping();
@@ -218,24 +218,24 @@ namespace SyreBex.Utils
                 computeInfoStreamWriter.WriteLine("---------------------计算机应用程序Crash事件日志---------------------");
                 EventLog myEventLog = new EventLog();
                 myEventLog.Log = "Application";
-                StringBuilder temp;
+                StringBuilder entryLine;
                 // Every entry in the Application log is read, so a large log can make this slow.
                 // Only Error entries whose message names one of the two executables are written.
                 foreach (EventLogEntry entry in myEventLog.Entries)
                 {
                     try
                     {
-                        temp = new StringBuilder();
+                        entryLine = new StringBuilder();
 
                         if (entry.EntryType == EventLogEntryType.Error)
                         {
                             if (entry.Message.ToString().Contains("GALVORIO Cloud.exe") || entry.Message.ToString().Contains("SyncFile.exe"))
                             {
-                                temp.Append("类型：" + entry.EntryType.ToString() + ";");
-                                temp.Append("日期" + entry.TimeGenerated.ToLongDateString() + ";");
-                                temp.Append("时间" + entry.TimeGenerated.ToLongTimeString() + ";");
-                                temp.Append("来源" + entry.Source.ToString() + ";");
-                                computeInfoStreamWriter.WriteLine(temp);
+                                entryLine.Append("类型：" + entry.EntryType.ToString() + ";");
+                                entryLine.Append("日期" + entry.TimeGenerated.ToLongDateString() + ";");
+                                entryLine.Append("时间" + entry.TimeGenerated.ToLongTimeString() + ";");
+                                entryLine.Append("来源" + entry.Source.ToString() + ";");
+                                computeInfoStreamWriter.WriteLine(entryLine);
                                 computeInfoStreamWriter.WriteLine("机器名称：" + entry.Message.ToString());
                                 computeInfoStreamWriter.WriteLine("***************************************************");
                             }
