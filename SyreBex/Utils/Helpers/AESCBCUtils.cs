@@ -65,8 +65,8 @@ namespace SyreBex.Utils.Helpers
                 {
                     // TransformBlock may return fewer bytes than it was given, because CBC keeps
                     // the last block for the final call. Only the returned count is hashed.
-                    Int32 encryData = encryptor.TransformBlock(dataBlock, 0, dataBlock.Length, outdata, 0);
-                    byte[] encryptedData = outdata.Take(encryData).ToArray();
+                    Int32 encryptedLength = encryptor.TransformBlock(dataBlock, 0, dataBlock.Length, outdata, 0);
+                    byte[] encryptedData = outdata.Take(encryptedLength).ToArray();
                     encryptSHA256.TransformBlock(encryptedData, 0, encryptedData.Length, shaOutdata, 0);
                     encryptMD5.TransformBlock(encryptedData, 0, encryptedData.Length, md5Outdata, 0);
                     secretFileLength += encryptedData.Length;
@@ -287,14 +287,13 @@ namespace SyreBex.Utils.Helpers
         /// </summary>
         /// <param name="Str"></param>
         /// <returns></returns>
-        public static byte[] HexToString(string Str)
+        public static byte[] HexToBytes(string Str)
         {
             // Odd-length input silently drops the last character.
             byte[] StrArray = new byte[Str.Length / 2];
             for (int i = 0; i < (StrArray.Length); i++)
             {
-                int r = Convert.ToInt32(Str.Substring(i * 2, 2), 16);
-                StrArray[i] = (byte)r;
+                StrArray[i] = (byte)Convert.ToInt32(Str.Substring(i * 2, 2), 16);
             }
             return StrArray;
         }
