@@ -197,11 +197,11 @@ namespace SyreBex
             InitGuide();
         }
 
-        private void GuideIndexChange(int obj)
+        private void GuideIndexChange(int index)
         {
             // Accepts only 0..3; any other value is ignored rather than clamped.
-            if (obj < 0 || obj > 3) { return; }
-            GuideIndex = obj;
+            if (index < 0 || index > 3) { return; }
+            GuideIndex = index;
             SwicthPicture(GuideIndex);
             this.OpenLeft = GuideIndex == 0 ? Visibility.Collapsed : Visibility.Visible;
             // Count - 3 is 3 for six images, the last step. Adding an image moves this bound.
