@@ -74,19 +74,19 @@ namespace SyreBex.ViewModel
         /// <summary>
         /// 获取AuthCode
         /// </summary>
-        /// <param name="obj">authcode和IsAutoLogin的值</param>
-        private void GetAuthCode(GetAuthCodeArgs obj)
+        /// <param name="args">authcode和IsAutoLogin的值</param>
+        private void GetAuthCode(GetAuthCodeArgs args)
         {
             // A null IsAutoLogin keeps the stored auto-login setting.
-            if (obj.IsAutoLogin.HasValue)
+            if (args.IsAutoLogin.HasValue)
             {
-                ShareData.UserInfo.IsAutoLogin = obj.IsAutoLogin.Value;
+                ShareData.UserInfo.IsAutoLogin = args.IsAutoLogin.Value;
             }
 
             void action()
             {
                 //获取get/rt和accesstoken
-                string authcode = obj.AuthCode;
+                string authcode = args.AuthCode;
                 LoginErrorCode loginResult = LoginOperation.Instance.LoginBeginOperation(authcode);
                 if (loginResult != LoginErrorCode.Suc)
                 {
@@ -223,9 +223,9 @@ namespace SyreBex.ViewModel
             {
                 // Error page parsing runs on a thread-pool thread so the navigation event is not
                 // blocked.
-                new Action<NavigateEventArgs>((obj) =>
+                new Action<NavigateEventArgs>((args) =>
                 {
-                    PcErrorPageOperation(obj);
+                    PcErrorPageOperation(args);
                 }).BeginInvoke(e, null, null);
             }
         }
@@ -256,19 +256,19 @@ namespace SyreBex.ViewModel
                     {
                         query = uri.Query.Substring(1);
                     }
-                    var chs = query.Split('&');
-                    foreach (var ch in chs)
+                    var pairs = query.Split('&');
+                    foreach (var pair in pairs)
                     {
-                        var str = ch.Split('=');
+                        var keyAndValue = pair.Split('=');
                         // Matches by prefix, so any parameter starting with "code" or "info" also
                         // matches; a later match overwrites an earlier one.
-                        if (ch.StartsWith("code"))
+                        if (pair.StartsWith("code"))
                         {
-                            errorCode = str.Length > 1 ? str[1] : string.Empty;
+                            errorCode = keyAndValue.Length > 1 ? keyAndValue[1] : string.Empty;
                         }
-                        else if (ch.StartsWith("info"))
+                        else if (pair.StartsWith("info"))
                         {
-                            errorInfo = str.Length > 1 ? EncoderHelper.UrlDecode(str[1]) : string.Empty;
+                            errorInfo = keyAndValue.Length > 1 ? EncoderHelper.UrlDecode(keyAndValue[1]) : string.Empty;
                         }
                     }
                     LogHelper.WriteTraceLog($"[BaseLoginViewModel.PcErrorPageOperation] code:{errorCode}info:{errorInfo}");
