@@ -86,8 +86,7 @@ namespace SyreBex.ViewModel
             void action()
             {
                 //获取get/rt和accesstoken
-                string authcode = args.AuthCode;
-                LoginErrorCode loginResult = LoginOperation.Instance.LoginBeginOperation(authcode);
+                LoginErrorCode loginResult = LoginOperation.Instance.LoginBeginOperation(args.AuthCode);
                 if (loginResult != LoginErrorCode.Suc)
                 {
                     CatchedError(loginResult);

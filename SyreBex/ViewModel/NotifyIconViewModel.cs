@@ -203,10 +203,9 @@ namespace SyreBex.ViewModel
                     UpdateParameterModel updateParameterModel = UpdateSoftwareManager.Instance.RequestCheckUpgrade(CheckUpdaeStatuTimeTypes.UserChecked);
                     // If the returned model is null, this throws inside the task. The catch below
                     // then reports it as a network failure.
-                    var upgradeStatu = updateParameterModel.UpdateStateType;
                     // State values not listed here raise no event at all. The user then sees
                     // nothing apart from the trace logs.
-                    switch (upgradeStatu)
+                    switch (updateParameterModel.UpdateStateType)
                     {
                         case UpdateStateTypes.CheckForUpdates_NoConnection:
                         case UpdateStateTypes.CheckForUpdates_ConnectionFailed:

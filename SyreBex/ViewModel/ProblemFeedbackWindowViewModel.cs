@@ -493,8 +493,7 @@ namespace SyreBex.ViewModel
                     // "Once:" plus the description. With no frequency chosen, the prefix is empty.
                     feedbackRequest.Question = GetFrequency() + quesString;
 
-                    string quesContactString = r.Replace(QuestionContactInformation, "");
-                    feedbackRequest.QusetionContactInformation = quesContactString;
+                    feedbackRequest.QusetionContactInformation = r.Replace(QuestionContactInformation, "");
                     feedbackRequest.attendId = lstAnnexIds;
 
                     strResponse = feedbackRequest.GetResponse();
