@@ -144,7 +144,7 @@ namespace SyreBex.ViewModel
                     Model.BrowserVisibility = Visibility.Hidden;
 
                     // 909 carries ready text in ErrorText, built by PcErrorPageOperation.
-                    if (e.ErrorCode == 909)
+                    if (e.ErrorCode == (int)LoginErrorCode.PcErrorPage)
                     {
                         Model.Error_Notice = e.ErrorText;
                     }
@@ -154,7 +154,7 @@ namespace SyreBex.ViewModel
                         // Codes that name an HttpStatusCode, except 908, get the login notice;
                         // others get the network notice, both followed by the code, e.g. 401 shows
                         // the login notice plus "401".
-                        if (Enum.IsDefined(typeof(HttpStatusCode), e.ErrorCode) && e.ErrorCode != 908)
+                        if (Enum.IsDefined(typeof(HttpStatusCode), e.ErrorCode) && e.ErrorCode != (int)LoginErrorCode.CefSharpLoadFailure)
                         {
                             Model.Error_Notice = Application.Current.FindResource("LoginSkipErrorNotice").ToString() + errorCodeStr;
                         }
@@ -302,7 +302,7 @@ namespace SyreBex.ViewModel
             //code=-2:账户未开通应用
             if ("-2".Equals(errorCode) || "1102".Equals(errorCode))
             {
-                NavigateError(new NavigateErrorEventArgs(null, null) { ErrorCode = 909, ErrorText = Application.Current.FindResource("ErrorNotice_ServiceNotSupport").ToString() });
+                NavigateError(new NavigateErrorEventArgs(null, null) { ErrorCode = (int)LoginErrorCode.PcErrorPage, ErrorText = Application.Current.FindResource("ErrorNotice_ServiceNotSupport").ToString() });
             }
             //默认pc客户端错误信息
             else

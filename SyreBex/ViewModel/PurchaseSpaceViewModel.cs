@@ -158,8 +158,8 @@ namespace SyreBex.ViewModel
 
             if (ReLoginCount > countString || DataTimingCheck.ATLost)
             {
-                NavigateError(new NavigateErrorEventArgs(null, null) { FailedUrl = url, ErrorCode = DataTimingCheck.ATLost ? 907 : 906 });
-                LogHelper.WriteTraceLog("ReLogin:" + this.ReLoginCount + " time, exit:" + 906);
+                NavigateError(new NavigateErrorEventArgs(null, null) { FailedUrl = url, ErrorCode = DataTimingCheck.ATLost ? (int)LoginErrorCode.ATLost : (int)LoginErrorCode.ReLogin });
+                LogHelper.WriteTraceLog("ReLogin:" + this.ReLoginCount + " time, exit:" + (int)LoginErrorCode.ReLogin);
                 ReLoginCount = 0;
             }
             else
@@ -178,7 +178,7 @@ namespace SyreBex.ViewModel
                 }
                 else
                 {
-                    NavigateError(new NavigateErrorEventArgs(null, null) { FailedUrl = url, ErrorCode = 907 });
+                    NavigateError(new NavigateErrorEventArgs(null, null) { FailedUrl = url, ErrorCode = (int)LoginErrorCode.ATLost });
                     LogHelper.WriteTraceLog("ReLogin Get AT Lost");
                     ReLoginCount = 0;
                 }
@@ -200,14 +200,14 @@ namespace SyreBex.ViewModel
                 {
                     this.Model.RefreshLoading = Visibility.Collapsed;
                     this.Model.BrowserVisibility = Visibility.Hidden;
-                    if (e.ErrorCode == 909)
+                    if (e.ErrorCode == (int)LoginErrorCode.PcErrorPage)
                     {
                         this.Model.Error_Notice = e.ErrorText;
                     }
                     else
                     {
                         string errMessage = System.Windows.Application.Current.FindResource("ErrorCodeNotice").ToString() + e.ErrorCode.ToString();
-                        if (Enum.IsDefined(typeof(HttpStatusCode), e.ErrorCode) && e.ErrorCode != 908)
+                        if (Enum.IsDefined(typeof(HttpStatusCode), e.ErrorCode) && e.ErrorCode != (int)LoginErrorCode.CefSharpLoadFailure)
                         {
                             this.Model.Error_Notice = System.Windows.Application.Current.FindResource("LoginSkipErrorNotice").ToString() + errMessage;
                         }
