@@ -76,7 +76,7 @@ namespace SyreBex.ViewModel
 
         #region event
 
-        private void PortalLogout(RoutedEventArgs obj)
+        private void PortalLogout(RoutedEventArgs e)
         {
         }
         private void WebInit(RoutedEventArgs e)
@@ -154,9 +154,9 @@ namespace SyreBex.ViewModel
             ShowVisiblity(false);
             ReLoginCount++;
 
-            int countString = ShareData.PcclientProperties != null ? ShareData.PcclientProperties.RetryCount : 3;
+            int retryCount = ShareData.PcclientProperties != null ? ShareData.PcclientProperties.RetryCount : 3;
 
-            if (ReLoginCount > countString || DataTimingCheck.ATLost)
+            if (ReLoginCount > retryCount || DataTimingCheck.ATLost)
             {
                 NavigateError(new NavigateErrorEventArgs(null, null) { FailedUrl = url, ErrorCode = DataTimingCheck.ATLost ? (int)LoginErrorCode.ATLost : (int)LoginErrorCode.ReLogin });
                 LogHelper.WriteTraceLog("ReLogin:" + this.ReLoginCount + " time, exit:" + (int)LoginErrorCode.ReLogin);
