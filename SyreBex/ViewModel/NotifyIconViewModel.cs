@@ -334,8 +334,8 @@ namespace SyreBex.ViewModel
         /// <summary>
         /// 退出登录操作
         /// </summary>
-        /// <param name="obj"></param>
-        private void On_LogInOrOut(bool obj)
+        /// <param name="isLogOut"></param>
+        private void On_LogInOrOut(bool isLogOut)
         {
             // The type 0 event is recorded before the handler runs, whatever the bool argument is.
             OperationLogManger.Instance.OperateSpecialEventLog(OperateSpecialEventType.ClientLoginoutAct, OperateType.Click, 1, JsonConvert.SerializeObject(
@@ -347,7 +347,7 @@ namespace SyreBex.ViewModel
             // window is expected to act on ShareData.IsNotifyLogOut.
             if (LogInOrOut != null)
             {
-                LogInOrOut(obj);
+                LogInOrOut(isLogOut);
             }
             else
             {
