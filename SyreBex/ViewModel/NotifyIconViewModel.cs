@@ -273,7 +273,7 @@ namespace SyreBex.ViewModel
             // This is the page to land on after re-login. It carries the UI language lowercased
             // plus the client type and login channel, and is URL-encoded once on the next line.
             string service = casUrl + "/AMW/portal/userCenter/index.html" + "?lang=" + (ShareData.UserPropertiesShow.Language.ToLower()) + "&reqClientType=1" + "&loginChannel=1000002";
-            service = EncoderHelper.UrlEncode(service.ToString());
+            service = EncoderHelper.UrlEncode(service);
             // The login URL is built twice. The first copy is encoded and followed by "&service=".
             // The second copy carries the already-encoded service, so the service ends up encoded
             // twice before the whole string is placed in the logout URL.
