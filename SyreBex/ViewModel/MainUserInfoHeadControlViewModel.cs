@@ -375,10 +375,10 @@ namespace SyreBex.ViewModel
             // Nesting order is account centre, then login page, then logout. Each inner URL is
             // encoded before it is placed in the outer one, so its own query parameters stay with
             // it. Changing the encoding order breaks the redirect chain.
-            string loginUrl2 = EncoderHelper.UrlEncode(loginUrl) + "&service=" + EncoderHelper.UrlEncode(InterfaceDescription.CASBaseUrl + "/CAS/portal/login.html?validated=true&themeName=red&lang=" + ShareData.UserPropertiesShow.Language.ToLower() + "&reqClientType=1&loginChannel=1000002&lang=" + ShareData.UserPropertiesShow.Language.ToLower() + "&service=" + service);
+            string logoutLoginUrl = EncoderHelper.UrlEncode(loginUrl) + "&service=" + EncoderHelper.UrlEncode(InterfaceDescription.CASBaseUrl + "/CAS/portal/login.html?validated=true&themeName=red&lang=" + ShareData.UserPropertiesShow.Language.ToLower() + "&reqClientType=1&loginChannel=1000002&lang=" + ShareData.UserPropertiesShow.Language.ToLower() + "&service=" + service);
             // Opens the logout endpoint in the default browser. Its loginUrl carries the chain
             // built above. The language code is lower-cased the same way for every step.
-            Process.Start(InterfaceDescription.CASBaseUrl + "/AMW/logout?countryCode=" + ShareData.UserPropertiesShow.Language.ToLower() + "&reqClientType=1&loginChannel=1000002&loginUrl=" + loginUrl2);
+            Process.Start(InterfaceDescription.CASBaseUrl + "/AMW/logout?countryCode=" + ShareData.UserPropertiesShow.Language.ToLower() + "&reqClientType=1&loginChannel=1000002&loginUrl=" + logoutLoginUrl);
         }
         /// <summary>
         /// 如果刷新失败将回复为之前的数据
