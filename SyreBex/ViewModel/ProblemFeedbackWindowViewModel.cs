@@ -314,10 +314,10 @@ namespace SyreBex.ViewModel
             }
             canUseProblemFeedBack = false;
             string strResponse = "";
-            UploadLogSuccess uuc = null;//上传日志成功la返回的结果
+            UploadLogSuccess uploadLogSuccess = null;//上传日志成功la返回的结果
             GetUploadInfo getUploadInfoJson = null;//上传URL中的结果
 
-            FileSimpleInfo fsi = new FileSimpleInfo();
+            FileSimpleInfo logZipInfo = new FileSimpleInfo();
             if (AppManager.Instance.App != null)
             {
                 AppManager.Instance.App.OpenWaitingWindow(Application.Current.FindResource("Dialog_Title_Operating") as string);
@@ -394,31 +394,31 @@ namespace SyreBex.ViewModel
                             // Step one of the log upload asks for the upload server domain and an
                             // access token. The token is reused for the upload-info and
                             // upload-success calls that follow, so this call must come first.
-                            GetUploadserverDomain uploadServerDomainJson = JsonConvert.DeserializeObject<GetUploadserverDomain>(new FeedBackLogRequest(InterfaceDescription.FeedBackLogUrl + InterfaceDescription.FeedBackLogGetServerDomain + "?appID=" + ShareData.PcclientProperties.FeedBackLogServerAppid, "", FeedBackLogRequestType.FeedBackLogRequestEnum.getServerDomain, getUploadInfoJson, fsi).GetResponse());
+                            GetUploadserverDomain uploadServerDomainJson = JsonConvert.DeserializeObject<GetUploadserverDomain>(new FeedBackLogRequest(InterfaceDescription.FeedBackLogUrl + InterfaceDescription.FeedBackLogGetServerDomain + "?appID=" + ShareData.PcclientProperties.FeedBackLogServerAppid, "", FeedBackLogRequestType.FeedBackLogRequestEnum.getServerDomain, getUploadInfoJson, logZipInfo).GetResponse());
                             LogHelper.WriteTraceLog(ModuleType.Feedback, UpLogType.ProblemFeedbackCommit, GetType().Name, uploadServerDomainJson.serverDomain);
 
-                            fsi.fileName = "logFeedback.zip";
-                            fsi.filePath = FileHelper.UserLocalPath + "logFeedback.zip";
+                            logZipInfo.fileName = "logFeedback.zip";
+                            logZipInfo.filePath = FileHelper.UserLocalPath + "logFeedback.zip";
 
-                            FeedBackLogRequest fblr = new FeedBackLogRequest("https://" + uploadServerDomainJson.serverDomain + InterfaceDescription.FeedBackLogGetUploadInfo + "?appID=" + ShareData.PcclientProperties.FeedBackLogServerAppid, uploadServerDomainJson.accessToken, FeedBackLogRequestType.FeedBackLogRequestEnum.getUploadInfo, getUploadInfoJson, fsi);
-                            fblr.fileSimpleInfo = fsi;
-                            getUploadInfoJson = JsonConvert.DeserializeObject<GetUploadInfo>(fblr.GetResponse());
+                            FeedBackLogRequest uploadInfoRequest = new FeedBackLogRequest("https://" + uploadServerDomainJson.serverDomain + InterfaceDescription.FeedBackLogGetUploadInfo + "?appID=" + ShareData.PcclientProperties.FeedBackLogServerAppid, uploadServerDomainJson.accessToken, FeedBackLogRequestType.FeedBackLogRequestEnum.getUploadInfo, getUploadInfoJson, logZipInfo);
+                            uploadInfoRequest.fileSimpleInfo = logZipInfo;
+                            getUploadInfoJson = JsonConvert.DeserializeObject<GetUploadInfo>(uploadInfoRequest.GetResponse());
                             // Only the first entry of uploadInfoList is used. The same URL is
                             // later sent with the feedback as the log location.
                             string uploadServerUrl = getUploadInfoJson.uploadInfoList[0].uploadUrl;
                             LogHelper.WriteTraceLog(ModuleType.Feedback, UpLogType.ProblemFeedbackCommit, GetType().Name, uploadServerUrl);
                             //上传文件
-                            string ls_Response1 = new FeedBackUploadLogRequest(uploadServerUrl, getUploadInfoJson, fsi, "obs.storage.example").GetResponse();
-                            LogHelper.WriteTraceLog(ModuleType.Feedback, UpLogType.ProblemFeedbackCommit, GetType().Name, ls_Response1);
+                            string uploadResponse = new FeedBackUploadLogRequest(uploadServerUrl, getUploadInfoJson, logZipInfo, "obs.storage.example").GetResponse();
+                            LogHelper.WriteTraceLog(ModuleType.Feedback, UpLogType.ProblemFeedbackCommit, GetType().Name, uploadResponse);
                             // The upload response is compared with the exact string "OK". Any
                             // other text skips the success notice, and with it the log attachment.
-                            if (ls_Response1 == "OK")
+                            if (uploadResponse == "OK")
                             {
                                 //上传文件成功的信息 ----此处不判断成功与否，以免对异常寻找造成困扰
-                                FeedBackLogRequest uploadSuccess = new FeedBackLogRequest("https://" + uploadServerDomainJson.serverDomain + InterfaceDescription.FeedBackLogUploadSuccessInfo + "?appID=" + ShareData.PcclientProperties.FeedBackLogServerAppid, uploadServerDomainJson.accessToken, FeedBackLogRequestType.FeedBackLogRequestEnum.uploadSuccess, getUploadInfoJson, fsi);
+                                FeedBackLogRequest uploadSuccess = new FeedBackLogRequest("https://" + uploadServerDomainJson.serverDomain + InterfaceDescription.FeedBackLogUploadSuccessInfo + "?appID=" + ShareData.PcclientProperties.FeedBackLogServerAppid, uploadServerDomainJson.accessToken, FeedBackLogRequestType.FeedBackLogRequestEnum.uploadSuccess, getUploadInfoJson, logZipInfo);
 
-                                uuc = JsonConvert.DeserializeObject<UploadLogSuccess>(uploadSuccess.GetResponse());
-                                LogHelper.WriteTraceLog(ModuleType.Feedback, UpLogType.ProblemFeedbackCommit, GetType().Name, uuc.reason);
+                                uploadLogSuccess = JsonConvert.DeserializeObject<UploadLogSuccess>(uploadSuccess.GetResponse());
+                                LogHelper.WriteTraceLog(ModuleType.Feedback, UpLogType.ProblemFeedbackCommit, GetType().Name, uploadLogSuccess.reason);
                             }
 
                         }
@@ -472,12 +472,12 @@ namespace SyreBex.ViewModel
                     feedbackRequest.IsAnnex = false;
                     // The log zip is referenced only when the whole chain finished: the upload
                     // answered exactly "OK" and the success notice returned reason "success". Any
-                    // earlier failure leaves uuc null, so nothing is attached.
-                    if (uuc != null && uuc.reason == "success")
+                    // earlier failure leaves uploadLogSuccess null, so nothing is attached.
+                    if (uploadLogSuccess != null && uploadLogSuccess.reason == "success")
                     {
-                        feedbackRequest.logPath = fsi.fileName;
-                        LogZipBean lb = new LogZipBean() { filename = fsi.fileName, url = getUploadInfoJson.uploadInfoList[0].uploadUrl };
-                        feedbackRequest.uploadUrls.Add(lb);
+                        feedbackRequest.logPath = logZipInfo.fileName;
+                        LogZipBean logZip = new LogZipBean() { filename = logZipInfo.fileName, url = getUploadInfoJson.uploadInfoList[0].uploadUrl };
+                        feedbackRequest.uploadUrls.Add(logZip);
                     }
 
 
@@ -486,14 +486,14 @@ namespace SyreBex.ViewModel
                     // The same pattern is applied to the description and the contact text. It
                     // removes & < > " ' ( and ). For example, "Crash (v2) <now>" becomes "Crash v2
                     // now".
-                    Regex r = new System.Text.RegularExpressions.Regex("[&<>\"'()]");//不能存在自负，会和反馈的题目叠加一起
-                    string quesString = r.Replace(QuestionDescription, "");
+                    Regex forbiddenChars = new System.Text.RegularExpressions.Regex("[&<>\"'()]");//不能存在自负，会和反馈的题目叠加一起
+                    string quesString = forbiddenChars.Replace(QuestionDescription, "");
                     // The frequency label comes first, followed by the cleaned text. If
                     // FrequencyOnce is set and its resource reads "Once", the question becomes
                     // "Once:" plus the description. With no frequency chosen, the prefix is empty.
                     feedbackRequest.Question = GetFrequency() + quesString;
 
-                    feedbackRequest.QusetionContactInformation = r.Replace(QuestionContactInformation, "");
+                    feedbackRequest.QusetionContactInformation = forbiddenChars.Replace(QuestionContactInformation, "");
                     feedbackRequest.attendId = lstAnnexIds;
 
                     strResponse = feedbackRequest.GetResponse();
