@@ -69,11 +69,11 @@ namespace SyreBex.ViewModel
             {
                 foreach (var item in items as IEnumerable<object>)
                 {
-                    var t = item as T;
-                    if (t != null)
+                    var task = item as T;
+                    if (task != null)
                     {
                         OperationLogManger.Instance.OperateBisicLog(OperateBisicEventType.CheckAll_MessageProcess, OperateType.Reedit, 1, null, 0, OprTypeDelayedFlag.Delayed);
-                        t.OpenCommand.Execute(null);
+                        task.OpenCommand.Execute(null);
                     }
                 }
             }
@@ -88,12 +88,12 @@ namespace SyreBex.ViewModel
                     ClearAll();
                     // TaskStatus 3 marks finished tasks; the combined transfer list clears both
                     // the upload and download tables.
-                    var str = string.Format("delete from {0} where TaskStatus='3'", typeof(V).Name);
+                    var sql = string.Format("delete from {0} where TaskStatus='3'", typeof(V).Name);
                     if (typeof(V).Name == "TransferCloudTask")
                     {
-                        str = string.Format("delete from {0} where TaskStatus='3';", "UploadTask") + string.Format(" delete from {0} where TaskStatus='3'", "DownloadTask");
+                        sql = string.Format("delete from {0} where TaskStatus='3';", "UploadTask") + string.Format(" delete from {0} where TaskStatus='3'", "DownloadTask");
                     }
-                    SQLiteDBHelper.Instance.ExecuteNonQueryAsync(str);
+                    SQLiteDBHelper.Instance.ExecuteNonQueryAsync(sql);
                     // The delete runs asynchronously, so the rows may still exist right after this
                     // returns; TotalCount is logged as the number removed.
                     OperationLogManger.Instance.OperateBisicLog(OperateBisicEventType.Operate_RemoveAll, OperateType.Delete, 1, "{\"num\":" + TotalCount + "}");
@@ -122,8 +122,8 @@ namespace SyreBex.ViewModel
 
             sb.Append($" order by EndTime desc limit {pageCount}");
 
-            ITransObject<V> t = trans as ITransObject<V>;
-            List<V> completeTasks = SQLiteDBHelper.Instance.ExecuteReaderList(sb.ToString(), t);
+            ITransObject<V> taskTrans = trans as ITransObject<V>;
+            List<V> completeTasks = SQLiteDBHelper.Instance.ExecuteReaderList(sb.ToString(), taskTrans);
             LoadMoreTask(completeTasks);
         }
     }
