@@ -35,8 +35,8 @@ namespace SyreBex.Portal.Business
                             OperationEnable = true,
                             EnablePath = "/"
                         };
-                        string filelockstri = JsonConvert.SerializeObject(new List<FileLockObject> { fileLock });
-                        dataHandler = new PCCallPortalEventArgs(ModuleType.Portal, "Download", new object[] { filelockstri });
+                        string fileLocksJson = JsonConvert.SerializeObject(new List<FileLockObject> { fileLock });
+                        dataHandler = new PCCallPortalEventArgs(ModuleType.Portal, "Download", new object[] { fileLocksJson });
                         Messenger.Instance().Notify("TransferCompletePCCallCommand", dataHandler);
                     }
                     return;
