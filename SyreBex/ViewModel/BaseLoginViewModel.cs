@@ -74,20 +74,19 @@ namespace SyreBex.ViewModel
         /// <summary>
         /// 获取AuthCode
         /// </summary>
-        /// <param name="obj">authcode和IsAutoLogin的值</param>
-        private void GetAuthCode(GetAuthCodeArgs obj)
+        /// <param name="args">authcode和IsAutoLogin的值</param>
+        private void GetAuthCode(GetAuthCodeArgs args)
         {
             // A null IsAutoLogin keeps the stored auto-login setting.
-            if (obj.IsAutoLogin.HasValue)
+            if (args.IsAutoLogin.HasValue)
             {
-                ShareData.UserInfo.IsAutoLogin = obj.IsAutoLogin.Value;
+                ShareData.UserInfo.IsAutoLogin = args.IsAutoLogin.Value;
             }
 
             void action()
             {
                 //获取get/rt和accesstoken
-                string authcode = obj.AuthCode;
-                LoginErrorCode loginResult = LoginOperation.Instance.LoginBeginOperation(authcode);
+                LoginErrorCode loginResult = LoginOperation.Instance.LoginBeginOperation(args.AuthCode);
                 if (loginResult != LoginErrorCode.Suc)
                 {
                     CatchedError(loginResult);
@@ -145,7 +144,7 @@ namespace SyreBex.ViewModel
                     Model.BrowserVisibility = Visibility.Hidden;
 
                     // 909 carries ready text in ErrorText, built by PcErrorPageOperation.
-                    if (e.ErrorCode == 909)
+                    if (e.ErrorCode == (int)LoginErrorCode.PcErrorPage)
                     {
                         Model.Error_Notice = e.ErrorText;
                     }
@@ -155,7 +154,7 @@ namespace SyreBex.ViewModel
                         // Codes that name an HttpStatusCode, except 908, get the login notice;
                         // others get the network notice, both followed by the code, e.g. 401 shows
                         // the login notice plus "401".
-                        if (Enum.IsDefined(typeof(HttpStatusCode), e.ErrorCode) && e.ErrorCode != 908)
+                        if (Enum.IsDefined(typeof(HttpStatusCode), e.ErrorCode) && e.ErrorCode != (int)LoginErrorCode.CefSharpLoadFailure)
                         {
                             Model.Error_Notice = Application.Current.FindResource("LoginSkipErrorNotice").ToString() + errorCodeStr;
                         }
@@ -223,9 +222,9 @@ namespace SyreBex.ViewModel
             {
                 // Error page parsing runs on a thread-pool thread so the navigation event is not
                 // blocked.
-                new Action<NavigateEventArgs>((obj) =>
+                new Action<NavigateEventArgs>((args) =>
                 {
-                    PcErrorPageOperation(obj);
+                    PcErrorPageOperation(args);
                 }).BeginInvoke(e, null, null);
             }
         }
@@ -256,19 +255,19 @@ namespace SyreBex.ViewModel
                     {
                         query = uri.Query.Substring(1);
                     }
-                    var chs = query.Split('&');
-                    foreach (var ch in chs)
+                    var pairs = query.Split('&');
+                    foreach (var pair in pairs)
                     {
-                        var str = ch.Split('=');
+                        var keyAndValue = pair.Split('=');
                         // Matches by prefix, so any parameter starting with "code" or "info" also
                         // matches; a later match overwrites an earlier one.
-                        if (ch.StartsWith("code"))
+                        if (pair.StartsWith("code"))
                         {
-                            errorCode = str.Length > 1 ? str[1] : string.Empty;
+                            errorCode = keyAndValue.Length > 1 ? keyAndValue[1] : string.Empty;
                         }
-                        else if (ch.StartsWith("info"))
+                        else if (pair.StartsWith("info"))
                         {
-                            errorInfo = str.Length > 1 ? EncoderHelper.UrlDecode(str[1]) : string.Empty;
+                            errorInfo = keyAndValue.Length > 1 ? EncoderHelper.UrlDecode(keyAndValue[1]) : string.Empty;
                         }
                     }
                     LogHelper.WriteTraceLog($"[BaseLoginViewModel.PcErrorPageOperation] code:{errorCode}info:{errorInfo}");
@@ -303,7 +302,7 @@ namespace SyreBex.ViewModel
             //code=-2:账户未开通应用
             if ("-2".Equals(errorCode) || "1102".Equals(errorCode))
             {
-                NavigateError(new NavigateErrorEventArgs(null, null) { ErrorCode = 909, ErrorText = Application.Current.FindResource("ErrorNotice_ServiceNotSupport").ToString() });
+                NavigateError(new NavigateErrorEventArgs(null, null) { ErrorCode = (int)LoginErrorCode.PcErrorPage, ErrorText = Application.Current.FindResource("ErrorNotice_ServiceNotSupport").ToString() });
             }
             //默认pc客户端错误信息
             else

@@ -203,10 +203,9 @@ namespace SyreBex.ViewModel
                     UpdateParameterModel updateParameterModel = UpdateSoftwareManager.Instance.RequestCheckUpgrade(CheckUpdaeStatuTimeTypes.UserChecked);
                     // If the returned model is null, this throws inside the task. The catch below
                     // then reports it as a network failure.
-                    var upgradeStatu = updateParameterModel.UpdateStateType;
                     // State values not listed here raise no event at all. The user then sees
                     // nothing apart from the trace logs.
-                    switch (upgradeStatu)
+                    switch (updateParameterModel.UpdateStateType)
                     {
                         case UpdateStateTypes.CheckForUpdates_NoConnection:
                         case UpdateStateTypes.CheckForUpdates_ConnectionFailed:
@@ -274,7 +273,7 @@ namespace SyreBex.ViewModel
             // This is the page to land on after re-login. It carries the UI language lowercased
             // plus the client type and login channel, and is URL-encoded once on the next line.
             string service = casUrl + "/AMW/portal/userCenter/index.html" + "?lang=" + (ShareData.UserPropertiesShow.Language.ToLower()) + "&reqClientType=1" + "&loginChannel=1000002";
-            service = EncoderHelper.UrlEncode(service.ToString());
+            service = EncoderHelper.UrlEncode(service);
             // The login URL is built twice. The first copy is encoded and followed by "&service=".
             // The second copy carries the already-encoded service, so the service ends up encoded
             // twice before the whole string is placed in the logout URL.
@@ -335,8 +334,8 @@ namespace SyreBex.ViewModel
         /// <summary>
         /// 退出登录操作
         /// </summary>
-        /// <param name="obj"></param>
-        private void On_LogInOrOut(bool obj)
+        /// <param name="isLogOut"></param>
+        private void On_LogInOrOut(bool isLogOut)
         {
             // The type 0 event is recorded before the handler runs, whatever the bool argument is.
             OperationLogManger.Instance.OperateSpecialEventLog(OperateSpecialEventType.ClientLoginoutAct, OperateType.Click, 1, JsonConvert.SerializeObject(
@@ -348,7 +347,7 @@ namespace SyreBex.ViewModel
             // window is expected to act on ShareData.IsNotifyLogOut.
             if (LogInOrOut != null)
             {
-                LogInOrOut(obj);
+                LogInOrOut(isLogOut);
             }
             else
             {
