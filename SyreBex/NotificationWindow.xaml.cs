@@ -8,7 +8,7 @@ namespace SyreBex
     /// <summary>
     /// NotificationWindow.xaml 的交互逻辑。Two uses: a notice popup in the bottom-right corner (the
     /// constructor with the notice text; clicking the text opens the notice detail), and the tray
-    /// window of the application (the constructor without arguments, NotificationWindow.2.xaml.cs),
+    /// window of the application (the constructor without arguments, NotificationWindow.Tray.cs),
     /// which is never shown itself.
     /// </summary>
     public partial class NotificationWindow : CommonWindow
