@@ -37,23 +37,23 @@ namespace SyreBex
             #region SyncDisk information display
             string exitText = "";
             if (ShareData.UserPropertiesShow.IsAutoLogin)
-                exitText = (string)((FindResource("Sync_ExitText_AutoLogin")).ToString());
+                exitText = FindResource("Sync_ExitText_AutoLogin").ToString();
             else
                 exitText = string.Format((FindResource("Sync_ExitText") as string), " " + ShareData.UserPropertiesShow.SyncCloudFolder + " ");
 
             string btnOkContent = "";
             if (ShareData.UserPropertiesShow.IsAutoLogin)
             {
-                btnOkContent = (string)(FindResource("ExitPrompt_OkButton") as string);
+                btnOkContent = FindResource("ExitPrompt_OkButton") as string;
             }
             else
             {
-                btnOkContent = (string)(FindResource("HasContinueTask_Title") as string);
+                btnOkContent = FindResource("HasContinueTask_Title") as string;
             }
 
-            string btnCancelContent = (string)(FindResource("Prompt_CancelButton") as string);
-            string exitTitle = (string)(FindResource("HasTransferTask_Title") as string);
-            string SyncDiskOpenTitle = (string)(FindResource("Exit_Client") as string);
+            string btnCancelContent = FindResource("Prompt_CancelButton") as string;
+            string exitTitle = FindResource("HasTransferTask_Title") as string;
+            string SyncDiskOpenTitle = FindResource("Exit_Client") as string;
             #endregion
             LogHelper.WriteBeginTraceLog(ModuleType.PC_CLOD, UpLogType.SyncDiskLog, GetType().Name, "ExitApplication", "Exit:Start");
 
@@ -105,7 +105,7 @@ namespace SyreBex
                     {
                         // The OK label is reset here because in the manual login case it was set
                         // to the continue task wording for the transfer prompt.
-                        btnOkContent = (string)(FindResource("ExitPrompt_OkButton") as string);
+                        btnOkContent = FindResource("ExitPrompt_OkButton") as string;
 
                         MessageBoxResult result;
                         if (ShareData.UserPropertiesShow.IsAutoLogin)

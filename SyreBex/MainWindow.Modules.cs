@@ -461,7 +461,7 @@ namespace SyreBex
                 // dropped, not queued. BeginInvoke lets this handler be raised from any thread.
                 if (portal.Visibility == Visibility.Visible)
                 {
-                    _viewModel.PortalViewModel.PCCallPortal(args.ModuleType, args.MethodName, (object[])args.ArrParams);
+                    _viewModel.PortalViewModel.PCCallPortal(args.ModuleType, args.MethodName, args.ArrParams);
                 }
             }));
         }

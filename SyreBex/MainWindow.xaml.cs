@@ -585,8 +585,7 @@ namespace SyreBex
                 // control has its loading indicator collapsed.
                 if (item is MainWindowIndexItemControl)
                 {
-                    MainWindowIndexItemControl control = item as MainWindowIndexItemControl;
-                    control._viewModel.LoadingVisibility = Visibility.Collapsed;
+                    item._viewModel.LoadingVisibility = Visibility.Collapsed;
                 }
             }
         }
