@@ -436,7 +436,7 @@ namespace SyreBex
                     //we should wait to inform syncdisk exit
                     await Task.Run(() =>
                     {
-                        IPCClient.GetInstance().PushStatusCommand(1, true);
+                        IPCClient.GetInstance().PushStatusCommand(StatusCode.ExitCode, true);
                     });
 
                     MonitorHelper.Instance.MonitorReset(true);

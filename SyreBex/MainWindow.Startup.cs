@@ -194,7 +194,7 @@ namespace SyreBex
                     }));
                     ShareData.UserInfo.Account_brand_id = userInfo.accountBrand;
                     LogHelper.WriteDebugLog("accountBrand:" + ShareData.UserInfo.Account_brand_id);
-                    IPCClient.GetInstance().PushMessageCommand(20, ShareData.UserInfo.Account_brand_id);
+                    IPCClient.GetInstance().PushMessageCommand(IPCConstant.EventType.set_Account_brand, ShareData.UserInfo.Account_brand_id);
                 }
                 else
                 {
@@ -211,8 +211,8 @@ namespace SyreBex
                + "UserHeadUrl=" + ShareData.UserInfo.UserHeadImagePath);
                 // Commands 11 and 12 carry the name and picture URL to the sync client; they are
                 // sent on both success and failure.
-                IPCClient.GetInstance().PushMessageCommand(11, ShareData.UserInfo.UserNameTransfer);
-                IPCClient.GetInstance().PushMessageCommand(12, ShareData.UserInfo.UserHeadImagePath);
+                IPCClient.GetInstance().PushMessageCommand(IPCConstant.EventType.set_UserName, ShareData.UserInfo.UserNameTransfer);
+                IPCClient.GetInstance().PushMessageCommand(IPCConstant.EventType.set_UserHeadUrl, ShareData.UserInfo.UserHeadImagePath);
             }
         }
         private void ShowAutomaticLoginWindow()
