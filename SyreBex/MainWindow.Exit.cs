@@ -70,11 +70,11 @@ namespace SyreBex
             {
                 LogHelper.WriteTraceLog(ModuleType.PC_CLOD, UpLogType.SyncDiskLog, this.GetType().Name, "ExitApplication", "HasTaskPrompt");
 
-                string text = "";
+                string transferTaskText = "";
                 if (ShareData.UserPropertiesShow.IsAutoLogin)
-                    text = string.Format((FindResource("Exit_Text_AutoLogin") as string),"");
+                    transferTaskText = string.Format((FindResource("Exit_Text_AutoLogin") as string),"");
                 else
-                    text = string.Format((FindResource("Exit_Text") as string), "");
+                    transferTaskText = string.Format((FindResource("Exit_Text") as string), "");
 
                 // The window is brought to the front before the prompt so the dialog has a visible
                 // owner when exit is started from the tray.
@@ -90,7 +90,7 @@ namespace SyreBex
                     App.ActiveWindow(true);
                 }
 
-                MessageBoxResult boxResult = MessageBoxHelper.MessageOKCancelRedButton(this, text, exitTitle, btnOkContent,
+                MessageBoxResult boxResult = MessageBoxHelper.MessageOKCancelRedButton(this, transferTaskText, exitTitle, btnOkContent,
                     btnCancelContent, Visibility.Hidden, Visibility.Hidden, MessageBoxStyle.YesDefault);
 
                 if (boxResult == MessageBoxResult.OK)
@@ -623,9 +623,9 @@ namespace SyreBex
             }
         }
 
-        private void MainConfirmLogout(bool obj)
+        private void MainConfirmLogout(bool isConfirmed)
         {
-            if (obj)
+            if (isConfirmed)
             {
                 OperationLogManger.Instance.OperateBisicLog(OperateBisicEventType.ClickConfirmToLogout, type: OperateType.Left);
 

@@ -74,22 +74,22 @@ namespace SyreBex
                 // Plugin assemblies are looked up beside the executable and named "Cloud." plus
                 // the enum name, e.g. ModuleType.MediaAlbum gives "Cloud.MediaAlbum.dll". If the
                 // file is missing, nothing is shown and only the loading indicator is hidden.
-                string p = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "Cloud." + strModuleType + ".dll";
-                if (System.IO.File.Exists(p))
+                string pluginPath = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "Cloud." + strModuleType + ".dll";
+                if (System.IO.File.Exists(pluginPath))
                 {
-                    Assembly testAssembly = Assembly.LoadFile(p);
-                    if (testAssembly != null)
+                    Assembly pluginAssembly = Assembly.LoadFile(pluginPath);
+                    if (pluginAssembly != null)
                     {
                         // The type name is built from the file name: "Cloud.MediaAlbum.dll"
                         // becomes "SyreBex.MediaAlbum.dll" and then
                         // "SyreBex.MediaAlbum.MainPlugin". Replace acts on every "Cloud", so a
                         // module name that itself contains "Cloud" would also be rewritten.
-                        string assemblyTypeName = testAssembly.ManifestModule.Name.Replace("Cloud", "SyreBex");
+                        string assemblyTypeName = pluginAssembly.ManifestModule.Name.Replace("Cloud", "SyreBex");
                         // The assembly is loaded a second time by display name
                         // ("Cloud.MediaAlbum") so the instance is created in the load context. If
                         // the type is missing or does not implement IPlugin, the "as" cast yields
                         // null and the else branch logs the name.
-                        IPlugin plugin = Assembly.Load(testAssembly.ManifestModule.Name.Replace(".dll", "")).CreateInstance(assemblyTypeName.Replace(".dll", ".MainPlugin")) as IPlugin;
+                        IPlugin plugin = Assembly.Load(pluginAssembly.ManifestModule.Name.Replace(".dll", "")).CreateInstance(assemblyTypeName.Replace(".dll", ".MainPlugin")) as IPlugin;
                         if (plugin != null)
                         {
                             // The plugin is stored before EnterModuleHandle is awaited, so

@@ -43,12 +43,12 @@ namespace SyreBex
         private void OnMouseTilt(int tilt)
         {
 
-            TimeSpan ts2 = DateTime.Now.Subtract(ShareData.LastTime);
+            TimeSpan sinceLastTilt = DateTime.Now.Subtract(ShareData.LastTime);
 
             // Tilt events come in bursts, so any event within 50 ms of the last accepted one is
             // dropped. The timestamp is only updated when an event is accepted, so a steady stream
             // still switches photos about once every 50 ms.
-            if (ts2.TotalMilliseconds < 50)
+            if (sinceLastTilt.TotalMilliseconds < 50)
             {
                 return;
             }
@@ -66,25 +66,25 @@ namespace SyreBex
                 // strip do not switch photos.
                 if (point.Y > 32)
                 {
-                    String[] str = new String[2];
+                    String[] switchPhotoArgs = new String[2];
                     if (tilt > 0)
                     {
 
                         LogHelper.WriteTraceLog(ModuleType.Gallery, UpLogType.gallery020140, GetType().Name, "OnMouseTilt", "The touchpad slides to the left");
                         BiLogManager.Instance.OperateLog(UpLogType.gallery020100, new Dictionary<string, object> { { "OnMouseTilt:FullScreen ", "The touchpad slides to the left" } });
-                        str[0] = "full";
-                        str[1] = "right";
+                        switchPhotoArgs[0] = "full";
+                        switchPhotoArgs[1] = "right";
                     }
                     if (tilt < 0)
                     {
-                        str[0] = "full";
-                        str[1] = "left";
+                        switchPhotoArgs[0] = "full";
+                        switchPhotoArgs[1] = "left";
                         LogHelper.WriteTraceLog(ModuleType.Gallery, UpLogType.gallery020140, GetType().Name, "OnMouseTilt", "The touchpad slides to the right");
                         BiLogManager.Instance.OperateLog(UpLogType.gallery020100, new Dictionary<string, object> { { "OnMouseTilt:FullScreen ", "The touchpad slides to the right" } });
                     }
                     // This also fires when the tilt is zero. In that case the receiver gets an
                     // array whose two entries are both null.
-                    Messenger.Instance().Notify("SwitchPhoto", str);
+                    Messenger.Instance().Notify("SwitchPhoto", switchPhotoArgs);
                 }
 
             }
@@ -113,22 +113,22 @@ namespace SyreBex
                 }
                 if (isOK)
                 {
-                    String[] str = new String[2];
+                    String[] switchPhotoArgs = new String[2];
                     if (tilt > 0)
                     {
 
                         LogHelper.WriteTraceLog(ModuleType.Gallery, UpLogType.gallery020140, GetType().Name, "OnMouseTilt:AlbumDetail ", "The touchpad slides to the left");
                         BiLogManager.Instance.OperateLog(UpLogType.gallery020100, new Dictionary<string, object> { { "OnMouseTilt:AlbumDetail ", "The touchpad slides to the right" } });
-                        str[0] = "detail";
-                        str[1] = "right";
+                        switchPhotoArgs[0] = "detail";
+                        switchPhotoArgs[1] = "right";
                     }
                     if (tilt < 0)
                     {
-                        str[0] = "detail";
-                        str[1] = "left";
+                        switchPhotoArgs[0] = "detail";
+                        switchPhotoArgs[1] = "left";
                         LogHelper.WriteTraceLog(ModuleType.Gallery, UpLogType.gallery020140, GetType().Name, "OnMouseTilt", "The touchpad slides to the Right");
                     }
-                    Messenger.Instance().Notify("SwitchPhoto", str);
+                    Messenger.Instance().Notify("SwitchPhoto", switchPhotoArgs);
                 }
             }
 

@@ -376,13 +376,13 @@ namespace SyreBex
             // The common desktop is checked first, then the user's desktop; on each, a file with
             // the expected name or any .lnk whose target is this executable counts as an existing
             // link.
-            string Path = Environment.GetFolderPath(Environment.SpecialFolder.CommonDesktopDirectory);
-            string linkPath = System.IO.Path.Combine(Path, FindResource("AppLinkName").ToString() + ".lnk");
+            string commonDesktopPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonDesktopDirectory);
+            string linkPath = System.IO.Path.Combine(commonDesktopPath, FindResource("AppLinkName").ToString() + ".lnk");
             if (!File.Exists(linkPath))
             {
                 string exePath = Process.GetCurrentProcess().MainModule.FileName;
                 IWshRuntimeLibrary.IWshShell shell = new IWshRuntimeLibrary.WshShell();
-                foreach (string s in System.IO.Directory.GetFiles(Path, "*.lnk"))
+                foreach (string s in System.IO.Directory.GetFiles(commonDesktopPath, "*.lnk"))
                 {
                     IWshRuntimeLibrary.WshShortcut link = (IWshRuntimeLibrary.WshShortcut)shell.CreateShortcut(s);
                     if (link.TargetPath == exePath)
@@ -393,8 +393,8 @@ namespace SyreBex
             }
             else
                 return true;
-            string linkPath2 = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), FindResource("AppLinkName").ToString() + ".lnk");
-            if (!File.Exists(linkPath2))
+            string desktopLinkPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), FindResource("AppLinkName").ToString() + ".lnk");
+            if (!File.Exists(desktopLinkPath))
             {
                 string exePath = Process.GetCurrentProcess().MainModule.FileName;
                 IWshRuntimeLibrary.IWshShell shell = new IWshRuntimeLibrary.WshShell();

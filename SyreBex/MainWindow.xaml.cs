@@ -252,12 +252,12 @@ namespace SyreBex
             Dispatcher.BeginInvoke(
                 new Action(() =>
                 {
-                    ToastPrompt tfBoxWindow = new ToastPrompt();
-                    tfBoxWindow.Activate();
-                    tfBoxWindow.Show();
+                    ToastPrompt toastPrompt = new ToastPrompt();
+                    toastPrompt.Activate();
+                    toastPrompt.Show();
                     // Owner is assigned after Show, so the toast is already displayed before it is
                     // attached to the main window.
-                    tfBoxWindow.Owner = Application.Current.MainWindow;
+                    toastPrompt.Owner = Application.Current.MainWindow;
                 }));
         }
 
@@ -268,13 +268,13 @@ namespace SyreBex
             {
                 App.ActiveWindow(true);
             }
-            MessageBoxResult tfBoxWindow = SyreBex.Controls.MessageBoxHelper.MessageOKCancelRedButton(this, ShareData.LoginOutPrompt.Text,
+            MessageBoxResult result = SyreBex.Controls.MessageBoxHelper.MessageOKCancelRedButton(this, ShareData.LoginOutPrompt.Text,
                             ShareData.LoginOutPrompt.Caption, ShareData.LoginOutPrompt.BtnOkContent, ShareData.LoginOutPrompt.BtnCancelContent,
                             Visibility.Hidden, Visibility.Collapsed, MessageBoxStyle.Default);
 
             // Anything other than OK, including closing the box, is passed on as a declined
             // logout.
-            MainConfirmLogout(tfBoxWindow == MessageBoxResult.OK);
+            MainConfirmLogout(result == MessageBoxResult.OK);
         }
 
         private async void _viewModel_ActiveOpenSyncDiskWindowAction()
@@ -506,7 +506,7 @@ namespace SyreBex
         {
             var point = new System.Windows.Point(0, 0);
 
-            System.Windows.Point WpfPoint2 = new System.Windows.Point(this.ActualWidth, this.ActualHeight);
+            System.Windows.Point windowSize = new System.Windows.Point(this.ActualWidth, this.ActualHeight);
 
             double height = System.Windows.SystemParameters.PrimaryScreenHeight;
 
@@ -520,16 +520,16 @@ namespace SyreBex
             // width, plus a fixed 15.8 slack. Example: screen width 1920, Left 1000, ActualWidth
             // 900 gives 1920 - 1900 + 15.8 = 35.8, which is positive, so the right side counts as
             // on screen.
-            double right = width - (this.Left + WpfPoint2.X) + 15.8;
+            double right = width - (this.Left + windowSize.X) + 15.8;
             // Left margin: the window's right edge minus 460 and the same 15.8 slack. This is
             // positive only while there are more than 475.8 units between the screen origin and
             // the window's right edge. Example: Left 10, ActualWidth 400 gives 410 - 475.8 =
             // -65.8, so the window is treated as off screen.
-            double left = this.Left + WpfPoint2.X - 460d - 15.8;
+            double left = this.Left + windowSize.X - 460d - 15.8;
             // Bottom margin uses the full primary screen height, not WorkArea, so space covered by
             // the taskbar still counts as on screen. The point, virtualHeight and virtualWidth
             // values are computed but never read.
-            double buttom = height - (this.Top + WpfPoint2.Y);
+            double buttom = height - (this.Top + windowSize.Y);
             // Any margin at zero or below marks the upload manager as out of screen. The result is
             // written into the view model before returning, so callers and bindings see the same
             // answer.
