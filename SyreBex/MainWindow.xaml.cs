@@ -189,8 +189,7 @@ namespace SyreBex
 
         private void MainWindow_ContentRendered(object sender, EventArgs e)
         {
-            bool checkLinkExist = ChecklinkExist();
-            if (!checkLinkExist)
+            if (!ChecklinkExist())
             {
                 CreateLink();
             }
@@ -412,10 +411,8 @@ namespace SyreBex
             {
                 App.ActiveWindow(true);
             }
-            MessageBoxResult result = SyreBex.Controls.MessageBoxHelper.MessageOKCancelRedButton(this, message,
+            return SyreBex.Controls.MessageBoxHelper.MessageOKCancelRedButton(this, message,
                  title, okContent, cancelContent, Visibility.Hidden, Visibility.Visible, MessageBoxStyle.Default);
-
-            return result;
         }
 
         /// <summary>
@@ -433,10 +430,8 @@ namespace SyreBex
                 App.ActiveWindow(true);
             }
           
-            MessageBoxResult result = SyreBex.Controls.MessageBoxHelper.MessageOKCancelRedButton(this, message,
+            return SyreBex.Controls.MessageBoxHelper.MessageOKCancelRedButton(this, message,
                  title, okContent, cancelContent, Visibility.Hidden, Visibility.Visible, MessageBoxStyle.Default);
-
-            return result;
         }
 
         private bool Instance_ClearDisk()
