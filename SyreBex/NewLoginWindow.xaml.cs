@@ -180,12 +180,12 @@ namespace SyreBex
             // method only runs the config init.
             if ("I".Equals(ShareData.UserStatus) || "W".Equals(ShareData.UserStatus))
             {
-                var notificationAase = new SilentUserActiveWindow();
-                notificationAase.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-                notificationAase.Topmost = true;
-                notificationAase.Topmost = false;
-                Application.Current.MainWindow = notificationAase;
-                var result = notificationAase.ShowDialog();
+                var silentUserActiveWindow = new SilentUserActiveWindow();
+                silentUserActiveWindow.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+                silentUserActiveWindow.Topmost = true;
+                silentUserActiveWindow.Topmost = false;
+                Application.Current.MainWindow = silentUserActiveWindow;
+                var result = silentUserActiveWindow.ShowDialog();
 
                 // An explicit false result exits the application; a null result or true carries on
                 // with login.
@@ -252,9 +252,9 @@ namespace SyreBex
             // The login window stays hidden while the agreement dialog is open; it is only shown
             // again, and made main window again, if the dialog returns true.
             Visibility = Visibility.Hidden;
-            var bo = agreementUpdateWindow.ShowDialog();
+            var agreed = agreementUpdateWindow.ShowDialog();
 
-            if (bo != null && bo.Value)
+            if (agreed != null && agreed.Value)
             {
                 Visibility = Visibility.Visible;
                 Application.Current.MainWindow = this;
