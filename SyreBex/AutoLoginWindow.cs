@@ -173,7 +173,7 @@ namespace SyreBex
                 }
                 else
                 {
-                    MainWindow countdownWnd = new MainWindow();
+                    MainWindow mainWindow = new MainWindow();
                 }
 
                 var resultModel = PCInterfaceFactory.Instance.HttpRequest<GetUserRegisterResponse>(BasicType.getUserState, "{\"params\": [\"userStatus\",\"validToTime\"]}");
