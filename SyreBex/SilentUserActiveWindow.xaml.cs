@@ -69,10 +69,10 @@ namespace SyreBex
             {
                 // The mask covers this window only while the owned failure dialog is open.
                 ViewModel.SetMaskVisiblity(true);
-                var removeDeviceWnd = new ActiveFailedWindow();
-                removeDeviceWnd.Owner = this;
-                removeDeviceWnd.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-                removeDeviceWnd.ShowDialog();
+                var activeFailedWindow = new ActiveFailedWindow();
+                activeFailedWindow.Owner = this;
+                activeFailedWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                activeFailedWindow.ShowDialog();
                 ViewModel.SetMaskVisiblity(false);
             }
 
