@@ -22,12 +22,12 @@ namespace SyreBex.Controls
         /// Both buttons, the bottom one and the one beside the title, only close the window and set
         /// no result.
         /// </summary>
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void Confirm_Click(object sender, RoutedEventArgs e)
         {
             Close();
         }
 
-        private void Button_Click_1(object sender, RoutedEventArgs e)
+        private void Close_Click(object sender, RoutedEventArgs e)
         {
             Close();
         }
