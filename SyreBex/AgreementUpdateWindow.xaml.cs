@@ -73,8 +73,7 @@ namespace SyreBex
                 // values; any other value keeps the default height.
                 if (language.ToLower().Equals("en-us"))
                 {
-                    Thickness mgin = new Thickness(12, 30, 0, 0);
-                        BdBrowser.Margin = mgin;
+                    BdBrowser.Margin = new Thickness(12, 30, 0, 0);
                     switch (services)
                     {
                         case "abc":
