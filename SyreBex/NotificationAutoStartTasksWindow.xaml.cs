@@ -100,8 +100,7 @@ namespace SyreBex
                 {
                     // The delay is given in seconds; with a value of 5 the toast starts sliding
                     // out after about 5 s, unless a button was clicked first.
-                    int integer = ShareData.PcclientProperties.DelayDisappearSec;
-                    Thread.Sleep(TimeSpan.FromSeconds(integer));
+                    Thread.Sleep(TimeSpan.FromSeconds(ShareData.PcclientProperties.DelayDisappearSec));
                     lock (locker)
                     {
                         if (!uiButtonClick)
