@@ -37,23 +37,23 @@ namespace SyreBex
             #region SyncDisk information display
             string exitText = "";
             if (ShareData.UserPropertiesShow.IsAutoLogin)
-                exitText = (string)((FindResource("Sync_ExitText_AutoLogin")).ToString());
+                exitText = FindResource("Sync_ExitText_AutoLogin").ToString();
             else
                 exitText = string.Format((FindResource("Sync_ExitText") as string), " " + ShareData.UserPropertiesShow.SyncCloudFolder + " ");
 
             string btnOkContent = "";
             if (ShareData.UserPropertiesShow.IsAutoLogin)
             {
-                btnOkContent = (string)(FindResource("ExitPrompt_OkButton") as string);
+                btnOkContent = FindResource("ExitPrompt_OkButton") as string;
             }
             else
             {
-                btnOkContent = (string)(FindResource("HasContinueTask_Title") as string);
+                btnOkContent = FindResource("HasContinueTask_Title") as string;
             }
 
-            string btnCancelContent = (string)(FindResource("Prompt_CancelButton") as string);
-            string exitTitle = (string)(FindResource("HasTransferTask_Title") as string);
-            string SyncDiskOpenTitle = (string)(FindResource("Exit_Client") as string);
+            string btnCancelContent = FindResource("Prompt_CancelButton") as string;
+            string exitTitle = FindResource("HasTransferTask_Title") as string;
+            string SyncDiskOpenTitle = FindResource("Exit_Client") as string;
             #endregion
             LogHelper.WriteBeginTraceLog(ModuleType.PC_CLOD, UpLogType.SyncDiskLog, GetType().Name, "ExitApplication", "Exit:Start");
 
@@ -70,11 +70,11 @@ namespace SyreBex
             {
                 LogHelper.WriteTraceLog(ModuleType.PC_CLOD, UpLogType.SyncDiskLog, this.GetType().Name, "ExitApplication", "HasTaskPrompt");
 
-                string text = "";
+                string transferTaskText = "";
                 if (ShareData.UserPropertiesShow.IsAutoLogin)
-                    text = string.Format((FindResource("Exit_Text_AutoLogin") as string),"");
+                    transferTaskText = string.Format((FindResource("Exit_Text_AutoLogin") as string),"");
                 else
-                    text = string.Format((FindResource("Exit_Text") as string), "");
+                    transferTaskText = string.Format((FindResource("Exit_Text") as string), "");
 
                 // The window is brought to the front before the prompt so the dialog has a visible
                 // owner when exit is started from the tray.
@@ -90,7 +90,7 @@ namespace SyreBex
                     App.ActiveWindow(true);
                 }
 
-                MessageBoxResult boxResult = MessageBoxHelper.MessageOKCancelRedButton(this, text, exitTitle, btnOkContent,
+                MessageBoxResult boxResult = MessageBoxHelper.MessageOKCancelRedButton(this, transferTaskText, exitTitle, btnOkContent,
                     btnCancelContent, Visibility.Hidden, Visibility.Hidden, MessageBoxStyle.YesDefault);
 
                 if (boxResult == MessageBoxResult.OK)
@@ -105,7 +105,7 @@ namespace SyreBex
                     {
                         // The OK label is reset here because in the manual login case it was set
                         // to the continue task wording for the transfer prompt.
-                        btnOkContent = (string)(FindResource("ExitPrompt_OkButton") as string);
+                        btnOkContent = FindResource("ExitPrompt_OkButton") as string;
 
                         MessageBoxResult result;
                         if (ShareData.UserPropertiesShow.IsAutoLogin)
@@ -436,7 +436,7 @@ namespace SyreBex
                     //we should wait to inform syncdisk exit
                     await Task.Run(() =>
                     {
-                        IPCClient.GetInstance().PushStatusCommand(1, true);
+                        IPCClient.GetInstance().PushStatusCommand(StatusCode.ExitCode, true);
                     });
 
                     MonitorHelper.Instance.MonitorReset(true);
@@ -623,9 +623,9 @@ namespace SyreBex
             }
         }
 
-        private void MainConfirmLogout(bool obj)
+        private void MainConfirmLogout(bool isConfirmed)
         {
-            if (obj)
+            if (isConfirmed)
             {
                 OperationLogManger.Instance.OperateBisicLog(OperateBisicEventType.ClickConfirmToLogout, type: OperateType.Left);
 
