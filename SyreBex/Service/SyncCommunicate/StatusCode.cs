@@ -1,8 +1,8 @@
 namespace SyreBex.Service.SyncCommunicate
 {
     /// <summary>
-    /// PushStatusCommand 通知同步盘的状态命令号。ExitCode 1 is the code MainWindow also sends
-    /// as the literal 1 to tell the sync side to exit.
+    /// PushStatusCommand 通知同步盘的状态命令号。MainWindow sends ExitCode to tell the sync side
+    /// to exit.
     /// </summary>
     public static class StatusCode
     {
