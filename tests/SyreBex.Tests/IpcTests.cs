@@ -17,8 +17,10 @@ namespace SyreBex.Tests
 {
     /// <summary>
     /// The sync-engine link over loopback, the test playing the sync engine: its Thrift client calls
-    /// IPCServer, and its Thrift server takes what IPCClient pushes.
+    /// IPCServer, and its Thrift server takes what IPCClient pushes. IPCServer reads the program's
+    /// service addresses, so these tests run in the server's collection, after it has set them.
     /// </summary>
+    [Collection(TestCloudServer.Collection)]
     public class IpcTests
     {
         private const string SignSrc = "ipc-test-sign";
