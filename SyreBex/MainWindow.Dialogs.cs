@@ -33,7 +33,7 @@ namespace SyreBex
     public partial class MainWindow : BaseWindow, IApp, IPopupOperate, IUpgrade
     {
         /// <summary>
-        /// 打开开通купить窗口
+        /// 打开开通空间窗口
         /// </summary>
         public void ShowPurchaseSpaceWindow(string adParameter = "")
         {
