@@ -128,7 +128,9 @@ namespace SyreBex.Tests
         private static void RunToEnd<T>(CloudTaskViewModel<T> viewModel) where T : CloudTask
         {
             viewModel.StartToThreadPool();
-            WaitUntil(() => viewModel.Task.TaskStatus != TaskStatus.Waiting && viewModel.Task.TaskStatus != TaskStatus.Running);
+            // The task leaves the queue after Run has queued its row's update, so reads that follow see it.
+            WaitUntil(() => viewModel.Task.TaskStatus != TaskStatus.Waiting && viewModel.Task.TaskStatus != TaskStatus.Running &&
+                TaskManager<T>.Instance.TaskListCount == 0);
         }
 
         private static void WaitUntil(Func<bool> done)
