@@ -8,6 +8,10 @@ using SyreBex.Service.Static;
 using SyreBex.Utils;
 using Xunit;
 
+// Mono's runtime can crash (SIGSEGV in native code) when the first tests of several classes start at once,
+// so the test classes run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace SyreBex.Tests
 {
     /// <summary>
