@@ -68,9 +68,9 @@ namespace SyreBex.Tests
     }
 
     /// <summary>
-    /// Tests that use the server and the program's shared state run one at a time.
+    /// Tests that use the server and the program's shared state share the server started by this fixture.
     /// </summary>
-    [CollectionDefinition(TestCloudServer.Collection, DisableParallelization = true)]
+    [CollectionDefinition(TestCloudServer.Collection)]
     public class CloudServerCollection : ICollectionFixture<TestCloudServer>
     {
     }
